@@ -35,14 +35,14 @@ public class BtnRubPoker : MonoBehaviour
         if (go == btnTurn)
         {
             SoundHelper.Self.PlayOneShot("btnclick", SoundType.uiSound);
-            UIPoker.Self.ShowAllPokers();//翻牌
+            UIPoker.Self.ShowAllPokers(0);//翻牌
             Hide();
             UICommitPoker.Self.Show();
         }
         else if (go == btnRub)
         {
             SoundHelper.Self.PlayOneShot("btnclick", SoundType.uiSound);
-            UIPoker.Self.RubPokerAnimation();//搓牌
+            UIPoker.Self.RubPokerAnimation(true, false);//搓牌
             Hide();
         }
     }

@@ -12,6 +12,7 @@ public static class Desk
     /// </summary>
     public const int DeskPlayerNum = 6;
     public const int normalPlayerNum = 6;
+    public const int playerNumber = DeskPlayerNum;
 
     public static int DeskType = 0;
     public static int Deskid = 0;

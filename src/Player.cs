@@ -13,7 +13,9 @@ public enum MeState
     P_STATE_MAXPOKER = 3, //最大牌状态（单出的情况下）
     P_STATE_DZ = 4, //该地主状态
     PU_STATE_ONGAIN = 5, //PU在抢地主状态 
-    PU_STATE_ONPLAY = 6  //PU在玩牌状态
+    PU_STATE_ONPLAY = 6,  //PU在玩牌状态
+    P_STATE_GAME = 7, //参与本局游戏
+    P_STATE_LOOK_ON = 8 //旁观
 };
 
 //玩家的状态类
@@ -23,6 +25,7 @@ public class PlayState
     /// Setting this logs each state change.
     /// </summary>
     private UserState _playState;
+    public const UserState playing = UserState.U_STATE_PLAY_GAME;
     public UserState playState
     {
         get { return _playState; }

@@ -173,7 +173,7 @@ public class UIAgent : MonoBehaviour
 
         // The wait overlay stays up until the request coroutine hides it; 15 is passed as its
         // limit.
-        _UILoadWait.ShowWaitingMsg(string.Empty, 15);
+        _UILoadWait.ShowWaitingMsg(string.Empty, 15, null);
         var uid = GameSDK.GetUid(MessageLogic.MyGameInfo.userid);
         var timestamp = (int)GameSDK.GetTimeByDateTime(DateTime.Now);
         var game_id = GameConfig.GameId;

@@ -85,7 +85,7 @@ public class UIBindAgent2 : MonoBehaviour
         }
         // The overlay is cleared by the request coroutine as soon as any response or error
         // arrives.
-        _UILoadWait.ShowWaitingMsg(string.Empty, 15);
+        _UILoadWait.ShowWaitingMsg(string.Empty, 15, null);
         var uid = GameSDK.GetUid(MessageLogic.MyGameInfo.userid);
         var timestamp = (int)GameSDK.GetTimeByDateTime(DateTime.Now);
         var game_id = GameConfig.GameId;

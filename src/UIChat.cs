@@ -78,7 +78,7 @@ public class UIChat : MonoBehaviour {
 
             // The subscription is never removed, so the static event keeps this object referenced
             // after it is destroyed.
-            MessageLogic.event_Chat += new Event_Chat(DeskChat);
+            MessageLogic.event_RollChat += new Event_RollChat(DeskChat);
 
             //初始化
             Init();

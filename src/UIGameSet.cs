@@ -1,6 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
-using UnityEngine.UI;
 
 /// <summary>
 /// Settings panel. Volume, dialect and table background are stored in PlayerPrefs and read back

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Assets.Scripts.Common.Managers;
 
 public class UILoginView : MonoBehaviour
 {
@@ -186,7 +185,7 @@ public class UILoginView : MonoBehaviour
         UILoading.ShowMsg("正在登录...");
     }
 
-    void MessageLogic_event_ConnectResult(bool connected, int type)
+    void MessageLogic_event_ConnectResult(int type, bool connected, string ip, string info)
     {
         if (!connected)
         {

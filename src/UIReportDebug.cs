@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
-using NetEase.ConchNative;
 
 
 /// <summary>

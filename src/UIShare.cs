@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameSDK;
 
 /// <summary>
 /// Share panel with buttons for chat friends and moments. Tapping the mask closes it.

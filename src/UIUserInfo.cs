@@ -288,7 +288,7 @@ public class UIUserInfo : MonoBehaviour {
 		if(playerIndex == Desk.Me.PlayerIndex){
 			UIGameTips.Self.ShowCenterTip(6);
 		}else{
-			PlayerState state = Desk.Me.playState;
+			PlayState state = Desk.Me.playState;
 			// Non-banker players in a state at or above INIT get tip 7 and lose the banker
 			// caption. Others, such as spectators, get tip 17.
 			if(state.playState >= UserState.U_STATE_INIT ){

@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using PlatformSupport.Collections.ObjectModel;
 using LitJson;
 using System.Linq;
-using libx;
 using YunvaIM;
 
 /// <summary>

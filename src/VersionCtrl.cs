@@ -1,4 +1,3 @@
-using Assets.Scripts.Common.Managers;
 using LitJson;
 using System;
 using System.Collections;

@@ -1,0 +1,2 @@
+//点击回放
+public delegate void ClickReplay(string juhao);

@@ -1,0 +1,4 @@
+using UnityEngine;
+
+//资源下载完成
+public delegate void DownLoadCallBack(WWW www);

@@ -1,0 +1,6 @@
+/// <summary>
+/// 房间道具编号
+/// </summary>
+public enum GameTool
+{
+}

@@ -1,0 +1,2 @@
+//翻页
+public delegate void PageBarTurnPage(int page);

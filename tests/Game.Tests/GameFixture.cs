@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+
+/// <summary>
+/// One scene a test process (the game is full of statics): the server stand-in on free ports, the
+/// scene built with the start's own code, GAME_HTTP pointing at the server and a fresh GAME_DATA.
+/// </summary>
+public class GameFixture : IDisposable
+{
+    public readonly GameServer Server;
+
+    public GameFixture()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_DATA", data);
+        Server = new GameServer(new ServerOptions { TcpPort = 0, HttpPort = 0, Seed = 7 });
+        Server.Start();
+        Environment.SetEnvironmentVariable("GAME_HTTP", "http://127.0.0.1:" + Server.HttpPort);
+        Scene.Build();
+    }
+
+    public void Dispose()
+    {
+        Server.Stop();
+    }
+}
+
+[CollectionDefinition("game")]
+public class GameCollection : ICollectionFixture<GameFixture>
+{
+}
+
+/// <summary>
+/// The tests share one scene, so they run in the order of their names (T01_..., T02_...), each
+/// going on from where the one before left the game.
+/// </summary>
+public class ByNameOrderer : ITestCaseOrderer
+{
+    public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+    {
+        return testCases.OrderBy(t => t.TestMethod.Method.Name, StringComparer.Ordinal);
+    }
+}
+
+[Collection("game")]
+[TestCaseOrderer("ByNameOrderer", "Game.Tests")]
+public partial class GameTests
+{
+    readonly GameFixture game;
+
+    public GameTests(GameFixture game)
+    {
+        this.game = game;
+    }
+
+    /// <summary>
+    /// Runs a console command the way a user types it.
+    /// </summary>
+    static string Run(string command)
+    {
+        return EngineConsole.Execute(command);
+    }
+
+    /// <summary>
+    /// Lets the game run until show PATH contains text (or the wait is over), and returns show.
+    /// </summary>
+    static string WaitShow(string path, string text, float seconds = 10)
+    {
+        string shown = "";
+        EngineHost.RunUntil(() => (shown = Run("show " + path)).Contains(text), seconds);
+        return shown;
+    }
+}
