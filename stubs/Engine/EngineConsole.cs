@@ -110,12 +110,22 @@ public static class EngineConsole
                 return Drag(go, pointer, path, rest);
             default:
                 UIInput[] inputs = go.GetComponents<UIInput>();
-                if (inputs.Length == 0)
+                UIProgressBar[] bars = go.GetComponents<UIProgressBar>();
+                float v;
+                if (inputs.Length > 0)
+                {
+                    inputs[0].isSelected = true;
+                    inputs[0].value = Unquote(rest);
+                }
+                else if (bars.Length > 0 && float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+                {
+                    // A slider takes the value typed, as dragging its thumb there would.
+                    bars[0].value = v;
+                }
+                else
                 {
                     return "error: no input at " + path;
                 }
-                inputs[0].isSelected = true;
-                inputs[0].value = Unquote(rest);
                 n = 1;
                 break;
         }
@@ -218,10 +228,10 @@ public static class EngineConsole
             {
                 if (root != null && root.activeSelf) ShowTree(root, lines);
             }
-        }
-        foreach (string caption in GUI.Captions)
-        {
-            lines.Add("gui " + Quote(caption));
+            foreach (string caption in GUI.Captions)
+            {
+                lines.Add("gui " + Quote(caption));
+            }
         }
         return string.Join("\n", lines);
     }
