@@ -34,7 +34,12 @@ public static class Scene
         ui.gameObject.AddComponent<UIRoot>();
         Add<UIMsgBox>(ui);
         Add<UITip>(ui);
-        Add<UIHall>(ui);
+        // A click on the hall's drop-down menu leaves it open (UIHall.Update).
+        Transform menu = Add<UIHall>(ui).transform.Find("TopAnchor/Top/menus/Menu");
+        foreach (string item in new[] { "BtnRule", "Btnkefu", "BtnHelp", "BtnSet", "BtnExit" })
+        {
+            menu.Find(item).gameObject.tag = "dropMenu";
+        }
         Add<UICreateDesk>(ui);
         Add<UIJoinDesk>(ui);
         Add<UIPlayerInfo>(ui);

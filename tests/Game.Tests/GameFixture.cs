@@ -16,11 +16,22 @@ public class GameFixture : IDisposable
 {
     public readonly GameServer Server;
 
+    /// <summary>
+    /// What the server stand-in logged (its HTTP requests and logins among them).
+    /// </summary>
+    public readonly List<string> ServerLog = new List<string>();
+
     public GameFixture()
     {
         string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_DATA", data);
-        Server = new GameServer(new ServerOptions { TcpPort = 0, HttpPort = 0, Seed = 7 });
+        Server = new GameServer(new ServerOptions
+        {
+            TcpPort = 0,
+            HttpPort = 0,
+            Seed = 7,
+            Log = line => { lock (ServerLog) ServerLog.Add(line); }
+        });
         Server.Start();
         Environment.SetEnvironmentVariable("GAME_HTTP", "http://127.0.0.1:" + Server.HttpPort);
         Scene.Build();
@@ -66,6 +77,25 @@ public partial class GameTests
     static string Run(string command)
     {
         return EngineConsole.Execute(command);
+    }
+
+    /// <summary>
+    /// How many lines of the server's log contain text.
+    /// </summary>
+    int ServerLogged(string text)
+    {
+        lock (game.ServerLog)
+        {
+            return game.ServerLog.Count(l => l.Contains(text));
+        }
+    }
+
+    static bool Reported(string text)
+    {
+        lock (EngineHost.Reports)
+        {
+            return EngineHost.Reports.Any(r => r.Contains(text));
+        }
     }
 
     /// <summary>

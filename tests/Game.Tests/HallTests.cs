@@ -1,0 +1,101 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 4: the version check, WeChat login, the hall and its menu, against the server stand-in.
+/// </summary>
+public partial class GameTests
+{
+    const string Top = "UIRoot/UIHall/TopAnchor/Top/";
+
+    [Fact]
+    public void T02_WeChatLoginShowsTheAccountInTheHall()
+    {
+        Run("click UIRoot/UILoginView/BottomAnchor/stateBtn");
+        Run("click UIRoot/UILoginView/wechatBtn");
+
+        string hall = WaitShow("UIRoot/UIHall", "Yuanbao");
+        Assert.Contains("userInfo/ID  label \"" + Desk.Me.Uid + "\"", hall);
+        Assert.Contains("userInfo/Name  label \"wx_", hall);
+        Assert.Contains("kuang/Yuanbao  label \"20\"", hall);
+        Assert.Contains("UIRoot/UIHall/versionLabel  label \"v1.0.0\"", hall);
+        Assert.Contains("Head  texture", hall);
+        Assert.Contains("rollText/Label  label", WaitShow(Top + "rollText", "label"));
+        Assert.Equal(1, ServerLogged("/api/account/wechatlogin"));
+        Assert.Equal(1, ServerLogged("/api/games/tableList"));
+    }
+
+    [Fact]
+    public void T03_HallMenuOpensRulesHelpContactAndUserInfo()
+    {
+        Run("click " + Top + "menus/BtnMenu");
+        Run("click " + Top + "menus/Menu/BtnRule");
+        Assert.Contains("UIRoot/UIRule/BtnClose", Run("show UIRoot/UIRule"));
+        Run("click UIRoot/UIRule/BtnClose");
+
+        Run("click " + Top + "menus/BtnMenu");
+        Run("click " + Top + "menus/Menu/BtnHelp");
+        Assert.True(Reported("open url: http://help.server.example/faq/guide.html"));
+
+        Run("click " + Top + "menus/BtnMenu");
+        Run("click " + Top + "menus/Menu/Btnkefu");
+        Assert.Contains("LabelWechat/Label  label \"kefu_standin\"", WaitShow("UIRoot/UIFeedback", "LabelWechat/Label  label"));
+        Run("click UIRoot/UIFeedback/BtnClose");
+
+        Run("click " + Top + "userInfo/headkuang");
+        Assert.Contains("Id/Label  label \"" + Desk.Me.Uid + "\"", WaitShow("UIRoot/UIPlayerInfo/Hall", "Id/Label"));
+        Run("click UIRoot/UIPlayerInfo/Mask");
+        Assert.StartsWith("error", Run("show UIRoot/UIPlayerInfo"));
+    }
+
+    [Fact]
+    public void T04_SettingsAreKeptInPlayerPrefs()
+    {
+        Run("click " + Top + "menus/BtnMenu");
+        Run("click " + Top + "menus/Menu/BtnSet");
+        Run("click UIRoot/UIGameSet/Sound/SoundEffect/Icon");
+        Assert.Contains("Icon  sprite ico_music_off", Run("show UIRoot/UIGameSet/Sound/SoundEffect"));
+        Assert.Equal(0, PlayerPrefs.GetInt("IsOptSoundOpen"));
+        Assert.False(SoundHelper.Self.OtherSoundEnable);
+
+        Run("type UIRoot/UIGameSet/Sound/BackgroundSound/Slider 0.6");
+        Assert.Equal(0.6f, PlayerPrefs.GetFloat("NIUNIU_BGMUSIC"), 3);
+        Run("type UIRoot/UIGameSet/Sound/BackgroundSound/Slider 0");
+        Assert.Equal(0, PlayerPrefs.GetInt("IsBackSoundOpen"));
+        Assert.Contains("Icon  sprite ico_music_off", Run("show UIRoot/UIGameSet/Sound/BackgroundSound"));
+
+        // A mute keeps the volume 0, so the effects come back through their slider.
+        Run("type UIRoot/UIGameSet/Sound/SoundEffect/Slider 0.25");
+        Assert.Equal(1, PlayerPrefs.GetInt("IsOptSoundOpen"));
+        Assert.True(SoundHelper.Self.OtherSoundEnable);
+        Run("click UIRoot/UIGameSet/BtnClose");
+    }
+
+    [Fact]
+    public void T05_SavedAccountLogsInAtTheNextStartWithoutAClick()
+    {
+        // What a new start does: no connection, the login screen, the version check.
+        MessageLogic.instance.Clear();
+        UIGlobal.ShowLogin();
+        VersionCtrl.Self.BeginCheck();
+
+        Assert.Contains("Yuanbao  label \"20\"", WaitShow("UIRoot/UIHall", "Yuanbao"));
+        Assert.Equal(1, ServerLogged("/api/account/wechatlogin"));
+        Assert.Equal(2, ServerLogged("enter game"));
+    }
+
+    [Fact]
+    public void T06_LogOffGoesBackToTheLoginScreen()
+    {
+        Run("click " + Top + "menus/BtnMenu");
+        Run("click " + Top + "menus/Menu/BtnSet");
+        Run("click UIRoot/UIGameSet/BtnLoginOff");
+        Assert.Contains("wechatBtn  [click]", WaitShow("UIRoot/UILoginView", "wechatBtn"));
+        Assert.StartsWith("error", Run("show UIRoot/UIHall"));
+        Assert.Equal("", GameSDK.GetVisitorAccount()[0] ?? "");
+
+        Run("click UIRoot/UILoginView/wechatBtn");
+        Assert.Contains("ID  label \"" + Desk.Me.Uid + "\"", WaitShow("UIRoot/UIHall", "ID  label"));
+        Assert.Equal(2, ServerLogged("/api/account/wechatlogin"));
+    }
+}
