@@ -721,12 +721,12 @@ namespace GameServerStandIn
                 p.U8(31).U8(s.Acc.Site);
                 if (PayType != 1 && paid.Add(s.Acc.Uid))
                 {
-                    srv.AddDiamonds(s.Acc, -Cost, "房费(AA) " + Key);
+                    Charge(s.Acc, "房费(AA) ");
                 }
             }
             if (PayType == 1 && round == 1)
             {
-                srv.AddDiamonds(Owner, -Cost, "房费 " + Key);
+                Charge(Owner, "房费 ");
             }
             deck.Clear();
             foreach (int suit in new[] { 1, 2, 4, 8 })
@@ -740,6 +740,13 @@ namespace GameServerStandIn
             srv.Log("room " + Key + " round " + round + "/" + Rounds + " starts");
             Broadcast(p);
             SetPhase(WaitGameOk, srv.Opt.StartSeconds);
+        }
+
+        /// <summary>Takes the room's diamonds; 2_109 tells the client its new balance.</summary>
+        private void Charge(Account a, string desc)
+        {
+            srv.AddDiamonds(a, -Cost, desc + Key);
+            SendTo(a, new Packet(2, 109).I64(a.Diamonds).I32(a.RoundsPlayed));
         }
 
         /// <summary>Banker by banker type: fixed owner, 9-point rule, bids, or none.</summary>

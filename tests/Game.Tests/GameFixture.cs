@@ -30,6 +30,7 @@ public class GameFixture : IDisposable
             TcpPort = 0,
             HttpPort = 0,
             Seed = 7,
+            StartDiamonds = 5,
             Log = line => { lock (ServerLog) ServerLog.Add(line); }
         });
         Server.Start();
@@ -77,6 +78,19 @@ public partial class GameTests
     static string Run(string command)
     {
         return EngineConsole.Execute(command);
+    }
+
+    string HttpBase
+    {
+        get { return "http://127.0.0.1:" + game.Server.HttpPort; }
+    }
+
+    /// <summary>
+    /// Lets the game run until show PATH no longer contains text; returns whether it went.
+    /// </summary>
+    static bool WaitGone(string path, string text, float seconds = 10)
+    {
+        return EngineHost.RunUntil(() => !Run("show " + path).Contains(text), seconds);
     }
 
     /// <summary>

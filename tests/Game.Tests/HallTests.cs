@@ -17,7 +17,7 @@ public partial class GameTests
         string hall = WaitShow("UIRoot/UIHall", "Yuanbao");
         Assert.Contains("userInfo/ID  label \"" + Desk.Me.Uid + "\"", hall);
         Assert.Contains("userInfo/Name  label \"wx_", hall);
-        Assert.Contains("kuang/Yuanbao  label \"20\"", hall);
+        Assert.Contains("kuang/Yuanbao  label \"5\"", hall);
         Assert.Contains("UIRoot/UIHall/versionLabel  label \"v1.0.0\"", hall);
         Assert.Contains("Head  texture", hall);
         Assert.Contains("rollText/Label  label", WaitShow(Top + "rollText", "label"));
@@ -79,7 +79,7 @@ public partial class GameTests
         UIGlobal.ShowLogin();
         VersionCtrl.Self.BeginCheck();
 
-        Assert.Contains("Yuanbao  label \"20\"", WaitShow("UIRoot/UIHall", "Yuanbao"));
+        Assert.Contains("Yuanbao  label \"5\"", WaitShow("UIRoot/UIHall", "Yuanbao"));
         Assert.Equal(1, ServerLogged("/api/account/wechatlogin"));
         Assert.Equal(2, ServerLogged("enter game"));
     }
