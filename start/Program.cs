@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The start: builds the scene, then runs the engine stand-in's loop. Console commands (show,
-/// click, press, release, drag, type, key, gui, wait, quit) are read from standard input between
-/// frames; the end of the input quits.
+/// click, press, release, drag, type, key, gui, focus, wait, quit) are read from standard input
+/// between frames; the end of the input quits.
 /// </summary>
 public static class Program
 {

@@ -66,8 +66,12 @@ public static class Scene
         Add<DebugCheckRecord>(null);
         Add<VersionCtrl>(null);
 
-        // The Start pass, then the login screen; the record lookup panel opens when asked.
-        EngineHost.Frame();
+        // The Start pass and the frames after it (UIPoker collects its cards in a coroutine
+        // that Start begins), then the login screen; the record lookup panel opens when asked.
+        for (int i = 0; i < 3; i++)
+        {
+            EngineHost.Frame();
+        }
         reportDebug.gameObject.SetActive(false);
         UIGlobal.ShowLogin();
     }
@@ -75,6 +79,15 @@ public static class Scene
     static void BuildGame(Transform game)
     {
         UIUserInfo userInfo = Add<UIUserInfo>(game, "UI_UserInfo");
+        // Placeholder art of the seat marks that the code only shows and hides.
+        for (int i = 0; i < 6; i++)
+        {
+            Transform info = userInfo.transform.Find("Player" + i + "/PlayerInfo");
+            foreach (string mark in new[] { "BankerBg", "Broke", "BgRubbing", "WinEffect/BgLight" })
+            {
+                info.Find(mark).gameObject.AddComponent<UISprite>().spriteName = mark.Replace("WinEffect/", "");
+            }
+        }
         userInfo.objRoomItems = Templates("RoomItem", 6);
         userInfo.objExpressionItems = Templates("Expression", 12);
 
@@ -152,8 +165,21 @@ public static class Scene
         }
         rub2.gameObject.AddComponent<UIRubPoker2>();
 
-        Add<UIDismiss>(game);
-        Add<UIDisconnection>(game);
+        Transform dismiss = Child(game, "UIDismiss");
+        dismiss.Find("waitTips").gameObject.AddComponent<UISprite>().spriteName = "waitTips";
+        for (int i = 0; i < 6; i++)
+        {
+            foreach (string opt in new[] { "OptAgree", "OptDisagree", "OptWaiting" })
+            {
+                dismiss.Find("Center/Player/Player" + i + "/" + opt).gameObject.AddComponent<UISprite>().spriteName = opt;
+            }
+        }
+        dismiss.gameObject.AddComponent<UIDismiss>();
+        Transform offline = Add<UIDisconnection>(game).transform;
+        for (int i = 0; i < 6; i++)
+        {
+            offline.Find("Disconnect/Player" + i).gameObject.AddComponent<UISprite>().spriteName = "offline";
+        }
         Add<UIVoice>(game);
         Add<UIBg>(game);
         Add<GameRecordDetail>(game);

@@ -11,7 +11,7 @@ using UnityEngine;
 public static class EngineConsole
 {
     const string Usage = "usage: show [PATH] | click PATH | press PATH | release PATH | drag PATH DX DY"
-        + " | type PATH TEXT | key NAME[+NAME...] | gui TEXT | wait SECONDS | quit";
+        + " | type PATH TEXT | key NAME[+NAME...] | gui TEXT | focus true|false | wait SECONDS | quit";
     const int DragSteps = 10;
 
     public static bool QuitRequested;
@@ -52,6 +52,15 @@ public static class EngineConsole
             case "gui":
                 if (rest.Length == 0) return Usage;
                 GUI.QueuePress(Unquote(rest));
+                EngineHost.Frame();
+                return "";
+            case "focus":
+                // The app leaving (false) or coming back to (true) the front, as the phone tells it.
+                if (rest != "true" && rest != "false") return Usage;
+                foreach (GameObject root in new List<GameObject>(EngineHost.Roots))
+                {
+                    if (root != null && root.activeSelf) SendFocus(root, rest == "true");
+                }
                 EngineHost.Frame();
                 return "";
             case "wait":
@@ -210,6 +219,16 @@ public static class EngineConsole
         return "";
     }
 
+    static void SendFocus(GameObject go, bool focus)
+    {
+        SendToComponents(go, "OnApplicationFocus", focus);
+        for (int i = 0; i < go.transform.childCount; i++)
+        {
+            GameObject child = go.transform.GetChild(i).gameObject;
+            if (child.activeSelf) SendFocus(child, focus);
+        }
+    }
+
     static string Show(string path)
     {
         List<string> lines = new List<string>();
@@ -238,6 +257,11 @@ public static class EngineConsole
 
     static void ShowTree(GameObject go, List<string> lines)
     {
+        // The game parks what it pools at x = 1000, off the screen.
+        if (Mathf.Abs(go.transform.position.x) >= 1000)
+        {
+            return;
+        }
         string line = Describe(go);
         if (line != null)
         {
@@ -256,17 +280,18 @@ public static class EngineConsole
         StringBuilder sb = new StringBuilder();
         foreach (UILabel l in go.GetComponents<UILabel>())
         {
+            if (!l.enabled) continue;
             // NGUI draws its colour codes ([rrggbb], [rrggbbaa], [-]) as colour, not as text.
             string text = Regex.Replace(l.text ?? "", @"\[([0-9a-fA-F]{6}([0-9a-fA-F]{2})?|-)\]", "");
             if (text.Length > 0) sb.Append("  label ").Append(Quote(text));
         }
         foreach (UISprite s in go.GetComponents<UISprite>())
         {
-            if (!string.IsNullOrEmpty(s.spriteName)) sb.Append("  sprite ").Append(s.spriteName);
+            if (s.enabled && !string.IsNullOrEmpty(s.spriteName)) sb.Append("  sprite ").Append(s.spriteName);
         }
         foreach (UITexture t in go.GetComponents<UITexture>())
         {
-            if (t.mainTexture) sb.Append("  texture ").Append(string.IsNullOrEmpty(t.mainTexture.name) ? "unnamed" : t.mainTexture.name);
+            if (t.enabled && t.mainTexture) sb.Append("  texture ").Append(string.IsNullOrEmpty(t.mainTexture.name) ? "unnamed" : t.mainTexture.name);
         }
         foreach (UIToggle t in go.GetComponents<UIToggle>()) sb.Append("  toggle ").Append(t.value ? "on" : "off");
         foreach (UIInput i in go.GetComponents<UIInput>()) sb.Append("  input ").Append(Quote(i.value));

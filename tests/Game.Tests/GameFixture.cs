@@ -90,7 +90,11 @@ public partial class GameTests
     /// </summary>
     static bool WaitGone(string path, string text, float seconds = 10)
     {
-        return EngineHost.RunUntil(() => !Run("show " + path).Contains(text), seconds);
+        return EngineHost.RunUntil(() =>
+        {
+            Peer.PumpAll();
+            return !Run("show " + path).Contains(text);
+        }, seconds);
     }
 
     /// <summary>
@@ -118,7 +122,11 @@ public partial class GameTests
     static string WaitShow(string path, string text, float seconds = 10)
     {
         string shown = "";
-        EngineHost.RunUntil(() => (shown = Run("show " + path)).Contains(text), seconds);
+        EngineHost.RunUntil(() =>
+        {
+            Peer.PumpAll();
+            return (shown = Run("show " + path)).Contains(text);
+        }, seconds);
         return shown;
     }
 }

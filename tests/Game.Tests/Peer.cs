@@ -18,6 +18,7 @@ public class Peer : IDisposable
     readonly int port;
     clientSocket socket;
     readonly List<MessageDate> inbox = new List<MessageDate>();
+    static readonly List<Peer> live = new List<Peer>();
 
     public Peer(int port, string name)
     {
@@ -47,6 +48,37 @@ public class Peer : IDisposable
         reply.ReadInt32();
         reply.ReadUTf8String(32);
         Uid = reply.ReadInt32();
+        live.Add(this);
+    }
+
+    /// <summary>
+    /// Takes in what every peer received, acking the table's animations as the game does, so the
+    /// server need not wait for its timers.
+    /// </summary>
+    public static void PumpAll()
+    {
+        foreach (Peer peer in live.ToArray())
+        {
+            peer.Pump();
+        }
+    }
+
+    void Pump()
+    {
+        MessageDate m;
+        while ((m = socket.pre_Decode()) != null)
+        {
+            inbox.Add(m);
+            if (m.MessageCmd == 4 && (m.MessageSCmd == 10 || m.MessageSCmd == 16 || m.MessageSCmd == 22 || m.MessageSCmd == 28))
+            {
+                Send(4, m.MessageSCmd, a => a.WriteDate((byte)1));
+            }
+            else if (m.MessageCmd == 4 && (m.MessageSCmd == 18 || m.MessageSCmd == 25))
+            {
+                byte site = m.MessageValue[0];
+                Send(4, m.MessageSCmd, a => a.WriteDate(site));
+            }
+        }
     }
 
     /// <summary>
@@ -82,11 +114,8 @@ public class Peer : IDisposable
         MessageDate found = null;
         EngineHost.RunUntil(() =>
         {
-            MessageDate m;
-            while ((m = socket.pre_Decode()) != null)
-            {
-                inbox.Add(m);
-            }
+            Pump();
+            PumpAll();
             foreach (MessageDate candidate in inbox.Where(x => x.MessageCmd == cmd && x.MessageSCmd == scmd))
             {
                 MessageDate copy = Reread(candidate);
@@ -123,6 +152,34 @@ public class Peer : IDisposable
         Site = sat.ReadByte();
     }
 
+    public void Ready()
+    {
+        Send(4, 1, m => m.WriteDate((byte)20));
+    }
+
+    public void Bid(byte value)
+    {
+        Send(4, 14, m =>
+        {
+            m.WriteDate(Site);
+            m.WriteDate(value);
+        });
+    }
+
+    public void Bet(long amount)
+    {
+        Send(4, 17, m =>
+        {
+            m.WriteDate(Site);
+            m.WriteDate(amount);
+        });
+    }
+
+    public void ShowCards()
+    {
+        Send(4, 24, m => m.WriteDate(Site));
+    }
+
     public void Leave()
     {
         Send(2, 108, m => m.WriteDate((byte)1));
@@ -148,6 +205,7 @@ public class Peer : IDisposable
 
     public void Dispose()
     {
+        live.Remove(this);
         socket.Close();
     }
 }
