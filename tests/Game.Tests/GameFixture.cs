@@ -125,7 +125,8 @@ public partial class GameTests
         EngineHost.RunUntil(() =>
         {
             Peer.PumpAll();
-            return (shown = Run("show " + path)).Contains(text);
+            shown = Run("show " + path);
+            return !shown.StartsWith("error") && shown.Contains(text);
         }, seconds);
         return shown;
     }

@@ -145,6 +145,9 @@ public class Peer : IDisposable
     /// </summary>
     public void Join(string key)
     {
+        // What came from an earlier table is of no use at this one.
+        Pump();
+        inbox.Clear();
         Send(2, 106, m => m.WriteDate(key, 6));
         Expect(2, 106, m => m.ReadByte() == 0);
         Send(2, 107, m => m.WriteDate(0));

@@ -44,9 +44,13 @@ public partial class GameTests
     {
         long[] mine = scores[Desk.Me.Siteid];
         long[] his = scores[rival.Site];
-        string seats = WaitShow(Table + "UI_UserInfo", "CoinIcon/Label  label \"" + mine[1] + "\"");
-        Assert.Contains("Player0/PlayerInfo/CoinIcon/Label  label \"" + mine[1] + "\"", seats);
-        Assert.Contains("Player1/PlayerInfo/CoinIcon/Label  label \"" + his[1] + "\"", seats);
+        string seats = "Player0/PlayerInfo/CoinIcon/Label  label \"" + mine[1] + "\"";
+        string hisSeat = "Player1/PlayerInfo/CoinIcon/Label  label \"" + his[1] + "\"";
+        Assert.True(EngineHost.RunUntil(() =>
+        {
+            string shown = Run("show " + Table + "UI_UserInfo");
+            return shown.Contains(seats) && shown.Contains(hisSeat);
+        }, 10));
         string chips = WaitShow(Table + "UIChip/WinLose", "WinLose/Player1  label");
         Assert.Contains("WinLose/Player0  label \"" + Signed(mine[0]) + "\"", chips);
         Assert.Contains("WinLose/Player1  label \"" + Signed(his[0]) + "\"", chips);
@@ -143,6 +147,128 @@ public partial class GameTests
         Run("click UIRoot/UIEndCount/BtnShare");
         Assert.True(EngineHost.RunUntil(() => Reported("share_game.png"), 5));
         Run("click UIRoot/UIEndCount/BtnReturn");
+        Assert.Contains("JoinDesk  [click]", WaitShow("UIRoot/UIHall", "JoinDesk"));
+    }
+}
+
+public partial class GameTests
+{
+    /// <summary>
+    /// Joins the rival's room on the keypad and sits down.
+    /// </summary>
+    static void JoinAndSit(string key)
+    {
+        Run("click UIRoot/UIHall/Center/JoinDesk");
+        foreach (char digit in key)
+        {
+            Run("click UIRoot/UIJoinDesk/Num" + digit);
+        }
+        WaitShow(Table + "UI_UserInfo/Seat0", "Seat0");
+        Run("click " + Table + "UI_UserInfo/Seat0");
+        rival.Expect(3, 3, m => Seated(m).Contains(Desk.Me.Uid));
+    }
+
+    [Fact]
+    public void T25_LookAtCardsBankerBidsAMultiplierAndRubsTheThirdCard()
+    {
+        string key = rival.CreateRoom(HttpBase, "0#1#2#2#1#3");
+        rival.Join(key);
+        JoinAndSit(key);
+        rival.Ready();
+        rival.Send(4, 9, m => m.WriteDate((byte)1));
+        rival.Expect(4, 10);
+
+        // Two cards come open first, then the bid of a multiplier up to 4.
+        Assert.Contains("BtnQiang4  [click]", WaitShow(Table + "UIGetBanker2", "BtnQiang4"));
+        Assert.Equal(2, Regex.Matches(Run("show " + Table + "UIPoker/Player0/Poker"), "paival  sprite num_").Count);
+        Run("click " + Table + "UIGetBanker2/BtnQiang2");
+        Assert.Equal(2, rival.Expect(4, 15, m => m.ReadByte() == Desk.Me.Siteid).ReadByte());
+        rival.Bid(0);
+        Assert.Equal(Desk.Me.Siteid, rival.Expect(4, 16).ReadByte());
+        rival.Expect(4, 17);
+        rival.Bet(1);
+
+        // The third card is rubbed up on UIRubPoker.
+        WaitShow(Table + "BtnRubPoker", "BtnRubPoker  [click]");
+        Run("click " + Table + "BtnRubPoker/BtnRubPoker");
+        WaitShow(Table + "UIRubPoker/BtnClose/BtnClose", "BtnClose");
+        EngineHost.RunFor(1);
+        Run("drag " + Table + "UIRubPoker/Rub/RubPoker 0 300");
+        Assert.Contains("BtnCommitPoker  [click]", WaitShow(Table + "UICommitPoker", "BtnCommitPoker"));
+        Run("click " + Table + "UICommitPoker/BtnCommitPoker");
+        rival.Expect(4, 25, m => m.ReadByte() == Desk.Me.Siteid);
+        rival.ShowCards();
+        AssertScores(Settlement(rival.Expect(4, 28)));
+    }
+
+    [Fact]
+    public void T26_TheBankerQuitsAndTheRoomEndsWithItsReport()
+    {
+        Assert.Contains("BtnEndBanker  [click]", WaitShow(Table + "UIStart", "BtnEndBanker"));
+        Run("click " + Table + "UIStart/BtnEndBanker");
+        WaitShow("UIRoot/UIMsgBox", "下庄");
+        Run("click UIRoot/UIMsgBox/BtnConfirm");
+        Assert.Equal(3, rival.Expect(3, 72).ReadByte());
+        Assert.Contains("已确定下庄", WaitShow("UIRoot/UIMsgBox", "已确定下庄"));
+        Run("click UIRoot/UIMsgBox/BtnCenterConfirm");
+        rival.Expect(4, 50, m => m.ReadByte() == 1);
+        WaitShow(Table + "UIStart", "BtnBackToHall");
+        Run("click " + Table + "UIStart/BtnBackToHall");
+        Assert.Contains("JoinDesk  [click]", WaitShow("UIRoot/UIHall", "JoinDesk"));
+    }
+
+    [Fact]
+    public void T27_DroppedConnectionsComeBackToTheTableAsItWas()
+    {
+        string key = rival.CreateRoom(HttpBase, "0#1#2#2#1#0");
+        rival.Join(key);
+        JoinAndSit(key);
+        rival.Ready();
+        rival.Send(4, 9, m => m.WriteDate((byte)1));
+        rival.Expect(4, 17);
+        Assert.Contains("BtnBet0  [click]", WaitShow(Table + "UIBet", "BtnBet0"));
+        Run("click " + Table + "UIBet/BtnBet2");
+        rival.Expect(4, 22);
+        string table = WaitShow(Table + "UIPoker/Player0", "Poker2/paival");
+
+        // The rival's link drops: his seat is marked, until he is back.
+        byte site = rival.Site;
+        rival.Dispose();
+        Assert.Contains("Disconnect/Player1  sprite offline", WaitShow(Table + "UIDisconnection", "offline"));
+        rival = new Peer(game.Server.TcpPort, "rival");
+        rival.Site = site;
+        Assert.True(WaitGone(Table + "UIDisconnection", "offline"));
+
+        // The game's own link drops when it comes back to the front; the table is rebuilt.
+        string back = "enter game " + Desk.Me.Uid + " uid " + Desk.Me.Uid + " at table " + key;
+        Run("focus false");
+        Run("focus true");
+        Assert.True(EngineHost.RunUntil(() => ServerLogged(back) == 1 && MessageManage.IsConnected, 20));
+        Assert.Equal(table, WaitShow(Table + "UIPoker/Player0", table));
+        Assert.Contains("BetPosition/Player0/Bg/Label  label \"3\"", WaitShow(Table + "UIChip/BetPosition", "Player0/Bg/Label"));
+        Assert.Contains("TurnIdLabel/Label  label \"1/2\"", Run("show " + Table + "UITopInfo"));
+    }
+
+    [Fact]
+    public void T28_DismissVoteRefusedThenAgreedEndsTheRoom()
+    {
+        MenuClick("BtnDismiss");
+        Assert.Equal(0, rival.Expect(3, 72).ReadByte());
+        Assert.Contains("Player0/OptAgree", WaitShow(Table + "UIDismiss", "OptAgree"));
+        rival.Send(3, 73, m => m.WriteDate((byte)0));
+        Assert.Contains("拒绝解散", WaitShow("UIRoot/UIMsgBox", "拒绝解散"));
+        Run("click UIRoot/UIMsgBox/BtnCenterConfirm");
+        Assert.StartsWith("error", Run("show " + Table + "UIDismiss"));
+
+        rival.Send(3, 72, m => m.WriteDate((byte)1));
+        Assert.Contains("BtnAgree  [click]", WaitShow(Table + "UIDismiss", "BtnAgree"));
+        Run("click " + Table + "UIDismiss/BtnAgree");
+        Assert.Contains("提议通过", WaitShow("UIRoot/UIMsgBox", "提议通过"));
+        Run("click UIRoot/UIMsgBox/BtnCenterConfirm");
+        // The round under way is dropped; with no round finished there is no report to show.
+        Assert.Equal(0, rival.Expect(4, 50, m => m.ReadByte() == 1).ReadInt32());
+        Assert.DoesNotContain("BtnShowReport", WaitShow(Table + "UIStart", "BtnBackToHall"));
+        Run("click " + Table + "UIStart/BtnBackToHall");
         Assert.Contains("JoinDesk  [click]", WaitShow("UIRoot/UIHall", "JoinDesk"));
     }
 }
