@@ -2251,6 +2251,10 @@ public class MessageLogic : MonoBehaviour {
         }
 
         string chat = msg.ReadUTf8String(strleng);
+        if (event_RollChat != null)
+        {
+            event_RollChat(type1, type2, playerIndex, chat);
+        }
 
         Debug.Log("type1:" + type1 + " type2:" + type2 + " range:" + range+ " fromID:" + frmID+ " toId:" + toUid + " itemIndex:" + itemIndex + " uindex:" + uindex + " strlen:" + strleng + " siteId:" + siteId + " playerIndex:" + playerIndex + " chat:" + chat);
 

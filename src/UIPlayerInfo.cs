@@ -259,6 +259,9 @@ public class UIPlayerInfo : MonoBehaviour {
             UIVoice.Instance.Resume();
         });
     }
+    private void ResumeVoice() {
+        UIVoice.Instance.Resume();
+    }
     private void OnClickItem(GameObject go) {
         Debug.Log("OnClickItem");
         for(byte i = 0; i < btnItems.Length; i++) {

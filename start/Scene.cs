@@ -88,7 +88,7 @@ public static class Scene
                 info.Find(mark).gameObject.AddComponent<UISprite>().spriteName = mark.Replace("WinEffect/", "");
             }
         }
-        userInfo.objRoomItems = Templates("RoomItem", 6);
+        userInfo.objRoomItems = Templates("RoomItem", 7);
         userInfo.objExpressionItems = Templates("Expression", 12);
 
         Add<UIChat>(game).prefabChatItem = Template("ChatItem", "Label");

@@ -349,7 +349,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>3_10 in layout A to everyone seated, the sender too; a 21-byte prop message
-        /// (layout B) is turned into layout A.</summary>
+        /// (layout B) is turned into layout A. Text chat (type2 1 in layout A) goes on as it is.</summary>
         private void Chat(Account a, Seat s, BodyReader b)
         {
             if (s == null)
@@ -364,12 +364,8 @@ namespace GameServerStandIn
             int item;
             int toSite;
             byte[] text;
-            if (type2 == 1)
+            if (type2 == 1 && b.Size == 21)
             {
-                if (b.Size != 21)
-                {
-                    return;
-                }
                 item = b.U8();
                 Account to = srv.FindByUid(toUid);
                 toSite = to != null && to.Room == this ? to.Site : 255;

@@ -112,24 +112,28 @@ public class Peer : IDisposable
     public MessageDate Expect(int cmd, int scmd, Func<MessageDate, bool> match = null, float seconds = 15)
     {
         MessageDate found = null;
-        EngineHost.RunUntil(() =>
-        {
-            Pump();
-            PumpAll();
-            foreach (MessageDate candidate in inbox.Where(x => x.MessageCmd == cmd && x.MessageSCmd == scmd))
-            {
-                MessageDate copy = Reread(candidate);
-                if (match == null || match(copy))
-                {
-                    inbox.Remove(candidate);
-                    found = copy;
-                    return true;
-                }
-            }
-            return false;
-        }, seconds);
+        EngineHost.RunUntil(() => (found = Take(cmd, scmd, match)) != null, seconds);
         Assert.True(found != null, Name + " got no " + cmd + "_" + scmd);
         return found;
+    }
+
+    /// <summary>
+    /// The matching message received so far, taken out of the inbox, or null.
+    /// </summary>
+    public MessageDate Take(int cmd, int scmd, Func<MessageDate, bool> match = null)
+    {
+        Pump();
+        PumpAll();
+        foreach (MessageDate candidate in inbox.Where(x => x.MessageCmd == cmd && x.MessageSCmd == scmd))
+        {
+            MessageDate copy = Reread(candidate);
+            if (match == null || match(copy))
+            {
+                inbox.Remove(candidate);
+                return copy;
+            }
+        }
+        return null;
     }
 
     static MessageDate Reread(MessageDate m)
@@ -181,6 +185,46 @@ public class Peer : IDisposable
     public void ShowCards()
     {
         Send(4, 24, m => m.WriteDate(Site));
+    }
+
+    /// <summary>
+    /// 3_10 as the game sends chat: emoji (2), phrase (3), voice (5) or text (1).
+    /// </summary>
+    public void Chat(byte type2, int item, string text = "")
+    {
+        byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text);
+        Send(3, 10, m =>
+        {
+            m.WriteDate((byte)3);
+            m.WriteDate(type2);
+            m.WriteDate((byte)0);
+            m.WriteDate(Uid);
+            m.WriteDate(0);
+            m.WriteDate(item);
+            m.WriteDate(0);
+            m.WriteDate(bytes.Length);
+            m.WriteDate(Site);
+            m.WriteDate(bytes);
+        });
+    }
+
+    /// <summary>
+    /// A prop thrown at toUid, in the 21-byte form UIPlayerInfo sends.
+    /// </summary>
+    public void Prop(int toUid, byte item)
+    {
+        Send(3, 10, m =>
+        {
+            m.WriteDate((byte)3);
+            m.WriteDate((byte)1);
+            m.WriteDate((byte)0);
+            m.WriteDate(Uid);
+            m.WriteDate(toUid);
+            m.WriteDate(item);
+            m.WriteDate(0);
+            m.WriteDate(0);
+            m.WriteDate(Site);
+        });
     }
 
     public void Leave()

@@ -1,0 +1,106 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 7: phrases, emoji, the scrolling chat line, props and voice at a table of two.
+/// </summary>
+public partial class GameTests
+{
+    /// <summary>
+    /// The next 3_10 of this type2 from me that reached the rival, read up to its item.
+    /// </summary>
+    static MessageDate ChatFromMe(int type2, out int item, out int toUid)
+    {
+        int i = -1, to = 0;
+        MessageDate found = rival.Expect(3, 10, m =>
+        {
+            m.ReadByte();
+            int t2 = m.ReadByte();
+            m.ReadByte();
+            int from = m.ReadInt32();
+            to = m.ReadInt32();
+            i = m.ReadInt32();
+            return t2 == type2 && from == Desk.Me.Uid;
+        });
+        item = i;
+        toUid = to;
+        return found;
+    }
+
+    [Fact]
+    public void T30_PhrasesAndEmojiShowAtTheSendersSeat()
+    {
+        OpenCreateDesk("Jushu/Item0", "BankerType/Item0");
+        rival.Join(ShownKey());
+        WaitShow(Table + "UI_UserInfo/Player1", rival.ShownNick);
+
+        Run("click " + Table + "UIChat2/ChatRoot/ChatButton");
+        string phrase = Regex.Match(WaitShow(Table + "UIChat2/Window", "DragContent/2/Text"), "DragContent/2/Text  label \"([^\"]*)\"").Groups[1].Value;
+        Run("click " + Table + "UIChat2/Window/QuickText/DragContent/2/Text");
+        int item, to;
+        ChatFromMe(3, out item, out to);
+        Assert.Equal(2, item);
+        Assert.Contains("QuickText0/bg/Text  label \"" + phrase + "\"", WaitShow(Table + "UIChat2/QuickText0", phrase));
+
+        rival.Chat(3, 5);
+        Assert.Contains("QuickText1/bg/Text  label", WaitShow(Table + "UIChat2/QuickText1", "Text  label"));
+
+        Run("click " + Table + "UIChat2/ChatRoot/ChatButton");
+        Run("click " + Table + "UIChat2/Window/BtnExpress");
+        Run("click " + Table + "UIChat2/Window/Expressions/3");
+        ChatFromMe(2, out item, out to);
+        Assert.Equal(3, item);
+        Assert.Contains("Expression3(Clone)", WaitShow(Table + "UI_UserInfo/Player0", "Expression3(Clone)"));
+        rival.Chat(2, 4);
+        Assert.Contains("Expression4(Clone)", WaitShow(Table + "UI_UserInfo/Player1", "Expression4(Clone)"));
+    }
+
+    [Fact]
+    public void T31_TextChatRunsOnTheScrollingLine()
+    {
+        rival.Chat(1, 0, "大家好");
+        Assert.Contains("rollText/Label  label \"大家好\"", WaitShow(Table + "UIChat2/rollText", "大家好"));
+    }
+
+    [Fact]
+    public void T32_PropsFlyFromThePlayerInfoPopup()
+    {
+        Run("click " + Table + "UI_UserInfo/Player1/PlayerInfo");
+        WaitShow("UIRoot/UIPlayerInfo/Game", "Item3");
+        Run("click UIRoot/UIPlayerInfo/Game/ScrollView/Grid/Item3");
+        int item, to;
+        ChatFromMe(1, out item, out to);
+        Assert.Equal(3, item);
+        Assert.Equal(rival.Uid, to);
+        Assert.Contains("RoomItem4(Clone)", WaitShow(Table + "UI_UserInfo", "RoomItem4(Clone)"));
+
+        rival.Prop(Desk.Me.Uid, 6);
+        Assert.Contains("RoomItem7(Clone)", WaitShow(Table + "UI_UserInfo", "RoomItem7(Clone)"));
+    }
+
+    [Fact]
+    public void T33_VoiceHeldLongEnoughIsSentAndPlayedByTheOthers()
+    {
+        string button = Table + "UIVoice/VoiceRoot/VoiceButton";
+        // A press of a second or less is not sent.
+        Run("press " + button);
+        Run("release " + button);
+        EngineHost.RunUntil(() => { Peer.PumpAll(); return false; }, 3);
+        Assert.Null(rival.Take(3, 10, m => m.ReadByte() == 3 && m.ReadByte() == 5));
+
+        Run("press " + button);
+        EngineHost.RunFor(2);
+        Run("release " + button);
+        int item, to;
+        MessageDate voice = ChatFromMe(5, out item, out to);
+        voice.ReadInt32();
+        int length = voice.ReadInt32();
+        voice.ReadByte();
+        string url = voice.ReadUTf8String(length);
+        Assert.StartsWith("file:", url);
+
+        rival.Chat(5, 0, url);
+        Assert.True(EngineHost.RunUntil(() => Reported("voice: playing"), 10));
+    }
+}
