@@ -205,6 +205,7 @@ public class UIReportDebug : MonoBehaviour
                             itemData.ownerUid = recordData["ownerid"].ToString();
                             itemData.difen = recordData["difen"].ToString();
                             itemData.playType = recordData["ptype"].ToString();
+                            itemData.brankerType = recordData["xuanzhuang"].ToString();
                             itemData.rounds = recordData["rounds"].ToString();
 
                             //玩家数据

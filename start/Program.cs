@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// The start: builds the scene, then runs the engine stand-in's loop. Console commands (show,
-/// click, press, release, drag, type, key, gui, focus, wait, quit) are read from standard input
+/// click, press, release, drag, type, key, gui, set, focus, wait, quit) are read from standard input
 /// between frames; the end of the input quits.
 /// </summary>
 public static class Program

@@ -11,7 +11,7 @@ using UnityEngine;
 public static class EngineConsole
 {
     const string Usage = "usage: show [PATH] | click PATH | press PATH | release PATH | drag PATH DX DY"
-        + " | type PATH TEXT | key NAME[+NAME...] | gui TEXT | focus true|false | wait SECONDS | quit";
+        + " | type PATH TEXT | key NAME[+NAME...] | gui TEXT | set PATH FIELD VALUE | focus true|false | wait SECONDS | quit";
     const int DragSteps = 10;
 
     public static bool QuitRequested;
@@ -54,6 +54,8 @@ public static class EngineConsole
                 GUI.QueuePress(Unquote(rest));
                 EngineHost.Frame();
                 return "";
+            case "set":
+                return Set(NextToken(ref rest), NextToken(ref rest), rest);
             case "focus":
                 // The app leaving (false) or coming back to (true) the front, as the phone tells it.
                 if (rest != "true" && rest != "false") return Usage;
@@ -217,6 +219,28 @@ public static class EngineConsole
         Input.SimulateKeyDown(keys.ToArray());
         EngineHost.Frame();
         return "";
+    }
+
+    /// <summary>
+    /// What the inspector did: a public field of a component on the object takes a value.
+    /// </summary>
+    static string Set(string path, string field, string value)
+    {
+        GameObject go = EngineHost.Find(path.Trim('/'));
+        if (go == null || field.Length == 0)
+        {
+            return "error: no object at " + path;
+        }
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            FieldInfo f = c.GetType().GetField(field, BindingFlags.Public | BindingFlags.Instance);
+            if (f != null)
+            {
+                f.SetValue(c, Convert.ChangeType(Unquote(value), f.FieldType, CultureInfo.InvariantCulture));
+                return "";
+            }
+        }
+        return "error: no field " + field + " at " + path;
     }
 
     static void SendFocus(GameObject go, bool focus)

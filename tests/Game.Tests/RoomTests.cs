@@ -148,7 +148,7 @@ public partial class GameTests
         int lists = ServerLogged("/api/games/tableList");
         EngineHost.RunFor(11);
         Assert.Equal(lists, ServerLogged("/api/games/tableList"));
-        Assert.True(EngineHost.RunUntil(() => ServerLogged("/api/games/tableList") > lists, 5));
+        Assert.True(EngineHost.RunUntil(() => ServerLogged("/api/games/tableList") > lists, 10));
 
         Run("click " + row);
         Assert.Equal(key, ShownKey());

@@ -11,6 +11,7 @@ using Xunit;
 public partial class GameTests
 {
     static Peer rival;
+    static string freeRoomKey;
 
     /// <summary>
     /// Site to (win, score) of a 4_28 settlement.
@@ -73,8 +74,9 @@ public partial class GameTests
     public void T20_ReadyAndTheOwnersStartBeginTheRound()
     {
         // The owner of the free-banker room of T16 sits at it; the rival joins and gets ready.
+        freeRoomKey = Desk.TableKey;
         rival = new Peer(game.Server.TcpPort, "rival");
-        rival.Join(Desk.TableKey);
+        rival.Join(freeRoomKey);
         rival.Ready();
         WaitShow(Table + "UIStart", "BtnStart  sprite btn_game_blue  [click]");
         Run("click " + Table + "UIStart/BtnStart");

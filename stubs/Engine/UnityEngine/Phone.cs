@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -83,7 +84,7 @@ namespace UnityEngine
                     Answer(1, Convert.ToInt32(args[0]), 1, Profile());
                     break;
                 case "shareContent":
-                    EngineHost.Report("phone: share " + args[1] + " " + args[2]);
+                    EngineHost.Report("phone: share " + args[1] + " " + Regex.Unescape((string)args[2]));
                     Answer(1, Convert.ToInt32(args[0]), 2, new Dictionary<string, object>());
                     break;
                 case "wxPay":

@@ -47,6 +47,7 @@ namespace UnityEngine
         }
 
         static readonly Logger theLogger = new Logger { logEnabled = true };
+        static StreamWriter logFile;
 
         public static ILogger logger { get { return theLogger; } }
 
@@ -72,7 +73,17 @@ namespace UnityEngine
                 return;
             }
             string text = message == null ? "Null" : message.ToString();
-            Console.Error.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            // As on the phone, the log goes to a file (Player.log in persistentDataPath), not to
+            // the screen.
+            lock (theLogger)
+            {
+                if (logFile == null)
+                {
+                    logFile = new StreamWriter(Path.Combine(Application.persistentDataPath, "Player.log"), true);
+                    logFile.AutoFlush = true;
+                }
+                logFile.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            }
             Raise(text, type == LogType.Log ? "" : Environment.StackTrace, type);
         }
 

@@ -1,0 +1,146 @@
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 8: records, the record lookup tool, mail, shop, agent, share and the log window, in the
+/// hall after the rooms played above.
+/// </summary>
+public partial class GameTests
+{
+    /// <summary>
+    /// The path of the record row of that room in a show of the records list.
+    /// </summary>
+    static string RecordRow(string shown, string key)
+    {
+        return Regex.Match(shown, "(\\S*)/header/RoomNo/Label  label \"" + key + "\"").Groups[1].Value;
+    }
+
+    [Fact]
+    public void T40_RecordsListTheRoomsPlayedWithTheirRoundsAndCards()
+    {
+        // The owner leaves the chat room of T30 by dismissing it before any round.
+        MenuClick("BtnDismiss");
+        WaitShow("UIRoot/UIMsgBox", "解散");
+        Run("click UIRoot/UIMsgBox/BtnCenterConfirm");
+        WaitShow("UIRoot/UIHall", "JoinDesk");
+
+        Run("click " + Top + "menus/BtnRecord");
+        string row = RecordRow(WaitShow("UIRoot/UIReport", freeRoomKey), freeRoomKey);
+        string record = Run("show " + row);
+        Assert.Contains("TurnNum/Label  label \"2\"", record);
+        Assert.Contains("BrankerType  label \"自由抢庄\"", record);
+        Assert.Contains("Item0/ID/Label  label \"" + Desk.Me.Uid + "\"", record);
+        string total = Regex.Match(record, "Item0/Score/Label  label \"([^\"]*)\"").Groups[1].Value;
+
+        Run("click " + row + "/header/Detail");
+        string details = WaitShow("UIRoot/UIReport/Details", "第2局");
+        Assert.Contains("第1局", details);
+        Assert.Contains("Total/player0  label \"" + total + "\"", details);
+
+        Run("click UIRoot/UIReport/Details/ScrollView/Grid/Item(Clone)#1/BtnDetail");
+        string round = WaitShow("UIRoot/UIReport/Details/ScrollView/Grid/Item(Clone)#1/Detail", "pattern_sanGong");
+        Assert.Contains("Player0/Bet/Label", round);
+        Assert.Contains("Player1/PatternType/pattern/pattern_sanGong  sprite word_tx_point", round);
+        Run("click UIRoot/UIReport/BtnClose");
+        Run("click UIRoot/UIReport/BtnClose");
+        Assert.StartsWith("error", Run("show UIRoot/UIReport"));
+    }
+
+    [Fact]
+    public void T41_RecordLookupToolShowsWhatItsFieldsName()
+    {
+        string offlineKey;
+        using (HttpClient http = new HttpClient())
+        {
+            string json = http.GetStringAsync(HttpBase + "/Poker/Sangong/getCombatRecord?uid=" + Desk.Me.Uid + "&page=1&size=5").Result;
+            LitJson.JsonData records = LitJson.JsonMapper.ToObject(json)["data"];
+            offlineKey = Enumerable.Range(0, records.Count).Select(i => records[i])
+                .First(r => r["tabkey"].ToString() == freeRoomKey)["offlinekey"].ToString();
+        }
+
+        Run("set DebugCheckRecord uid " + Desk.Me.Uid);
+        Run("gui Check Uid");
+        Assert.NotEqual("", RecordRow(WaitShow("UIRoot/UIReportDebug", freeRoomKey), freeRoomKey));
+
+        Run("set DebugCheckRecord offlineKey " + offlineKey);
+        Run("gui Check offline key");
+        string details = WaitShow("UIRoot/UIReportDebug/Details", "第2局");
+        string juhao = Regex.Match(details, "第1局\\((\\d+)\\)").Groups[1].Value;
+
+        Run("set DebugCheckRecord roundId " + juhao);
+        Run("gui Check roundId");
+        Assert.Contains("pattern_sanGong  sprite word_tx_point", WaitShow("UIRoot/UIReportDebug/Details", "pattern_sanGong"));
+        Run("gui Clear offline key");
+        Run("click UIRoot/UIReportDebug/BtnClose");
+        Assert.StartsWith("error", Run("show UIRoot/UIReportDebug"));
+    }
+
+    [Fact]
+    public void T42_MailShowsTheSystemMessage()
+    {
+        Run("click " + Top + "menus/BtnMessage");
+        string mail = WaitShow("UIRoot/UIMail", "MsgItem/content");
+        Assert.Contains("MsgItem/title  label", mail);
+        Run("click UIRoot/UIMail/BtnClose");
+    }
+
+    [Fact]
+    public void T43_BuyingBindsAnAgentAndThePhoneAnswersNotPaid()
+    {
+        Run("click " + Top + "userInfo/kuang");
+        string item = "UIRoot/UIShop/Content1/ScrollView/Grid/Item1(Clone)#1";
+        Assert.Contains("Price  label", WaitShow(item, "Price"));
+        Run("click " + item + "/Button");
+
+        // No agent yet: the purchase asks to bind one first.
+        Assert.Contains("BindButton  [click]", WaitShow("UIRoot/UIBindAgent", "BindButton"));
+        Run("click UIRoot/UIBindAgent/Content1/BindButton");
+        Run("type UIRoot/UIBindAgent2/Center/Input 99999");
+        Run("click UIRoot/UIBindAgent2/BtnBind");
+        Assert.Contains("未查询到", WaitShow("UIRoot/UIBindAgent2/Center/errorLabel", "未查询到"));
+        Run("type UIRoot/UIBindAgent2/Center/Input " + rival.Uid);
+        int balances = ServerLogged("<- " + Desk.Me.Uid + " 2_109");
+        Run("click UIRoot/UIBindAgent2/BtnBind");
+
+        Assert.True(EngineHost.RunUntil(() => Reported("not paid"), 10));
+        Assert.True(EngineHost.RunUntil(() => ServerLogged("<- " + Desk.Me.Uid + " 2_109") > balances, 10));
+        Assert.StartsWith("error", Run("show UILoading"));
+        Assert.Equal(rival.Uid, MessageLogic.MyGameInfo.agentId);
+    }
+
+    [Fact]
+    public void T44_AgentPanelShowsTheBoundAgent()
+    {
+        Run("click " + Top + "menus/BtnDaili");
+        Assert.Contains("LabelBinded/Label  label \"" + rival.Uid + "\"", WaitShow("UIRoot/UIAgent", "LabelBinded"));
+        Run("click UIRoot/UIAgent/backBtn");
+    }
+
+    [Fact]
+    public void T45_HallShareGoesToFriendsAndMoments()
+    {
+        Run("click " + Top + "menus/BtnShare");
+        Run("click UIRoot/UIShare/WeChatFriends");
+        Assert.True(EngineHost.RunUntil(() => Reported("phone: share 0 {\"text\":\"激情三公"), 5));
+        Run("click " + Top + "menus/BtnShare");
+        Run("click UIRoot/UIShare/WeChatMoments");
+        Assert.True(EngineHost.RunUntil(() => Reported("phone: share 1 {\"text\":\"激情三公"), 5));
+    }
+
+    [Fact]
+    public void T46_LogWindowSavesTheLogAndErrorsAreUploaded()
+    {
+        Run("key Ctrl+Alt+L");
+        string saved = Regex.Match(WaitShow("UIRoot/UIMsgBox", "日记已经保存"), "目录: (\\S+)").Groups[1].Value;
+        Assert.NotEmpty(File.ReadAllLines(saved));
+        Run("click UIRoot/UIMsgBox/BtnCenterConfirm");
+
+        int uploads = ServerLogged("/Poker/Game/errorMsg");
+        Debug.LogError("test error");
+        Assert.True(EngineHost.RunUntil(() => ServerLogged("/Poker/Game/errorMsg") > uploads, 5));
+    }
+}
