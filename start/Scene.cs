@@ -53,7 +53,12 @@ public static class Scene
         Add<UIShare>(ui);
         Add<UIRule>(ui);
         Add<UIFeedback>(ui);
-        Add<UIGameSet>(ui);
+        // The settings' dialect and table-colour choices are radio groups.
+        Transform set = Add<UIGameSet>(ui).transform;
+        foreach (string toggle in new[] { "Hua/putong", "Hua/hainan", "Desk/zm1", "Desk/zm2" })
+        {
+            set.Find(toggle).gameObject.AddComponent<UIToggle>().group = toggle.StartsWith("Hua") ? 1 : 2;
+        }
         Add<UIGameResult>(ui);
         Add<UIEndCount>(ui).shareCamera = ui.Find("UIEndCount/ShareCamera").gameObject.AddComponent<Camera>();
 
@@ -181,7 +186,10 @@ public static class Scene
             offline.Find("Disconnect/Player" + i).gameObject.AddComponent<UISprite>().spriteName = "offline";
         }
         Add<UIVoice>(game);
-        Add<UIBg>(game);
+        Transform bg = Child(game, "UIBg");
+        bg.Find("BG1").gameObject.AddComponent<UISprite>().spriteName = "BG1";
+        bg.Find("BG2").gameObject.AddComponent<UISprite>().spriteName = "BG2";
+        bg.gameObject.AddComponent<UIBg>();
         Add<GameRecordDetail>(game);
         Add<UIMenu>(game);
         Add<UIPatternTip2>(game);

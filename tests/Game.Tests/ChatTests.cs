@@ -104,3 +104,27 @@ public partial class GameTests
         Assert.True(EngineHost.RunUntil(() => Reported("voice: playing"), 10));
     }
 }
+
+public partial class GameTests
+{
+    [Fact]
+    public void T34_InGameSettingsKeepTheDialectAndTheTableColour()
+    {
+        MenuClick("BtnSet");
+        Assert.DoesNotContain("BtnLoginOff", WaitShow("UIRoot/UIGameSet", "Hua/hainan"));
+        Run("click UIRoot/UIGameSet/Hua/hainan");
+        Assert.Equal(0, PlayerPrefs.GetInt("isPuTongHua"));
+        Assert.Contains("Hua/putong  toggle off", Run("show UIRoot/UIGameSet/Hua"));
+
+        Run("click UIRoot/UIGameSet/Desk/zm2");
+        Assert.Equal(2, PlayerPrefs.GetInt("zhuoMian"));
+        string table = Run("show " + Table + "UIBg");
+        Assert.Contains("BG2  sprite BG2", table);
+        Assert.DoesNotContain("BG1", table);
+
+        Run("click UIRoot/UIGameSet/Hua/putong");
+        Run("click UIRoot/UIGameSet/Desk/zm1");
+        Assert.Equal(1, PlayerPrefs.GetInt("isPuTongHua"));
+        Run("click UIRoot/UIGameSet/BtnClose");
+    }
+}

@@ -15,6 +15,9 @@ public class UIToggle : UIWidgetContainer
     /// <summary>Shown (alpha 1) while the toggle is on, hidden (alpha 0) while it is off.</summary>
     public UIWidget activeSprite;
     public List<EventDelegate> onChange = new List<EventDelegate>();
+    /// <summary>Radio group from the scene: of the toggles beside each other with the same
+    /// nonzero group, one is on.</summary>
+    public int group;
     [SerializeField] bool mIsActive;
 
     public bool value
@@ -27,6 +30,16 @@ public class UIToggle : UIWidgetContainer
                 return;
             }
             mIsActive = value;
+            if (value && group != 0 && transform.parent != null)
+            {
+                foreach (UIToggle other in transform.parent.GetComponentsInChildren<UIToggle>(true))
+                {
+                    if (other != this && other.group == group && other.transform.parent == transform.parent)
+                    {
+                        other.value = false;
+                    }
+                }
+            }
             FindCheckmark();
             if (activeSprite)
             {
@@ -69,7 +82,8 @@ public class UIToggle : UIWidgetContainer
 
     void OnClick()
     {
-        if (enabled)
+        // A click does not turn off the one toggle of a group that is on.
+        if (enabled && !(group != 0 && value))
         {
             value = !value;
         }
