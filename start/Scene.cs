@@ -40,6 +40,7 @@ public static class Scene
         {
             menu.Find(item).gameObject.tag = "dropMenu";
         }
+        ui.Find("UIHall/Center/RoomList/emptyTip").gameObject.AddComponent<UISprite>().spriteName = "emptyTip";
         Add<UICreateDesk>(ui);
         Add<UIJoinDesk>(ui);
         Add<UIPlayerInfo>(ui);
