@@ -156,10 +156,13 @@ public partial class GameTests
 public partial class GameTests
 {
     /// <summary>
-    /// Joins the rival's room on the keypad and sits down.
+    /// The rival makes a room of these options and sits; the game joins it on the keypad and
+    /// sits down; the rival gets ready and starts the first round. Returns the room's key.
     /// </summary>
-    static void JoinAndSit(string key)
+    string PlayRivalsRoom(string arguments)
     {
+        string key = rival.CreateRoom(HttpBase, arguments);
+        rival.Join(key);
         Run("click UIRoot/UIHall/Center/JoinDesk");
         foreach (char digit in key)
         {
@@ -168,16 +171,15 @@ public partial class GameTests
         WaitShow(Table + "UI_UserInfo/Seat0", "Seat0");
         Run("click " + Table + "UI_UserInfo/Seat0");
         rival.Expect(3, 3, m => Seated(m).Contains(Desk.Me.Uid));
+        rival.Ready();
+        rival.Send(4, 9, m => m.WriteDate((byte)1));
+        return key;
     }
 
     [Fact]
     public void T25_LookAtCardsBankerBidsAMultiplierAndRubsTheThirdCard()
     {
-        string key = rival.CreateRoom(HttpBase, "0#1#2#2#1#3");
-        rival.Join(key);
-        JoinAndSit(key);
-        rival.Ready();
-        rival.Send(4, 9, m => m.WriteDate((byte)1));
+        PlayRivalsRoom("0#1#2#2#1#3");
         rival.Expect(4, 10);
 
         // Two cards come open first, then the bid of a multiplier up to 4.
@@ -222,11 +224,7 @@ public partial class GameTests
     [Fact]
     public void T27_DroppedConnectionsComeBackToTheTableAsItWas()
     {
-        string key = rival.CreateRoom(HttpBase, "0#1#2#2#1#0");
-        rival.Join(key);
-        JoinAndSit(key);
-        rival.Ready();
-        rival.Send(4, 9, m => m.WriteDate((byte)1));
+        string key = PlayRivalsRoom("0#1#2#2#1#0");
         rival.Expect(4, 17);
         Assert.Contains("BtnBet0  [click]", WaitShow(Table + "UIBet", "BtnBet0"));
         Run("click " + Table + "UIBet/BtnBet2");
