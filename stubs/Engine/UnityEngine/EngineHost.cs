@@ -437,7 +437,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return (float)Now(); } }
-        public static int frameCount { get { return EngineHost.frameCount; } }
 
         internal static double Now()
         {

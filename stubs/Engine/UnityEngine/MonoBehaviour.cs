@@ -250,10 +250,5 @@ namespace UnityEngine
         {
             EngineHost.invokes.RemoveAll(i => i.owner == (object)this);
         }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineHost.invokes.Exists(i => i.owner == (object)this && i.method.Name == methodName);
-        }
     }
 }
