@@ -8,6 +8,12 @@ public partial class GameTests
 {
     const string Top = "UIRoot/UIHall/TopAnchor/Top/";
 
+    static void HallMenuClick(string item)
+    {
+        Run("click " + Top + "menus/BtnMenu");
+        Run("click " + Top + "menus/Menu/" + item);
+    }
+
     [Fact]
     public void T02_WeChatLoginShowsTheAccountInTheHall()
     {
@@ -28,17 +34,14 @@ public partial class GameTests
     [Fact]
     public void T03_HallMenuOpensRulesHelpContactAndUserInfo()
     {
-        Run("click " + Top + "menus/BtnMenu");
-        Run("click " + Top + "menus/Menu/BtnRule");
+        HallMenuClick("BtnRule");
         Assert.Contains("UIRoot/UIRule/BtnClose", Run("show UIRoot/UIRule"));
         Run("click UIRoot/UIRule/BtnClose");
 
-        Run("click " + Top + "menus/BtnMenu");
-        Run("click " + Top + "menus/Menu/BtnHelp");
+        HallMenuClick("BtnHelp");
         Assert.True(Reported("open url: http://help.server.example/faq/guide.html"));
 
-        Run("click " + Top + "menus/BtnMenu");
-        Run("click " + Top + "menus/Menu/Btnkefu");
+        HallMenuClick("Btnkefu");
         Assert.Contains("LabelWechat/Label  label \"kefu_standin\"", WaitShow("UIRoot/UIFeedback", "LabelWechat/Label  label"));
         Run("click UIRoot/UIFeedback/BtnClose");
 
@@ -51,8 +54,7 @@ public partial class GameTests
     [Fact]
     public void T04_SettingsAreKeptInPlayerPrefs()
     {
-        Run("click " + Top + "menus/BtnMenu");
-        Run("click " + Top + "menus/Menu/BtnSet");
+        HallMenuClick("BtnSet");
         Run("click UIRoot/UIGameSet/Sound/SoundEffect/Icon");
         Assert.Contains("Icon  sprite ico_music_off", Run("show UIRoot/UIGameSet/Sound/SoundEffect"));
         Assert.Equal(0, PlayerPrefs.GetInt("IsOptSoundOpen"));
@@ -87,8 +89,7 @@ public partial class GameTests
     [Fact]
     public void T06_LogOffGoesBackToTheLoginScreen()
     {
-        Run("click " + Top + "menus/BtnMenu");
-        Run("click " + Top + "menus/Menu/BtnSet");
+        HallMenuClick("BtnSet");
         Run("click UIRoot/UIGameSet/BtnLoginOff");
         Assert.Contains("wechatBtn  [click]", WaitShow("UIRoot/UILoginView", "wechatBtn"));
         Assert.StartsWith("error", Run("show UIRoot/UIHall"));
