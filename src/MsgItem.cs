@@ -41,6 +41,7 @@ public class MsgItem : MonoBehaviour
         set
         {
             time = value;
+            timeLabel.text = time;
         }
     }
 

@@ -342,7 +342,7 @@ public class NativeBridgeUtil : MonoBehaviour
     }
     void LoginAgain2(WechatAuthInfo info)
     {
-        if (!string.IsNullOrEmpty(GameConfig.sdomain) && !GameConfig.isHttpUserDefalutPort)
+        if (!isLogins && !string.IsNullOrEmpty(GameConfig.sdomain) && !GameConfig.isHttpUserDefalutPort)
         {
             GameConfig.URL_HOST = GameConfig.sdomain;
             GameConfig.LoginPort = GameConfig.sdomainPort;

@@ -83,6 +83,7 @@ public class UIGameSet : MonoBehaviour
             EventDelegate.Add(soundEffctSlider.onChange, OnSoundEffctSlider);
             EventDelegate.Add(backgroundSoundSlider.onChange, OnBackgroundSoundSlider);
             UIEventListener.Get(closeGo).onClick = OnClick;
+            UIEventListener.Get(maskGo).onClick = OnClick;
             UIEventListener.Get(logoffBtn).onClick = OnClick;
             UIEventListener.Get(btnReturn).onClick = OnClick;
 
@@ -144,7 +145,7 @@ public class UIGameSet : MonoBehaviour
         {
             backgroundSoundIcon.spriteName = "ico_music_on";
             // 0.25 is used only when the key is missing; once the slider handler has run, the
-            // stored value (possibly 0) wins.
+            // stored value wins.
             backgroundSoundSlider.value = PlayerPrefs.GetFloat("NIUNIU_BGMUSIC", 0.25f);
         }
         else
@@ -290,7 +291,7 @@ public class UIGameSet : MonoBehaviour
             if (soundEffctIcon.spriteName == "ico_music_on")
             {
                 PlayerPrefs.SetInt("IsOptSoundOpen", 0);
-                // Setting the slider fires onChange, which also writes 0 and the off flag to
+                // Setting the slider fires onChange, which also writes the off flag to
                 // PlayerPrefs.
                 soundEffctSlider.value = 0.0f;
 
@@ -303,8 +304,6 @@ public class UIGameSet : MonoBehaviour
 
                 if (PlayerPrefs.HasKey("NIUNIU_SOUNDEFFECT"))
                 {
-                    // The saved volume is 0 after a mute, so unmuting can land back on 0 and the
-                    // icon stays off.
                     soundEffctSlider.value = PlayerPrefs.GetFloat("NIUNIU_SOUNDEFFECT");
                 }
                 else
@@ -371,8 +370,7 @@ public class UIGameSet : MonoBehaviour
         }
         else
         {
-            // Zero is stored together with the off flag, so a later load shows the slider at 0.
-            PlayerPrefs.SetFloat("NIUNIU_BGMUSIC", 0);
+            // Only the off flag is stored: the last volume above 0 stays for unmuting.
             PlayerPrefs.SetInt("IsBackSoundOpen", 0);
 
         }
@@ -393,7 +391,6 @@ public class UIGameSet : MonoBehaviour
         }
         else
         {
-            PlayerPrefs.SetFloat("NIUNIU_SOUNDEFFECT", 0);
             PlayerPrefs.SetInt("IsOptSoundOpen", 0);
         }
     }

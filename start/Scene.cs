@@ -34,8 +34,9 @@ public static class Scene
         ui.gameObject.AddComponent<UIRoot>();
         Add<UIMsgBox>(ui);
         Add<UITip>(ui);
-        // A click on the hall's drop-down menu leaves it open (UIHall.Update).
+        // A click on the hall's drop-down menu or its button leaves it open (UIHall.Update).
         Transform menu = Add<UIHall>(ui).transform.Find("TopAnchor/Top/menus/Menu");
+        menu.parent.Find("BtnMenu").gameObject.tag = "dropMenu";
         foreach (string item in new[] { "BtnRule", "Btnkefu", "BtnHelp", "BtnSet", "BtnExit" })
         {
             menu.Find(item).gameObject.tag = "dropMenu";

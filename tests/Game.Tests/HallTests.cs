@@ -34,6 +34,11 @@ public partial class GameTests
     [Fact]
     public void T03_HallMenuOpensRulesHelpContactAndUserInfo()
     {
+        Run("click " + Top + "menus/BtnMenu");
+        Assert.Contains("BtnSet", Run("show " + Top + "menus/Menu"));
+        Run("click " + Top + "menus/BtnMenu");
+        Assert.StartsWith("error", Run("show " + Top + "menus/Menu"));
+
         HallMenuClick("BtnRule");
         Assert.Contains("UIRoot/UIRule/BtnClose", Run("show UIRoot/UIRule"));
         Run("click UIRoot/UIRule/BtnClose");
@@ -66,11 +71,15 @@ public partial class GameTests
         Assert.Equal(0, PlayerPrefs.GetInt("IsBackSoundOpen"));
         Assert.Contains("Icon  sprite ico_music_off", Run("show UIRoot/UIGameSet/Sound/BackgroundSound"));
 
-        // A mute keeps the volume 0, so the effects come back through their slider.
-        Run("type UIRoot/UIGameSet/Sound/SoundEffect/Slider 0.25");
+        // Unmuting brings back the last volume above 0.
+        Run("type UIRoot/UIGameSet/Sound/SoundEffect/Slider 0.3");
+        Run("click UIRoot/UIGameSet/Sound/SoundEffect/Icon");
+        Run("click UIRoot/UIGameSet/Sound/SoundEffect/Icon");
+        Assert.Contains("Slider  slider 0.30", Run("show UIRoot/UIGameSet/Sound/SoundEffect"));
         Assert.Equal(1, PlayerPrefs.GetInt("IsOptSoundOpen"));
         Assert.True(SoundHelper.Self.OtherSoundEnable);
-        Run("click UIRoot/UIGameSet/BtnClose");
+        Run("click UIRoot/UIGameSet/Mask");
+        Assert.StartsWith("error", Run("show UIRoot/UIGameSet"));
     }
 
     [Fact]
@@ -98,5 +107,27 @@ public partial class GameTests
         Run("click UIRoot/UILoginView/wechatBtn");
         Assert.Contains("ID  label \"" + Desk.Me.Uid + "\"", WaitShow("UIRoot/UIHall", "ID  label"));
         Assert.Equal(2, ServerLogged("/api/account/wechatlogin"));
+    }
+
+    [Fact]
+    public void T07_LoginWithNoServerTriesBothHostsThenOffersARetry()
+    {
+        HallMenuClick("BtnSet");
+        Run("click UIRoot/UIGameSet/BtnLoginOff");
+        string http = System.Environment.GetEnvironmentVariable("GAME_HTTP");
+        System.Environment.SetEnvironmentVariable("GAME_HTTP", "http://127.0.0.1:1");
+        VersionCtrl.Self.BeginCheck();
+        // No answer: the code's fallback settings, two login hosts.
+        Assert.True(EngineHost.RunUntil(() => GameConfig.sdomain != null, 10));
+
+        Run("click UIRoot/UILoginView/wechatBtn");
+        Assert.Contains("登录失败,请再次尝试.", WaitShow("UIRoot/UIMsgBox", "登录失败"));
+        Assert.Equal(GameConfig.sdomain, GameConfig.URL_HOST);
+
+        System.Environment.SetEnvironmentVariable("GAME_HTTP", http);
+        VersionCtrl.Self.BeginCheck();
+        EngineHost.RunUntil(() => GameConfig.URL_HOST == "127.0.0.1", 10);
+        Run("click UIRoot/UIMsgBox/BtnConfirm");
+        Assert.Contains("ID  label \"" + Desk.Me.Uid + "\"", WaitShow("UIRoot/UIHall", "ID  label"));
     }
 }

@@ -85,6 +85,7 @@ public partial class GameTests
         Run("click " + Top + "menus/BtnMessage");
         string mail = WaitShow("UIRoot/UIMail", "MsgItem/content");
         Assert.Contains("MsgItem/title  label", mail);
+        Assert.Contains("MsgItem/time  label \"" + System.DateTime.Now.Year + "-", mail);
         Run("click UIRoot/UIMail/BtnClose");
     }
 
