@@ -229,15 +229,15 @@ public class GameRun : MonoBehaviour
                     }
                     else if (data[i].playState >= UserState.U_GETBANKER_MIN)
                     {
-                        // With KanPai banking the player holds four cards until betting ends and
-                        // three afterward. Before a banker is chosen (255) four are always shown.
+                        // With KanPai banking the player holds two cards until betting ends and
+                        // three afterward. Before a banker is chosen (255) two are always shown.
                         if (Desk.brankerType == BrankerType.KanPai)
                         {
                             if (bankerIndex != 255)
                             {
                                 if (Desk.DeskState <= DeskState.D_STATE_WAIT_XIAZHU_OK)
                                 {
-                                    UIPoker.Self.ShowPoker(data[i].playerIndex, 4);
+                                    UIPoker.Self.ShowPoker(data[i].playerIndex, 2);
                                 }
                                 else
                                 {
@@ -246,7 +246,7 @@ public class GameRun : MonoBehaviour
                             }
                             else
                             {
-                                UIPoker.Self.ShowPoker(data[i].playerIndex, 4);
+                                UIPoker.Self.ShowPoker(data[i].playerIndex, 2);
                             }
                         }
                         else

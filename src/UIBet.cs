@@ -114,11 +114,9 @@ public class UIBet : MonoBehaviour
         if (go == btnConfirm)
         {
             SoundHelper.Self.PlayOneShot("btnclick", SoundType.uiSound, 0);
-            // Input text is in display units and the server amount is 100 times larger; e.g. "2.5"
-            // sends 250.
             float value = float.Parse(lbInput.text);
             Debug.Log("下注:" + value);
-            CommitBet((long)(value * 100));
+            CommitBet((long)value);
         }
     }
 
@@ -133,7 +131,7 @@ public class UIBet : MonoBehaviour
             Debug.Log("OnSliderPress value:" + slider.value);
             float value = float.Parse(lbInput.text);
             Debug.Log("下注:" + value);
-            CommitBet((long)(value * 100));
+            CommitBet((long)value);
         }
         else
         {
@@ -157,6 +155,10 @@ public class UIBet : MonoBehaviour
 
     public void SetSlider(long _minBet , long _maxBet)
     {
+        minBet = _minBet;
+        maxBet = _maxBet;
+        totalSteps = (int)(maxBet / minBet);
+        OnSlider();
     }
 
     private void OnSlider()
@@ -175,8 +177,7 @@ public class UIBet : MonoBehaviour
         float value = float.Parse(lbInput.text);
         Debug.Log(value);
 
-        // Clamps to minBet and maxBet, which are raw amounts, while the text value is in display
-        // units.
+        // Clamps to minBet and maxBet.
         if (value > maxBet)
         {
             value = maxBet;
@@ -220,5 +221,6 @@ public class UIBet : MonoBehaviour
             keepcoin[i] = coins[i];
             ShowHideBtn(i, true);
         }
+        SetSlider(coins[0], coins[coins.Count - 1]);
     }
 }

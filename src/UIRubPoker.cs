@@ -172,7 +172,7 @@ public class UIRubPoker : MonoBehaviour {
     }
 
     void OnClickTurn(GameObject go) {
-        
+        RubOneFinish();
     }
 
     void StartRub() {

@@ -86,9 +86,11 @@ public static class Scene
     static void BuildGame(Transform game)
     {
         UIUserInfo userInfo = Add<UIUserInfo>(game, "UI_UserInfo");
-        // Placeholder art of the seat marks that the code only shows and hides.
+        // Placeholder art of the seat marks that the code only shows and hides; only Seat0 is
+        // ever shown.
         for (int i = 0; i < 6; i++)
         {
+            userInfo.transform.Find("Seat" + i).gameObject.SetActive(i == 0);
             Transform info = userInfo.transform.Find("Player" + i + "/PlayerInfo");
             foreach (string mark in new[] { "BankerBg", "Broke", "BgRubbing", "WinEffect/BgLight" })
             {
@@ -98,7 +100,9 @@ public static class Scene
         userInfo.objRoomItems = Templates("RoomItem", 7);
         userInfo.objExpressionItems = Templates("Expression", 12);
 
-        Add<UIChat>(game).prefabChatItem = Template("ChatItem", "Label");
+        UIChat chat = Add<UIChat>(game);
+        chat.prefabChatItem = Template("ChatItem", "Label");
+        chat.transform.Find("PanelTip/ScrollView/Grid").gameObject.AddComponent<UIGrid>().arrangement = UIGrid.Arrangement.Vertical;
 
         // UIChat2 reads its phrase and emoji buttons in Awake.
         Transform chat2 = Child(game, "UIChat2");

@@ -249,9 +249,10 @@ namespace GameServerStandIn
                 a.Site = site;
                 a.Room = this;
             }
+            // No 4_2 here: the one at 2_106 holds, and a later one would turn the owner's start
+            // off again before its own ready arrives (GameMsg counts ready players).
             SendTo(a, new Packet(2, 107).U8(0).U8(a.Site));
             Broadcast(SeatList());
-            SendTo(a, Snapshot(a));
         }
 
         /// <summary>2_108; false while the account plays in the running round.</summary>
@@ -1010,8 +1011,10 @@ namespace GameServerStandIn
             double left = voteSite != 255 ? voteDeadline - srv.Now : deadline - srv.Now;
             Packet p = new Packet(4, 2).U8(state).U8(PlayType).U8(BankerType).U8(0).Str(Key, 6).U8(round).U8(Rounds);
             p.I32(Difen).U8(0).U8(deadline == double.MaxValue && voteSite == 255 ? 0 : T(left)).U8(bankerSite);
-            p.U8(BetOptions.Length);
-            foreach (long v in BetOptions)
+            // The banker bets nothing, as on the live path (4_17).
+            long[] bets = viewer.Site == bankerSite ? new long[0] : BetOptions;
+            p.U8(bets.Length);
+            foreach (long v in bets)
             {
                 p.I64(v);
             }

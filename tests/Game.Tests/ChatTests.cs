@@ -46,6 +46,13 @@ public partial class GameTests
         rival.Chat(3, 5);
         Assert.Contains("QuickText1/bg/Text  label", WaitShow(Table + "UIChat2/QuickText1", "Text  label"));
 
+        // The older phrase panel lists all thirteen phrases; one sent shows in the sender's bubble.
+        Run("click " + Table + "UIChat/BtnChat");
+        string items = WaitShow(Table + "UIChat/PanelTip", "ChatItem(Clone)#13");
+        string last = Regex.Match(items, "ChatItem\\(Clone\\)#13/Label  label \"([^\"]*)\"").Groups[1].Value;
+        Run("click " + Table + "UIChat/PanelTip/ScrollView/Grid/ChatItem(Clone)#13");
+        Assert.Contains("Player0/Bubble/Label  label \"" + last + "\"", WaitShow(Table + "UI_UserInfo/Player0/Bubble", last));
+
         Run("click " + Table + "UIChat2/ChatRoot/ChatButton");
         Run("click " + Table + "UIChat2/Window/BtnExpress");
         Run("click " + Table + "UIChat2/Window/Expressions/3");

@@ -152,6 +152,9 @@ public partial class GameTests
 
         Run("click " + row);
         Assert.Equal(key, ShownKey());
+        // The rival sits first, the owner after him.
+        rival = new Peer(game.Server.TcpPort, "rival");
+        rival.Join(key);
         Run("click " + Table + "UI_UserInfo/Seat0");
         Assert.Contains("Player0/PlayerInfo/Name", WaitShow(Table + "UI_UserInfo/Player0", "Name"));
     }

@@ -5,8 +5,8 @@ using Xunit;
 
 /// <summary>
 /// Issue 6: rounds at the table, the rival being a protocol client. The free-banker room of T16
-/// plays two rounds to the final report; a look-at-cards room has its banker quit; a fixed-banker
-/// room goes through a dropped connection and a dismiss vote.
+/// plays two rounds to the final report; a look-at-cards room plays two and has its banker quit; a
+/// fixed-banker room goes through a dropped connection and a dismiss vote.
 /// </summary>
 public partial class GameTests
 {
@@ -70,15 +70,25 @@ public partial class GameTests
         Run("drag " + Table + "UIRubPoker2/Pokers/PokerBig2/PokerBig -600 0");
     }
 
+    /// <summary>
+    /// The game's own link drops when it comes back to the front (the game reconnects); waits
+    /// until the server has seen it enter the table the given number of times.
+    /// </summary>
+    void Reconnect(string back, int times)
+    {
+        Run("focus false");
+        Run("focus true");
+        Assert.True(EngineHost.RunUntil(() => ServerLogged(back) == times && MessageManage.IsConnected, 20));
+        EngineHost.RunFor(1);
+    }
+
     [Fact]
     public void T20_ReadyAndTheOwnersStartBeginTheRound()
     {
-        // The owner of the free-banker room of T16 sits at it; the rival joins and gets ready.
+        // At the free-banker room of T16 the owner sat down after the rival; both are ready.
         freeRoomKey = Desk.TableKey;
-        rival = new Peer(game.Server.TcpPort, "rival");
-        rival.Join(freeRoomKey);
         rival.Ready();
-        WaitShow(Table + "UIStart", "BtnStart  sprite btn_game_blue  [click]");
+        Assert.Contains("BtnStart  sprite btn_game_blue  [click]", WaitShow(Table + "UIStart", "BtnStart  sprite btn_game_blue  [click]"));
         Run("click " + Table + "UIStart/BtnStart");
         Assert.Equal(1, rival.Expect(4, 10).ReadByte());
         Assert.Contains("TurnIdLabel/Label  label \"1/2\"", WaitShow(Table + "UITopInfo", "\"1/2\""));
@@ -125,8 +135,11 @@ public partial class GameTests
         Assert.Equal(rival.Site, rival.Expect(4, 16).ReadByte());
 
         Assert.Contains("BtnBet1/Label  label \"2\"", WaitShow(Table + "UIBet", "BtnBet1/Label"));
-        Run("click " + Table + "UIBet/BtnBet1");
-        Assert.Equal(2L, rival.Expect(4, 18, m => m.ReadByte() == Desk.Me.Siteid).ReadInt64());
+        // The slider's far end, released, bets the largest amount offered.
+        Run("press " + Table + "UIBet/Slider/Thumb");
+        Run("type " + Table + "UIBet/Slider 1");
+        Run("release " + Table + "UIBet/Slider/Thumb");
+        Assert.Equal(5L, rival.Expect(4, 18, m => m.ReadByte() == Desk.Me.Siteid).ReadInt64());
 
         RubCards();
         Run("click " + Table + "UICommitPoker/BtnCommitPoker");
@@ -179,7 +192,7 @@ public partial class GameTests
     [Fact]
     public void T25_LookAtCardsBankerBidsAMultiplierAndRubsTheThirdCard()
     {
-        PlayRivalsRoom("0#1#2#2#1#3");
+        PlayRivalsRoom("0#1#3#2#1#3");
         rival.Expect(4, 10);
 
         // Two cards come open first, then the bid of a multiplier up to 4.
@@ -206,7 +219,40 @@ public partial class GameTests
     }
 
     [Fact]
-    public void T26_TheBankerQuitsAndTheRoomEndsWithItsReport()
+    public void T26_TheBankerBackInTheBetPhaseGetsNoBetsAndTheFlipTurnsTheRubbedCard()
+    {
+        Assert.Contains("BtnReady  [click]", WaitShow(Table + "UIStart", "BtnReady"));
+        Run("click " + Table + "UIStart/BtnReady");
+        rival.Ready();
+        rival.Expect(4, 10);
+        WaitShow(Table + "UIGetBanker2", "BtnQiang1");
+        Run("click " + Table + "UIGetBanker2/BtnQiang1");
+        rival.Bid(0);
+        Assert.Equal(Desk.Me.Siteid, rival.Expect(4, 16).ReadByte());
+        rival.Expect(4, 17);
+
+        // The banker's link drops in the bet phase; back at the table he waits for the bets, with
+        // nothing to bet himself.
+        string tip = WaitShow(Table + "UIGameTips/Bg", "label");
+        Reconnect("enter game " + Desk.Me.Uid + " uid " + Desk.Me.Uid + " at table " + Desk.TableKey, 1);
+        Assert.Equal(tip, Run("show " + Table + "UIGameTips/Bg"));
+        Assert.StartsWith("error", Run("show " + Table + "UIBet"));
+        rival.Bet(1);
+
+        WaitShow(Table + "BtnRubPoker", "BtnRubPoker  [click]");
+        Run("click " + Table + "BtnRubPoker/BtnRubPoker");
+        WaitShow(Table + "UIRubPoker/BtnTurnOne", "BtnTurnOne");
+        EngineHost.RunFor(1);
+        Run("click " + Table + "UIRubPoker/BtnTurnOne");
+        Assert.Contains("BtnCommitPoker  [click]", WaitShow(Table + "UICommitPoker", "BtnCommitPoker"));
+        Run("click " + Table + "UICommitPoker/BtnCommitPoker");
+        rival.Expect(4, 25, m => m.ReadByte() == Desk.Me.Siteid);
+        rival.ShowCards();
+        AssertScores(Settlement(rival.Expect(4, 28)));
+    }
+
+    [Fact]
+    public void T27_TheBankerQuitsAndTheRoomEndsWithItsReport()
     {
         Assert.Contains("BtnEndBanker  [click]", WaitShow(Table + "UIStart", "BtnEndBanker"));
         Run("click " + Table + "UIStart/BtnEndBanker");
@@ -222,12 +268,20 @@ public partial class GameTests
     }
 
     [Fact]
-    public void T27_DroppedConnectionsComeBackToTheTableAsItWas()
+    public void T28_DroppedConnectionsComeBackToTheTableAsItWas()
     {
         string key = PlayRivalsRoom("0#1#2#2#1#0");
         rival.Expect(4, 17);
         Assert.Contains("BtnBet0  [click]", WaitShow(Table + "UIBet", "BtnBet0"));
-        Run("click " + Table + "UIBet/BtnBet2");
+
+        // The game's link drops in the bet phase: back at the table it still bets.
+        string back = "enter game " + Desk.Me.Uid + " uid " + Desk.Me.Uid + " at table " + key;
+        Reconnect(back, 1);
+        Assert.Contains("BtnBet0  [click]", WaitShow(Table + "UIBet", "BtnBet0"));
+        // The slider's middle, confirmed, bets the middle amount.
+        Run("type " + Table + "UIBet/Slider 0.5");
+        Run("click " + Table + "UIBet/BtnConfirm");
+        Assert.Equal(3L, rival.Expect(4, 18, m => m.ReadByte() == Desk.Me.Siteid).ReadInt64());
         rival.Expect(4, 22);
         string table = WaitShow(Table + "UIPoker/Player0", "Poker2/paival");
 
@@ -239,18 +293,15 @@ public partial class GameTests
         rival.Site = site;
         Assert.True(WaitGone(Table + "UIDisconnection", "offline"));
 
-        // The game's own link drops when it comes back to the front; the table is rebuilt.
-        string back = "enter game " + Desk.Me.Uid + " uid " + Desk.Me.Uid + " at table " + key;
-        Run("focus false");
-        Run("focus true");
-        Assert.True(EngineHost.RunUntil(() => ServerLogged(back) == 1 && MessageManage.IsConnected, 20));
+        // Again after the deal; the table is rebuilt.
+        Reconnect(back, 2);
         Assert.Equal(table, WaitShow(Table + "UIPoker/Player0", table));
         Assert.Contains("BetPosition/Player0/Bg/Label  label \"3\"", WaitShow(Table + "UIChip/BetPosition", "Player0/Bg/Label"));
         Assert.Contains("TurnIdLabel/Label  label \"1/2\"", Run("show " + Table + "UITopInfo"));
     }
 
     [Fact]
-    public void T28_DismissVoteRefusedThenAgreedEndsTheRoom()
+    public void T29_DismissVoteRefusedThenAgreedEndsTheRoom()
     {
         MenuClick("BtnDismiss");
         Assert.Equal(0, rival.Expect(3, 72).ReadByte());

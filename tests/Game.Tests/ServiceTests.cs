@@ -34,12 +34,14 @@ public partial class GameTests
         Assert.Contains("TurnNum/Label  label \"2\"", record);
         Assert.Contains("BrankerType  label \"自由抢庄\"", record);
         Assert.Contains("Item0/ID/Label  label \"" + Desk.Me.Uid + "\"", record);
-        string total = Regex.Match(record, "Item0/Score/Label  label \"([^\"]*)\"").Groups[1].Value;
+        // The winner's total (a loss is drawn in another font) is the one in his column of the details.
+        Match winner = Regex.Match(record, "/Name/Label  label \"([^\"]*)\"\n\\S*/Score/Label  label \"(\\+\\d+)\"");
 
         Run("click " + row + "/header/Detail");
         string details = WaitShow("UIRoot/UIReport/Details", "第2局");
         Assert.Contains("第1局", details);
-        Assert.Contains("Total/player0  label \"" + total + "\"", details);
+        string column = Regex.Match(details, "Top/player(\\d)  label \"" + Regex.Escape(winner.Groups[1].Value)).Groups[1].Value;
+        Assert.Contains("Total/player" + column + "  label \"" + winner.Groups[2].Value + "\"", details);
 
         Run("click UIRoot/UIReport/Details/ScrollView/Grid/Item(Clone)#1/BtnDetail");
         string round = WaitShow("UIRoot/UIReport/Details/ScrollView/Grid/Item(Clone)#1/Detail", "pattern_sanGong");
