@@ -56,8 +56,10 @@ public class GameRecordDetail : MonoBehaviour
         //key
         string strContent = juhao + "enckey";
         // The key is the MD5 hash of the round number with a fixed suffix appended, so it changes
-        // with every round; the built parameters are not sent anywhere in this method.
+        // with every round.
         tdParam.Add("key", GameMath.getMd5Hash(strContent));
+        Show();
+        StartCoroutine(DownLoadDetail(GameConfig.URL_GetReplay, tdParam));
     }
 
     IEnumerator DownLoadDetail(string url, Dictionary<string, string> post)

@@ -19,11 +19,12 @@ public class UICaptureShare : MonoBehaviour
     /// </summary>
     public void CaptureShare(bool isInGame)
     {
-        StartCoroutine(Capture(isInGame ? "share_game.png" : "share_record.png"));
+        StartCoroutine(Capture(isInGame));
     }
 
-    IEnumerator Capture(string fileName)
+    IEnumerator Capture(bool isInGame)
     {
+        string fileName = isInGame ? "share_game.png" : "share_record.png";
         // The report is drawn in the frame after it was shown.
         yield return null;
         Texture2D tex = new Texture2D(Screen.width, Screen.height);
@@ -32,5 +33,10 @@ public class UICaptureShare : MonoBehaviour
         string path = Application.persistentDataPath + "/" + fileName;
         File.WriteAllBytes(path, tex.EncodeToPNG());
         NativeBridgeUtil.Self.ShareImgToWx(path);
+        // In the hall the report was shown only for the picture; at the table it stays.
+        if (!isInGame)
+        {
+            UIEndCount.Self.Hide();
+        }
     }
 }

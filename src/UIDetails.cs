@@ -84,6 +84,7 @@ public class UIDetails : MonoBehaviour
             item.Init();
             item.Index = start + j;
             item.onClickRoundDetail = RequestRoundDetail;
+            item.onclickReplay = GameRecordDetail.Self.ShowRecordDetail;
             lsDetailsItems.Add(item);
         }
     }

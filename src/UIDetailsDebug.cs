@@ -386,6 +386,7 @@ public class UIDetailsDebug : MonoBehaviour
 
     private void RequestReplay(string juhao)
     {
+        GameRecordDetail.Self.ShowRecordDetail(juhao);
     }
     IEnumerator ReplayIE(string url, WWWForm form)
     {

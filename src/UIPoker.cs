@@ -622,6 +622,7 @@ public class UIPoker : MonoBehaviour
             }
             //显示牌型
             SetPokerPattern(lsInfo[i].playerIndex, lsInfo[i].patternType, lsInfo[i].patternType_jinHua);
+            ShowPokerPattern(lsInfo[i].playerIndex);
         }
     }
 

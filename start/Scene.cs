@@ -50,6 +50,7 @@ public static class Scene
         Add<UIBindAgent2>(ui);
         Add<UIAgent>(ui);
         Transform report = Add<UIReport>(ui).transform;
+        report.Find("Tips").gameObject.AddComponent<UISprite>().spriteName = "emptyTip";
         DetailsItem(report.Find("Details/Item"));
         Add<UIMail>(ui);
         Add<UIShare>(ui);
@@ -65,9 +66,12 @@ public static class Scene
         Add<UIEndCount>(ui).shareCamera = ui.Find("UIEndCount/ShareCamera").gameObject.AddComponent<Camera>();
 
         BuildGame(Child(ui, "Game"));
+        // The record playback's panel (its BtnClose) stands over the hall and the table.
+        Add<GameRecordDetail>(ui);
 
         Add<UILoginView>(ui).transform.Find("Statement").gameObject.SetActive(false);
         Transform reportDebug = Add<UIReportDebug>(ui).transform;
+        reportDebug.Find("Tips").gameObject.AddComponent<UISprite>().spriteName = "emptyTip";
         Transform detailsDebug = Add<UIDetailsDebug>(reportDebug, "Details").transform;
         DetailsItem(detailsDebug.Find("Item"));
         Add<DebugCheckRecord>(null);
@@ -196,7 +200,6 @@ public static class Scene
         bg.Find("BG1").gameObject.AddComponent<UISprite>().spriteName = "BG1";
         bg.Find("BG2").gameObject.AddComponent<UISprite>().spriteName = "BG2";
         bg.gameObject.AddComponent<UIBg>();
-        Add<GameRecordDetail>(game);
         Add<UIMenu>(game);
         Add<UIPatternTip2>(game);
     }

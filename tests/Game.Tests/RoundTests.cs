@@ -189,6 +189,24 @@ public partial class GameTests
         return key;
     }
 
+    /// <summary>
+    /// My third card on UIRubPoker, finished by that command (a drag that rubs it, or the flip);
+    /// then my hand is shown and the round settles.
+    /// </summary>
+    void FinishTheThirdCard(string command)
+    {
+        WaitShow(Table + "BtnRubPoker", "BtnRubPoker  [click]");
+        Run("click " + Table + "BtnRubPoker/BtnRubPoker");
+        WaitShow(Table + "UIRubPoker/BtnClose/BtnClose", "BtnClose");
+        EngineHost.RunFor(1);
+        Run(command);
+        Assert.Contains("BtnCommitPoker  [click]", WaitShow(Table + "UICommitPoker", "BtnCommitPoker"));
+        Run("click " + Table + "UICommitPoker/BtnCommitPoker");
+        rival.Expect(4, 25, m => m.ReadByte() == Desk.Me.Siteid);
+        rival.ShowCards();
+        AssertScores(Settlement(rival.Expect(4, 28)));
+    }
+
     [Fact]
     public void T25_LookAtCardsBankerBidsAMultiplierAndRubsTheThirdCard()
     {
@@ -206,16 +224,7 @@ public partial class GameTests
         rival.Bet(1);
 
         // The third card is rubbed up on UIRubPoker.
-        WaitShow(Table + "BtnRubPoker", "BtnRubPoker  [click]");
-        Run("click " + Table + "BtnRubPoker/BtnRubPoker");
-        WaitShow(Table + "UIRubPoker/BtnClose/BtnClose", "BtnClose");
-        EngineHost.RunFor(1);
-        Run("drag " + Table + "UIRubPoker/Rub/RubPoker 0 300");
-        Assert.Contains("BtnCommitPoker  [click]", WaitShow(Table + "UICommitPoker", "BtnCommitPoker"));
-        Run("click " + Table + "UICommitPoker/BtnCommitPoker");
-        rival.Expect(4, 25, m => m.ReadByte() == Desk.Me.Siteid);
-        rival.ShowCards();
-        AssertScores(Settlement(rival.Expect(4, 28)));
+        FinishTheThirdCard("drag " + Table + "UIRubPoker/Rub/RubPoker 0 300");
     }
 
     [Fact]
@@ -239,16 +248,8 @@ public partial class GameTests
         Assert.StartsWith("error", Run("show " + Table + "UIBet"));
         rival.Bet(1);
 
-        WaitShow(Table + "BtnRubPoker", "BtnRubPoker  [click]");
-        Run("click " + Table + "BtnRubPoker/BtnRubPoker");
-        WaitShow(Table + "UIRubPoker/BtnTurnOne", "BtnTurnOne");
-        EngineHost.RunFor(1);
-        Run("click " + Table + "UIRubPoker/BtnTurnOne");
-        Assert.Contains("BtnCommitPoker  [click]", WaitShow(Table + "UICommitPoker", "BtnCommitPoker"));
-        Run("click " + Table + "UICommitPoker/BtnCommitPoker");
-        rival.Expect(4, 25, m => m.ReadByte() == Desk.Me.Siteid);
-        rival.ShowCards();
-        AssertScores(Settlement(rival.Expect(4, 28)));
+        // The third card is turned over at once.
+        FinishTheThirdCard("click " + Table + "UIRubPoker/BtnTurnOne");
     }
 
     [Fact]

@@ -6,8 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 8: records, the record lookup tool, mail, shop, agent, share and the log window, in the
-/// hall after the rooms played above.
+/// Issue 8: records (their share and replay), the record lookup tool, mail, shop, agent, share
+/// and the log window, in the hall after the rooms played above.
 /// </summary>
 public partial class GameTests
 {
@@ -37,6 +37,12 @@ public partial class GameTests
         // The winner's total (a loss is drawn in another font) is the one in his column of the details.
         Match winner = Regex.Match(record, "/Name/Label  label \"([^\"]*)\"\n\\S*/Score/Label  label \"(\\+\\d+)\"");
 
+        // Sharing a record shares its report and leaves the records list.
+        Run("click " + row + "/header/Share");
+        Assert.True(EngineHost.RunUntil(() => Reported("share_record.png"), 5));
+        Assert.StartsWith("error", Run("show UIRoot/UIEndCount"));
+        Assert.Contains(freeRoomKey, Run("show UIRoot/UIReport/ScrollView"));
+
         Run("click " + row + "/header/Detail");
         string details = WaitShow("UIRoot/UIReport/Details", "第2局");
         Assert.Contains("第1局", details);
@@ -47,8 +53,17 @@ public partial class GameTests
         string round = WaitShow("UIRoot/UIReport/Details/ScrollView/Grid/Item(Clone)#1/Detail", "pattern_sanGong");
         Assert.Contains("Player0/Bet/Label", round);
         Assert.Contains("Player1/PatternType/pattern/pattern_sanGong  sprite word_tx_point", round);
-        Run("click UIRoot/UIReport/BtnClose");
-        Run("click UIRoot/UIReport/BtnClose");
+
+        // Its replay shows the round at the table: my cards and pattern, the scores.
+        Run("click UIRoot/UIReport/Details/ScrollView/Grid/Item(Clone)#1/Replay");
+        string table = WaitShow(Table, "pattern_sanGong");
+        string pattern = Regex.Match(round, "Player0/PatternType/pattern/pattern_sanGong  sprite (\\S+)").Groups[1].Value;
+        Assert.Contains("UIPoker/Player0/PatternType/pattern/pattern_sanGong  sprite " + pattern, table);
+        Assert.Equal(Regex.Matches(round, "Detail/Player0/Pokers/Poker\\d/paival  sprite (\\S+)").Select(m => m.Groups[1].Value),
+            Regex.Matches(table, "UIPoker/Player0/Poker/Poker\\d/paival  sprite (\\S+)").Select(m => m.Groups[1].Value));
+        Assert.Contains("UIChip/WinLose/Player0  label", table);
+        Run("click UIRoot/GameRecordDetail/BtnClose");
+        Assert.Contains("JoinDesk  [click]", WaitShow("UIRoot/UIHall", "JoinDesk"));
         Assert.StartsWith("error", Run("show UIRoot/UIReport"));
     }
 
@@ -72,6 +87,15 @@ public partial class GameTests
         Run("gui Check offline key");
         string details = WaitShow("UIRoot/UIReportDebug/Details", "第2局");
         string juhao = Regex.Match(details, "第1局\\((\\d+)\\)").Groups[1].Value;
+
+        string first = Regex.Match(details, "Item\\(Clone\\)#1/Jushu  label \"[^(]*\\((\\d+)\\)").Groups[1].Value;
+        Run("click UIRoot/UIReportDebug/Details/ScrollView/Grid/Item(Clone)#1/Replay");
+        Assert.Contains("Juhao  label \"" + first + "\"", WaitShow(Table + "UITopInfo/Right", first));
+        Run("click UIRoot/GameRecordDetail/BtnClose");
+        // A round the server does not know.
+        GameRecordDetail.Self.ShowRecordDetail("1");
+        Assert.Contains("获取详情失败", WaitShow("UIRoot/UITip", "获取详情失败"));
+        Run("click UIRoot/GameRecordDetail/BtnClose");
 
         Run("set DebugCheckRecord roundId " + juhao);
         Run("gui Check roundId");
