@@ -72,10 +72,11 @@ public partial class GameTests
 
     /// <summary>
     /// The game's own link drops when it comes back to the front (the game reconnects); waits
-    /// until the server has seen it enter the table the given number of times.
+    /// until the server has seen it enter this table the given number of times.
     /// </summary>
-    void Reconnect(string back, int times)
+    void Reconnect(int times)
     {
+        string back = "enter game " + Desk.Me.Uid + " uid " + Desk.Me.Uid + " at table " + Desk.TableKey;
         Run("focus false");
         Run("focus true");
         Assert.True(EngineHost.RunUntil(() => ServerLogged(back) == times && MessageManage.IsConnected, 20));
@@ -243,7 +244,7 @@ public partial class GameTests
         // The banker's link drops in the bet phase; back at the table he waits for the bets, with
         // nothing to bet himself.
         string tip = WaitShow(Table + "UIGameTips/Bg", "label");
-        Reconnect("enter game " + Desk.Me.Uid + " uid " + Desk.Me.Uid + " at table " + Desk.TableKey, 1);
+        Reconnect(1);
         Assert.Equal(tip, Run("show " + Table + "UIGameTips/Bg"));
         Assert.StartsWith("error", Run("show " + Table + "UIBet"));
         rival.Bet(1);
@@ -271,13 +272,12 @@ public partial class GameTests
     [Fact]
     public void T28_DroppedConnectionsComeBackToTheTableAsItWas()
     {
-        string key = PlayRivalsRoom("0#1#2#2#1#0");
+        PlayRivalsRoom("0#1#2#2#1#0");
         rival.Expect(4, 17);
         Assert.Contains("BtnBet0  [click]", WaitShow(Table + "UIBet", "BtnBet0"));
 
         // The game's link drops in the bet phase: back at the table it still bets.
-        string back = "enter game " + Desk.Me.Uid + " uid " + Desk.Me.Uid + " at table " + key;
-        Reconnect(back, 1);
+        Reconnect(1);
         Assert.Contains("BtnBet0  [click]", WaitShow(Table + "UIBet", "BtnBet0"));
         // The slider's middle, confirmed, bets the middle amount.
         Run("type " + Table + "UIBet/Slider 0.5");
@@ -295,7 +295,7 @@ public partial class GameTests
         Assert.True(WaitGone(Table + "UIDisconnection", "offline"));
 
         // Again after the deal; the table is rebuilt.
-        Reconnect(back, 2);
+        Reconnect(2);
         Assert.Equal(table, WaitShow(Table + "UIPoker/Player0", table));
         Assert.Contains("BetPosition/Player0/Bg/Label  label \"3\"", WaitShow(Table + "UIChip/BetPosition", "Player0/Bg/Label"));
         Assert.Contains("TurnIdLabel/Label  label \"1/2\"", Run("show " + Table + "UITopInfo"));
