@@ -39,7 +39,7 @@ public class AnimationTipBeingBanker : MonoBehaviour
     {
         // Back to invisible and unit scale, so the next play starts from the hidden state.
         sp.alpha = 0;
-        sp.transform.localScale = Vector2.one;       
+        sp.transform.localScale = Vector3.one;       
     }
 
     IEnumerator IeAnimation()

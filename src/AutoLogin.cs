@@ -89,7 +89,7 @@ public class AutoLogin
                 {
                     for (int j = 0; j < _temp; j++)
                     {
-                        val += "0";
+                        val = "0" + val;
                     }
                 }
                 retVal += val;

@@ -13,7 +13,7 @@ public class DESEncrypt
         mCrypt.Mode = CipherMode.ECB;
         mCrypt.Padding = PaddingMode.PKCS7;
 
-        byte[] buffer = Encoding.Default.GetBytes(input);
+        byte[] buffer = Encoding.UTF8.GetBytes(input);
         MemoryStream stream = new MemoryStream();
 
         mCrypt.Key = Encoding.ASCII.GetBytes(KEY);

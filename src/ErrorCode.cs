@@ -15,7 +15,7 @@ public class ErrorCode : MonoBehaviour
         XmlReaderSettings settings = new XmlReaderSettings();
         settings.IgnoreComments = true;//忽略文档里面的注释
         string cfg_errorCode = Resources.Load("Chinese/cfg_errorCode").ToString();
-        xml.LoadXml(cfg_errorCode);
+        xml.Load(XmlReader.Create(new System.IO.StringReader(cfg_errorCode), settings));
 	}
 
 

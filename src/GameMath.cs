@@ -35,7 +35,7 @@ public class GameMath
     public static bool Int32ToBytes(int value, byte[] data, int dataIndex)
     {
         int size = 4;
-        if (data.Length < size)
+        if (data.Length < dataIndex + size)
         {
             return false;
         }
@@ -56,7 +56,7 @@ public class GameMath
     public static bool LongToBytes(long value, byte[] data, int dataIndex)
     {
         int size = 8;
-        if (data.Length < size)
+        if (data.Length < dataIndex + size)
         {
             return false;
         }
@@ -77,7 +77,7 @@ public class GameMath
     public static bool Short16ToBytes(short value, byte[] data, int dataIndex)
     {
         int size = 2;
-        if (data.Length < size)
+        if (data.Length < dataIndex + size)
         {
             return false;
         }
@@ -103,7 +103,7 @@ public class GameMath
     public static bool Ushort16ToBytes(ushort value, byte[] data, int dataIndex)
     {
         int size = 2;
-        if (data.Length < size)
+        if (data.Length < dataIndex + size)
         {
             return false;
         }

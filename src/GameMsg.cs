@@ -888,7 +888,7 @@ public class GameMsg : MonoBehaviour
         // when the queue goes from empty to one; a running coroutine drains any later additions.
         msgList_4_25.Add(msg);
         if (msgList_4_25.Count == 1) {
-            StartCoroutine (DealMsg_4_25_Queue ());
+            StartCoroutine ("DealMsg_4_25_Queue");
         }
     }
 
@@ -989,8 +989,7 @@ public class GameMsg : MonoBehaviour
     private void DealMsg_4_28(MessageDate msg)
     {
 
-        // The string overload of StopCoroutine only stops coroutines started with the same string
-        // name. DealMsg_4_25 starts the queue from an IEnumerator, so this call may not halt it.
+        // DealMsg_4_25 starts the queue by name, so this stops it.
         StopCoroutine ("DealMsg_4_25_Queue");
 
         if (msgList_4_25 != null) {

@@ -38,6 +38,16 @@ public class GameRun : MonoBehaviour
             MessageLogic.event_DeskPlayerChangeInfo += new Event_Player_Change(MessageLogic_event_DeskPlayerChangeInfo);
         }
     }
+    void OnDestroy()
+    {
+        // Releases the handlers and Self, so the instance of a scene loaded again registers.
+        if (Self == this)
+        {
+            Self = null;
+            MessageLogic.event_Desk -= new Event_Desk(MessageLogic_event_Desk);
+            MessageLogic.event_DeskPlayerChangeInfo -= new Event_Player_Change(MessageLogic_event_DeskPlayerChangeInfo);
+        }
+    }
     void MessageLogic_event_DeskPlayerChangeInfo(Player p, int type)
     {
         switch (type)
@@ -49,7 +59,7 @@ public class GameRun : MonoBehaviour
                 exitDesk(p);
                 break;
             default:
-                UIUserInfo.Self.ShowUserInfo(p.PlayerIndex);
+                StartCoroutine(UIUserInfo.Self.ShowUserInfo(p.PlayerIndex));
                 break;
         }
     }
@@ -147,8 +157,8 @@ public class GameRun : MonoBehaviour
                 isShowPoker = data[i].hadShowPoker;
             }
             Player player = Desk.GetPlayerBySiteId(data[i].siteId);
-            player.playState.playState = data[i].playState;
-            if (player.playState.playState == UserState.U_STATE_READY)
+            if (player != null) player.playState.playState = data[i].playState;
+            if (player != null && player.playState.playState == UserState.U_STATE_READY)
             {
                 G_Ready(player.PlayerIndex, DeskEvent.DESK_EVENT_READ_ENTER_DESK);
             }
@@ -818,7 +828,7 @@ public class GameRun : MonoBehaviour
     public void playPatternSound(byte sg, byte jh, byte sex)
     {
         // Both pattern values are shifted up by one before forming clip names, so clip numbering
-        // starts at 01. As bytes, an incoming 255 wraps to 0 here.
+        // starts at 01. As bytes, an incoming 255 (no gold-flower pattern) wraps to 0 here.
         sg++;
         jh++;
         string cardValue = string.Empty;
@@ -857,7 +867,7 @@ public class GameRun : MonoBehaviour
         SoundHelper.Self.PlayOneShot(cardValue, SoundType.playerSound, 0);
         // The gold-flower clip plays only in the JinHua play type, half a second after the
         // three-card clip so the two voices do not overlap.
-        if (jh != byte.MaxValue
+        if (jh != 0
             && Desk.playType == PlayType.JinHua)
         {
             MessageLogic.ActionLater(0.5f, () =>

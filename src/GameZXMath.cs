@@ -6,7 +6,7 @@ public class GameZXMath
     public static bool Ushort16ToBytes(ushort value, byte[] data, int dataIndex)
     {
         int DATA_LENGTH = 2;
-        if (data.Length < DATA_LENGTH) { return false; }
+        if (data.Length < dataIndex + DATA_LENGTH) { return false; }
         for (int i = 0; i < DATA_LENGTH; i++)
         {
             data[dataIndex++] = (byte)((value >> (i * 8)) & 0xFF);
@@ -23,7 +23,7 @@ public class GameZXMath
     public static bool Short16ToBytes(short value, byte[] data, int dataIndex)
     {
         int DATA_LENGTH = 2;
-        if (data.Length < DATA_LENGTH) { return false; }
+        if (data.Length < dataIndex + DATA_LENGTH) { return false; }
         for (int i = 0; i < DATA_LENGTH; i++)
         {
             data[dataIndex++] = (byte)((value >> (i * 8)) & 0xFF);
@@ -40,7 +40,7 @@ public class GameZXMath
     public static bool Int32ToBytes(int value, byte[] data, int dataIndex)
     {
         int DATA_LENGTH = 4;
-        if (data.Length < DATA_LENGTH) { return false; }
+        if (data.Length < dataIndex + DATA_LENGTH) { return false; }
         for (int i = 0; i < DATA_LENGTH; i++)
         {
             data[dataIndex++] = (byte)((value >> (i * 8)) & 0xFF);
@@ -64,7 +64,7 @@ public class GameZXMath
     public static bool LongToBytes(long value, byte[] data, int dataIndex)
     {
         int DATA_LENGTH = 8;
-        if (data.Length < DATA_LENGTH) { return false; }
+        if (data.Length < dataIndex + DATA_LENGTH) { return false; }
         for (int i = 0; i < DATA_LENGTH; i++)
         {
             data[dataIndex++] = (byte)((value >> (i * 8)) & 0xFFL);

@@ -27,7 +27,7 @@ public class GetMousePos : MonoBehaviour
         string pattern = (UIPatternTip2.Self.bPattern[0] == true ? "五花牛、" : string.Empty) +
                               (UIPatternTip2.Self.bPattern[1] == true ? "炸弹牛、" : string.Empty) +
                               (UIPatternTip2.Self.bPattern[2] == true ? "五小牛、" : string.Empty);
-        pattern.Remove(pattern.Length - 2);
+        if (pattern.Length > 0) pattern = pattern.Remove(pattern.Length - 1);
         print(pattern);
     }
 

@@ -354,6 +354,7 @@ public class MessageLogic : MonoBehaviour {
 
 	private void KeepLive()
     {
+        CancelInvoke("SendKeepLive");
         InvokeRepeating("SendKeepLive", 0f, 15);
 	}
 
@@ -1615,6 +1616,7 @@ public class MessageLogic : MonoBehaviour {
             m_LoginState = (int)LoginState.Login_Logining;
             logMyinfo.LoginState = 2;
             SendMsg_KeepLive();
+            CancelInvoke("Timer_Onsecond");
             InvokeRepeating("Timer_Onsecond", 0, 1f);
             KeepLive();
         }

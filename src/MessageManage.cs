@@ -132,7 +132,7 @@ public static class MessageManage
         if (Socket != null)
         {
             int DecodeCount = 0;
-            for (MessageDate messageBuffer = Socket.pre_Decode(); messageBuffer != null && Socket != null; messageBuffer = Socket.pre_Decode())
+            for (MessageDate messageBuffer = Socket.pre_Decode(); messageBuffer != null && Socket != null; messageBuffer = Socket != null ? Socket.pre_Decode() : null)
             {
                 // Command 100 is left out of the log on receive and on send.
                 if (messageBuffer.MessageCmd != 100)

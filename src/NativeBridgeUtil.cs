@@ -375,7 +375,7 @@ public class NativeBridgeUtil : MonoBehaviour
         Debug.Log("Login nick:" + info.nickname);
         form.AddField("nick", info.nickname);
         form.AddField("photoUrl", info.headimgurl);
-        form.AddField("uuid", (int)Random.Range(0, 99999999999999f));
+        form.AddField("uuid", Random.Range(0, int.MaxValue));
         form.AddField("version", GameConfig.VersionId);
         form.AddField("loginType", 1);
         Debug.Log("sex=" + info.sex);

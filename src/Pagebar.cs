@@ -74,9 +74,9 @@ public class Pagebar :  MonoBehaviour
     {
         totalPageNum++;
         // First page of the current window minus one: showPageNum 5 and page 7 gives (6/5)*5 = 5,
-        // so labels read 6 to 10.
+        // so labels read 6 up to 10 or the last page.
         int decade = (currSelectPage-1)/this.showPageNum*this.showPageNum;
-        initNumList(totalPageNum > this.showPageNum ? this.showPageNum : totalPageNum, decade);
+        initNumList(totalPageNum - decade > this.showPageNum ? this.showPageNum : totalPageNum - decade, decade);
         nextBtn.SetActive(true);
     }
 
@@ -90,8 +90,8 @@ public class Pagebar :  MonoBehaviour
     {
        
         totalPageNum = totalpage;
-        int decade = (currSelectPage-1)/this.showPageNum*this.showPageNum;
-        initNumList(totalPageNum > this.showPageNum ? this.showPageNum : totalPageNum, decade);
+        int decade = (selectedPage-1)/this.showPageNum*this.showPageNum;
+        initNumList(totalPageNum - decade > this.showPageNum ? this.showPageNum : totalPageNum - decade, decade);
 
         // Slot of the page within its window, 1-based: with 5 per window, page 10 maps to slot 5
         // and page 7 to slot 2.
@@ -132,9 +132,8 @@ public class Pagebar :  MonoBehaviour
 
         numGrid.Reposition();
 
-        // A single page hides both arrows; the positioning below still needs num of at least 1, or
-        // pageList[-1] is read.
-        if (num == 1)
+        // A single page, or none, hides both arrows; with none they are placed beside the first slot.
+        if (num <= 1)
         {
             previousBtn.SetActive(false);
             nextBtn.SetActive(false);
@@ -144,7 +143,7 @@ public class Pagebar :  MonoBehaviour
         // Arrows are placed 115 units outside the first and last shown label, measured after
         // Reposition.
         Vector3 pos1 = new Vector3(pageList[0].transform.parent.localPosition.x - 115, 0,0);
-        Vector3 pos2 = new Vector3(pageList[count - 1].transform.parent.localPosition.x + 115, 0,0);
+        Vector3 pos2 = new Vector3(pageList[count > 0 ? count - 1 : 0].transform.parent.localPosition.x + 115, 0,0);
 
         previousBtn.transform.localPosition = pos1;
         nextBtn.transform.localPosition = pos2;

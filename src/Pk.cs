@@ -574,6 +574,8 @@ public class Pk : MonoBehaviour {
             tmp_dhua.color = new Color32(255, 255, 255, alpha);
             tmp_face.color = new Color32(255, 255, 255, alpha);
             tmp_xhua.color = new Color32(255, 255, 255, alpha);
+            tmp_paival.alpha = alpha / 255f;
+            tmp_dhua2.alpha = alpha / 255f;
         }
     }
     #endregion

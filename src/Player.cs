@@ -146,9 +146,9 @@ public class Player
             string tmp = "未知";
             try
             {
-                // Ip is parsed from its decimal text form; a parse failure gives "未知" and logs an
-                // error.
-                tmp = System.Net.IPAddress.Parse(Ip.ToString()).ToString();
+                // Ip holds the address bytes in the order they came in, as GameZXMath.IP2String reads
+                // them.
+                tmp = GameZXMath.IP2String(Ip);
             }
             catch (System.Exception)
             {

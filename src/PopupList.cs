@@ -104,13 +104,14 @@ public class PopupList : MonoBehaviour {
     /// <param name="s"></param>
     public void SetRate(string[] s)
     {
-        // Options are appended, not replaced, so calling SetRate twice duplicates the earlier
-        // items as well as the new ones.
+        // Options are replaced, and CreatItem removes the earlier items.
+        lsRate.Clear();
         lsRate.AddRange(s);
         CreatItem();
     }
     public void SetRate(List<string> s)
     {
+        lsRate.Clear();
         lsRate.AddRange(s);
         CreatItem();
     }
@@ -120,6 +121,8 @@ public class PopupList : MonoBehaviour {
     void CreatItem()
     {
         spBg.height = lsRate.Count * Mathf.Abs(fEachItemDis) + 20;
+        lsItemObjs.ForEach(o => Destroy(o));
+        lsItemObjs.Clear();
 
         for (int i = 0; i < lsRate.Count; i++)
         {

@@ -124,7 +124,9 @@ public class ServerConnecter
         if (!MessageManage.IsConnected)
         {
             i = 0;
-            // Backup servers use LoginBakPort, and no per-attempt timer is started for them.
+            // Backup servers use LoginBakPort, and no per-attempt timer is started for them; the
+            // last main attempt's timer is stopped so it cannot close a backup connection.
+            StopTimer();
             while (!MessageManage.IsConnected && loginIpsBak.Count > i)
             {
                 SetConnect(loginIpsBak[i++], LoginBakPort, 1);

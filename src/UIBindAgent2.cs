@@ -66,6 +66,7 @@ public class UIBindAgent2 : MonoBehaviour
 
     public void Hide()
     {
+        lbBindError.gameObject.SetActive(false);
         gameObject.SetActive(false);
     }
 

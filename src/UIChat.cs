@@ -184,6 +184,7 @@ public class UIChat : MonoBehaviour {
     /// </summary> 
 	public void ShowChatPanel(){
 		isShow = true;
+		CancelInvoke("HidePanel");
 		iTween.moveTo (btnQuickChat, 0.2f, 0f, hideBtnPosition);
 		tpChatPanel.PlayForward ();
         ShowPanel();
@@ -197,7 +198,7 @@ public class UIChat : MonoBehaviour {
         iTween.moveTo(btnQuickChat, 0.2f, 0f, normalBtnPosition);
         tpChatPanel.PlayReverse();
         // The delay lets the reverse tween play before the panel is turned off; a ShowChatPanel
-        // within 0.5 s will still be hidden by this pending call.
+        // within 0.5 s cancels this pending call.
         Invoke("HidePanel", 0.5f);
     }
     //隐藏短语聊天按钮（为了避免动态文字作用到按钮上）

@@ -231,6 +231,7 @@ public class UIChip : MonoBehaviour
         {
             Debug.Log(allBet[chipIndex]);
         }
+        callBack1();
     }
 
 
@@ -426,6 +427,7 @@ public class UIChip : MonoBehaviour
             if (callback != null)
                 callback();
 
+            UseFinalChip(losersIndex);
             UseFinalChip(winnersIndex);
             for (int i = 0; i < datas.Count; i++)
             {
@@ -1011,7 +1013,7 @@ public class UIChip : MonoBehaviour
         for (int i = 0; i < goldSum - 100; i++)
         {
             UISprite go = goldsForFly.Pop();
-            GameObject.Destroy(go);
+            GameObject.Destroy(go.gameObject);
         }
 
         for (int i = 0; i < chipSum - 10; i++)

@@ -102,6 +102,7 @@ public class UICombatItem : MonoBehaviour
             scoreLabels[i].text = string.Empty;
             uidLabels[i].text = string.Empty;
             objOwners[i].SetActive(false);
+            objItems[i].SetActive(false);
         }
         // Clearing a row also hides the shared end-count panel.
         UIEndCount.Self.Hide();

@@ -86,7 +86,7 @@ public class UICreateDesk : MonoBehaviour
         }
         else if (go == btnCreate)
         {
-            StartCoroutine(CreateDesk());
+            StartCoroutine("CreateDesk");
         }
     }
     void onToggleClick(GameObject go)
@@ -260,10 +260,10 @@ public class UICreateDesk : MonoBehaviour
         onToggleClick(diFenItems[index].gameObject);
         index = juShus.IndexOf(defaultValues[2]);
         onToggleClick(juShuItems[index].gameObject);
-        index = payTypes.IndexOf(defaultValues[3]);
+        index = payTypes.IndexOf(defaultValues[4]);
         onToggleClick(payTypeItems[index].gameObject);
-        // Default slot 4 is skipped because the default list follows the server order, where slot
-        // 4 is the coin amount and has no toggle.
+        // Default slot 3 is skipped because the default list follows the server order, where slot
+        // 3 is the coin amount and has no toggle.
         index = bankerTypes.IndexOf(defaultValues[5]);
         onToggleClick(BankerTypeItems[index].gameObject);
     }
@@ -274,8 +274,9 @@ public class UICreateDesk : MonoBehaviour
     /// <returns></returns>
     IEnumerator CreateDesk()
     {
-        // A timeout reports the same network message as a request error.
+        // A timeout reports the same network message as a request error and drops the request.
         _UILoadWait.ShowWaitingMsg(string.Empty, 15, () => {
+            StopCoroutine("CreateDesk");
             CreateDeskError();
         });
 

@@ -166,9 +166,9 @@ public class UICreateDesk2 : MonoBehaviour
     public void Show()
     {
         gameObject.SetActive(true);
-        // The config is fetched only while lsDefault is empty, so it loads once per session; a
-        // later Show reuses the widgets already filled.
-        if (string.IsNullOrEmpty(GameSDK.lsDefault))
+        // The config is fetched until this dialog's lists are filled, so it loads once per
+        // instance; a later Show reuses the widgets already filled.
+        if (lsDifen.Count == 0)
         {
             LoadDeskConfig();
         }
@@ -352,11 +352,10 @@ public class UICreateDesk2 : MonoBehaviour
         }
 
         string[] defaultSetting = GameSDK.lsDefault.Split('#');
-        // Defaults are applied only when the default string has at least six fields. Index 0 is
-        // not read. Fields 1 to 6 are difen, jushu, yuanbao, banker, rate and pay type; index 6 is
-        // read, so seven fields are actually needed. Field 7, the banker base score index, is
-        // optional.
-        if (defaultSetting.Length > 5)
+        // Defaults are applied only when the default string has at least seven fields. Index 0 is
+        // not read. Fields 1 to 6 are difen, jushu, yuanbao, banker, rate and pay type. Field 7,
+        // the banker base score index, is optional.
+        if (defaultSetting.Length > 6)
         {
             string difen = defaultSetting[1];
             // If a default value is not in the list, GetIndexByList falls back to index 0.
@@ -395,7 +394,7 @@ public class UICreateDesk2 : MonoBehaviour
                 }
                 else
                 {
-                    lbBankerBaseScore[i].text = lsBankerBaseScore[i];
+                    lbBankerBaseScore[i].text = (int.Parse(lsBankerBaseScore[i]) * int.Parse(lsDifen[difenIndex])).ToString();
                 }
                 togBankerBaseScore[i].gameObject.SetActive(true);
             }
@@ -610,7 +609,7 @@ public class UICreateDesk2 : MonoBehaviour
         // label with "无" turned into 0, so the sent value is the label text: for example base 2 ×
         // difen 5 gives "10". The tenth field is the grab-banker limit index plus one only when
         // banker rule 3 is chosen, and 1 otherwise.
-        string args = GameSDK.playType + "#" + lsBankerArray[bankerIndex] + "#" + lsRateTypeArray[rateIndex] + "#" + lsDifen[difenIndex] + "#" + lsJushu[jushuIndex] + "#" + (paytypeIndex == 0 ? lsYuanbao[jushuIndex] : lsAAYuanbao[jushuIndex]) + "#" + lsPayType[paytypeIndex] + "#" + 0 + "#" + ((Utility.FindChild(togBankerBaseScore[baseScoreIndex], "Label").GetComponent<UILabel>().text).Replace('无', '0')) + "#" + (bankerIndex == 3 ? getBankerLimitIndex + 1 : 1) + "#" + GetOtherSetting() + "#" + GetSpecialPatternSetting() + "#" + GetLaiziSetting();
+        string args = GameSDK.playType + "#" + bankerIndex + "#" + lsRateTypeArray[rateIndex] + "#" + lsDifen[difenIndex] + "#" + lsJushu[jushuIndex] + "#" + (paytypeIndex == 0 ? lsYuanbao[jushuIndex] : lsAAYuanbao[jushuIndex]) + "#" + (paytypeIndex + 1) + "#" + 0 + "#" + ((Utility.FindChild(togBankerBaseScore[baseScoreIndex], "Label").GetComponent<UILabel>().text).Replace('无', '0')) + "#" + (bankerIndex == 3 ? getBankerLimitIndex + 1 : 1) + "#" + GetOtherSetting() + "#" + GetSpecialPatternSetting() + "#" + GetLaiziSetting();
         Debug.Log("发送创建房间数据:" + args);
         form.AddField("arguments", args);
         WWW www = new WWW(GameConfig.URL_CreatDesk, form);

@@ -97,8 +97,10 @@ public class UIDetails : MonoBehaviour
         if (isActived)
         {
             // Stops in-flight requests and animations first so no coroutine writes to rows after
-            // Clear resets them.
+            // Clear resets them; their flags are cleared with them.
             StopAllCoroutines();
+            isLerping = false;
+            isLoadingDetail = false;
             _UILoadWait.HideUI();
             Clear();
             gameObject.SetActive(false);
@@ -269,8 +271,8 @@ public class UIDetails : MonoBehaviour
 
                         lsDetailsItems[indexItem].SetRoundDetail(d);
                         // While a row is still animating, showing the details is left to the open
-                        // animation's callback instead.
-                        if (!isLerping)
+                        // animation's callback instead; a row closed meanwhile shows nothing.
+                        if (!isLerping && iCurIndex == indexItem)
                         {
                             lsDetailsItems[indexItem].SetDetail(true);
                         }
@@ -291,7 +293,8 @@ public class UIDetails : MonoBehaviour
             Debug.LogError(www.error);
             lsDetailsItems[indexItem].objLoadFail.SetActive(true);
         }
-        isLoadingDetail = false;
+        // Only the open row's request ends the loading that its open animation waits for.
+        if (iCurIndex == indexItem) isLoadingDetail = false;
     }
 
     /// <summary>

@@ -96,6 +96,8 @@ public class UIDetailsDebug : MonoBehaviour
         if (temp)
         {
             StopAllCoroutines();
+            isLerping = false;
+            isLoadingDetail = false;
             _UILoadWait.HideUI();
             Clear();
             gameObject.SetActive(false);
@@ -235,7 +237,7 @@ public class UIDetailsDebug : MonoBehaviour
                             string endScore = (string)recordData["defen"];
 
                             int sanGongWin = int.Parse(recordData["sgwinfenone"].ToString());
-                            int jinHuaWin = int.Parse(recordData["sgwinfenone"].ToString());
+                            int jinHuaWin = int.Parse(recordData["jhwinfenone"].ToString());
 
                             Debug.Log("IeRoundDetail" + i + " uid:" + uid + " nick:" + nick + " poker:" + poker + " pattern:" + pattern + " steiId:" + siteId + " bet:" + bet + " isBanker:" + isBanker + " endScore:" + endScore);
 
@@ -611,7 +613,7 @@ public class UIDetailsItem : MonoBehaviour
     private bool isBroke = false;
 
     private List<RoundDetailsItem> lsRoundDetailsItem = new List<RoundDetailsItem>();
-    private DetailsItemData detailsItemData;
+    private DetailsItemData detailsItemData = new DetailsItemData();
     private UILabel[] lbScores = new UILabel[6];
     private UISprite[] spPassCounts = new UISprite[6];
 
@@ -835,8 +837,8 @@ public class UIDetailsItem : MonoBehaviour
                     lsRoundDetailsItem[i].pokers[j].RealVal = int.Parse(cards[j]);
                     lsRoundDetailsItem[i].pokers[j].TurnRound = false;
                 }
-                // detailsItemData comes from SetDetailItem, so the row must be filled before its
-                // round detail is set.
+                // detailsItemData comes from SetDetailItem; a row not filled yet has the empty
+                // data's play type 0.
                 lsRoundDetailsItem[i].UpdatePatterm(detailsItemData.playType, data.patterns[i], data.pattern_jinhua[i], data.sanGongWin[i], data.jinHuaWin[i]);
                 if (data.isBanker[i])
                 {

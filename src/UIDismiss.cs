@@ -168,8 +168,9 @@ public class UIDismiss : MonoBehaviour
         endTime = Time.realtimeSinceStartup + timeCount;
         leftTime = timeCount;
 
-        // Arms the timeout in Update. Nothing else here clears it except the timeout itself.
-        isOpted = false;
+        // Arms the timeout in Update, unless spectating: a spectator does not vote. The local
+        // player's own vote (SetLight) or the timeout disarms it.
+        isOpted = GameRun.Self.isLook;
 
         waitTips.SetActive(false);
         SetTimecount(false);
@@ -186,7 +187,7 @@ public class UIDismiss : MonoBehaviour
         // cannot vote twice.
         if (index == Desk.Me.PlayerIndex)
         {
-           
+            isOpted = true;
             waitTips.SetActive(true);
             btnAgree.SetActive(false);
             btnDisagree.SetActive(false);

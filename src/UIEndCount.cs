@@ -124,13 +124,13 @@ public class UIEndCount : MonoBehaviour
         lbDate.text = date;
         
 
-        bool hasSelf = false;
+        // A local player who is not among the entries (a spectator) keeps no slot.
+        bool hasSelf = !data.Exists(d => Desk.GetPlayerBySiteId(d.siteId) != null && Desk.GetPlayerBySiteId(d.siteId).Uid == Desk.Me.Uid);
         for (int i = 0; i < data.Count; i++)
         {
             // Until the local player has been seen, the others shift up by one because slot 0 is
             // kept for them. For example, if the local player is entry 2, entries 0 and 1 go to
-            // slots 1 and 2, and entries 3 to 5 keep their own numbers. With six entries and no
-            // local player, the sixth would index past the array.
+            // slots 1 and 2, and entries 3 to 5 keep their own numbers.
             int index = hasSelf ? i : i + 1;
 
             Player player = Desk.GetPlayerBySiteId(data[i].siteId);

@@ -352,6 +352,7 @@ public class UIHall : MonoBehaviour
             lsItems[i].Visible = false;
         }
         objEmptyTips.SetActive(true);
+        isLoopLoadRoomList = false;
     }
 	
 	//设置房间列表

@@ -44,9 +44,8 @@ public class UIHelp : MonoBehaviour
             }
             else
             {
-                // Fallback lookup using a lowercase "content" path, different from the one used in
-                // Start.
-                transform.Find("Content/content").GetComponent<UIScrollView>().ResetPosition();
+                // Fallback lookup with the path used in Start.
+                transform.Find("Content/Content").GetComponent<UIScrollView>().ResetPosition();
             }
         });
     }

@@ -157,6 +157,7 @@ public class UILoginView : MonoBehaviour
         {
             //增加随机游客号，以便暂时避免游客注册报错问题
             accountStr = "xxp-3000000" + UnityEngine.Random.Range(1000, 9999);
+            pwdStr = Utility.GetRandom(12);
         }
         MessageLogic.instance.Login_server(accountStr, pwdStr);
     }

@@ -163,6 +163,9 @@ public class UIPlayerInfo : MonoBehaviour {
         string nick = Desk.Players[index].shortNick;
         byte sex = Desk.Players[index].Sex;
         string regTime = GameSDK.GetNoralTime(Desk.Players[index].RegisterTime.ToString()).ToString("yyyy/MM/dd");
+        if(Desk.Players[index].RegisterTime == 0) {
+            regTime = "无法获取";
+        }
         long jushu = Desk.Players[index].GameLoseNum + Desk.Players[index].GameWinNum;
         string add = Desk.Players[index].LoginCity;
         // Despite the name, this flag is true when chatLevel is negative. It drives the red name

@@ -211,10 +211,9 @@ public class UIPoker : MonoBehaviour
 		int pokerIndex = sendPokerIndex;
 		for(int i = pokerIndex; i < pokerIndex + pokerNum; i++)
 		{
-			// Clamping to slot 2 keeps a deal that goes past three cards from indexing past the
-			// last card position.
+			// A deal that goes past three cards stops at the last card position.
 			if(i >= 3)										//防止出现三张牌发四次
-				i = 2;
+				break;
 			byte playerIndex = siteIds[j];
 			GameObject p = null;
 			

@@ -175,7 +175,7 @@ public class UIReport : MonoBehaviour {
                 JsonData jsd = JsonMapper.ToObject(data);
                 JsonData resultCode = jsd["result"];
                 // Only a "result" of 200 counts as success. Anything else only shows the empty tip
-                // on the first load; a failed page while appending changes nothing.
+                // on the first load; a failed page while appending takes back the page number.
                 if(resultCode != null && int.Parse(resultCode.ToString()) == 200) {
                     JsonData recordList = jsd["data"];
                     if(recordList.IsArray && recordList.Count > 0) {
@@ -217,16 +217,22 @@ public class UIReport : MonoBehaviour {
                 } else {
                     if(reload) {
                         Tips.SetActive(true);
+                    } else {
+                        currPageNo--;
                     }
                 }
             } else {
                 if(reload) {
                     Tips.SetActive(true);
+                } else {
+                    currPageNo--;
                 }
             }
         } else {
             if(reload) {
                 Tips.SetActive(true);
+            } else {
+                currPageNo--;
             }
         }
     }

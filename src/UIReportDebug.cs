@@ -139,8 +139,8 @@ public class UIReportDebug : MonoBehaviour
         if (offset.y <= 50f && !IsLoading)
         {
             IsLoading = true;
-			// The page number goes up before the request, and this path never rolls it back if the
-			// request fails.
+			// The page number goes up before the request; CombatIE takes it back if the request
+			// fails.
 			currPageNo++;
             LoadCombatList(Desk.Me.Uid, false);
 		}
@@ -242,6 +242,10 @@ public class UIReportDebug : MonoBehaviour
                     {
                         Tips.SetActive(true);
                     }
+                    else
+                    {
+                        currPageNo--;
+                    }
                 }
             }
 			else{
@@ -249,12 +253,20 @@ public class UIReportDebug : MonoBehaviour
                 {
                     Tips.SetActive(true);
                 }
+                else
+                {
+                    currPageNo--;
+                }
 			}
 
 		} else {
             if (reload)
             {
                 Tips.SetActive(true);
+            }
+            else
+            {
+                currPageNo--;
             }
 		}
 		

@@ -41,6 +41,10 @@ public class UIRubPoker : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
+        // SetValue may already have run Start; the engine's own call then does nothing.
+        if(pokers[0] != null) {
+            return;
+        }
         btnTurnOne = transform.Find("BtnTurnOne").gameObject;
         btnNextOne = transform.Find("BtnNextOne").gameObject;
         lbNextOne = btnNextOne.FindChild("Label").GetComponent<UILabel>();
@@ -216,9 +220,8 @@ public class UIRubPoker : MonoBehaviour {
 
     IEnumerator Rub(byte index) {
         Debug.Log("Rub index:" + index);
-        // Stops past the fifth card. pokers holds only three, so an index of 3 or 4 gets past this
-        // check.
-        if(index >= 5) {
+        // Stops past the last card.
+        if(index >= pokers.Length) {
             yield break;
         }
         curRubIndex = index;

@@ -28,6 +28,8 @@ public class UIShare : MonoBehaviour
 
     public void Show()
     {
+        // Start runs first, so its hiding cannot undo a Show made before the panel started.
+        Start();
         this.gameObject.SetActive(true);
     }
 

@@ -335,6 +335,7 @@ public class UIShop : MonoBehaviour
         if (www.error != null)
         {
             Debug.LogError("请求失败:" + www.error);
+            _UILoadWait.HideUI();
             UIMsgBox.ShowMsgBox("[7e5023FF]加载信息失败[-]", () =>
             {
                 Hide();
@@ -389,6 +390,7 @@ public class UIShop : MonoBehaviour
         {
             currPageNo--;
             Debug.LogError("请求失败:" + www.error);
+            _UILoadWait.HideUI();
             UIMsgBox.ShowMsgBox("[7e5023FF]加载信息失败[-]", () =>
             {
                 Hide();
@@ -439,6 +441,7 @@ public class UIShop : MonoBehaviour
         {
             currPageNo--;
             Debug.LogError("请求失败:" + www.error);
+            _UILoadWait.HideUI();
             UIMsgBox.ShowMsgBox("[7e5023FF]加载信息失败[-]", () =>
             {
                 Hide();

@@ -442,7 +442,7 @@ public class UIVoice : MonoBehaviour
         {
             // Vector3.zero marks "no start yet". It is reset every frame while not recording, so
             // each recording captures a fresh start point.
-            if (Vector3.zero == startPos)
+            if (Vector3.zero == startPos && Input.touchCount == 1)
             {
                 startPos = (Vector3)Input.GetTouch(0).position;
             }
@@ -631,6 +631,7 @@ public class UIVoice : MonoBehaviour
     public void HandleMessage(Voice notify)
     {
         isProcessing = true;
+        message = notify;
         byte speakPlayer = byte.MaxValue;
         // Maps the sender's seat id to a local player slot 0-5 by matching Siteid among enabled
         // players.

@@ -121,10 +121,11 @@ public class UIWrapper : MonoBehaviour
             height = (int)bounds.size.y;
         }
 
-        // Child sizes are added on both axes, as if the children were laid out diagonally; entries
-        // must be non-null or this loop throws.
+        // Child sizes are added on both axes, as if the children were laid out diagonally; empty
+        // entries are skipped.
         for (int i = 0; i < Widgets.Count; i++)
         {
+            if (!Widgets[i]) continue;
             Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(transform, Widgets[i].transform);
             width += (int)bounds.size.x;
             height += (int)bounds.size.y;

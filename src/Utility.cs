@@ -76,7 +76,7 @@ public static class Utility {
         string result = string.Empty;
         string chars = "1234567890ABCDEFGHIJKLMNOPQRSTUVWXYZ";
         for (int i = 0; i < 12; i++)
-            result += chars[SecureRange(0, chars.Length - 1)];
+            result += chars[SecureRange(0, chars.Length)];
         return result;
     }
 
@@ -90,7 +90,7 @@ public static class Utility {
         string result = string.Empty;
         string chars = "1234567890ABCDEFGHIJKLMNOPQRSTUVWXYZ";
         for (int i = 0; i < length; i++)
-            result += chars[SecureRange(0, chars.Length - 1)];
+            result += chars[SecureRange(0, chars.Length)];
         return result;
     }
 
@@ -356,9 +356,8 @@ public static class Utility {
 
     public static string ToThousands(this long num)
     {
-        // The "##.###" pattern writes no separators, so the output has no thousands commas. The
-        // zero case is handled apart because the pattern would render 0 as an empty string.
-        return num == 0 ? "0" : num.ToString("##.###");
+        // Groups of three digits are separated by commas; e.g. 1234567 gives "1,234,567".
+        return num == 0 ? "0" : num.ToString("#,##0");
     }
 
     public static string ToDecimal(this long num)
@@ -385,7 +384,7 @@ public static class Utility {
         {
             // Removes everything up to and including the char after the first '-', then puts "**"
             // at the front. Example: "ab- cd" becomes "**cd".
-            nick = nick.Remove(0, nick.IndexOf('-') + 2);
+            nick = nick.Remove(0, Math.Min(nick.IndexOf('-') + 2, nick.Length));
             nick = nick.Insert(0,"**");
         }
         return nick;

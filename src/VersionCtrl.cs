@@ -153,7 +153,7 @@ public class VersionCtrl : MonoBehaviour
                     if ("200".Equals(code) && data != null)
                     {
                         string currVersion = data["version"].ToString();
-                        string minVersion = data["dversion"] == null ? currVersion : data["dversion"].ToString();
+                        string minVersion = !GameSDK.Has(data, "dversion") || data["dversion"] == null ? currVersion : data["dversion"].ToString();
                         string forceUpdate = data["force"].ToString();
                         string isPush = data["push"].ToString();
                         string downloadURL = data["download"].ToString();
@@ -177,7 +177,7 @@ public class VersionCtrl : MonoBehaviour
                             loginIPs.Add(GameConfig.domain);
                             GameConfig.LoginIPs = loginIPs;
                         }
-                        if (data["port"] != null)
+                        if (GameSDK.Has(data, "port") && data["port"] != null)
                         {
                             GameConfig.domainPort = int.Parse(data["port"].ToString());
                             GameConfig.LoginPort = GameConfig.domainPort;
@@ -191,7 +191,7 @@ public class VersionCtrl : MonoBehaviour
                             GameConfig.sdomain = data["sdomain"].ToString();
                             GameConfig.LoginIPs.Add(GameConfig.sdomain);
                         }
-                        if (data["sport"] != null)
+                        if (GameSDK.Has(data, "sport") && data["sport"] != null)
                         {
                             GameConfig.sdomainPort = int.Parse(data["sport"].ToString());
                             GameConfig.LoginIPPorts.Add(GameConfig.sdomainPort);

@@ -39,7 +39,6 @@ namespace GameServerStandIn
     public partial class GameServer
     {
         internal const int LocalIp = 16777343;   // 127.0.0.1 as the client reads an IPv4 int
-        internal const int PlayerIp = 0x7F000001; // 127.0.0.1 as Player.IpStr shows a player's ip
 
         internal readonly ServerOptions Opt;
         internal readonly Random Rng;
@@ -382,7 +381,7 @@ namespace GameServerStandIn
             Log("enter game " + a.UserName + " uid " + a.Uid + (r != null ? " at table " + r.Key : string.Empty));
             Packet p = new Packet(2, 1).U8(1).I32(a.Uid * 7919).Str(a.Nick, 32).I32(a.Uid).I32(0).U8(a.Sex);
             p.I64(0).I64(a.Diamonds).I64(0).I64(0).I64(0).I64(0).I64(0);
-            p.I64(a.Diamonds).I64(a.AgentId).I32(PlayerIp);
+            p.I64(a.Diamonds).I64(a.AgentId).I32(LocalIp);
             p.I64(0).I64(0).I64(0).I64(0).I32(0).I32(0).I32(0).I32(0).I32(0);
             p.U8(r != null ? a.Site : 255).I32(r != null ? r.Id : 0).I32(0).U8(0).U8(0).Str(string.Empty, 19);
             p.I32(a.RegisterTime).Str(a.City, 36);

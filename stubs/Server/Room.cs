@@ -999,7 +999,7 @@ namespace GameServerStandIn
             foreach (Seat s in list)
             {
                 Account a = s.Acc;
-                p.U8(a.Site).I32(a.Uid).Str(a.Nick, 32).I32(GameServer.PlayerIp).I64(Score(a)).U8(UserStateOf(s));
+                p.U8(a.Site).I32(a.Uid).Str(a.Nick, 32).I32(GameServer.LocalIp).I64(Score(a)).U8(UserStateOf(s));
                 p.I32(a.RegisterTime).I32(0).I32(0).I32(0).Str(a.City, 36).U8(a.Sex);
             }
             return p;
