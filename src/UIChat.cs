@@ -20,6 +20,7 @@ public class UIChat : MonoBehaviour {
     /// </summary>
     GameObject[] objChatBubble = new GameObject[6];
     UILabel[] lbChat = new UILabel[6];
+    Coroutine[] hideBubble = new Coroutine[6];
     int autoHideTime = 3;//气泡存在的时间
     /*按钮面板*/
     bool isShow;
@@ -138,10 +139,9 @@ public class UIChat : MonoBehaviour {
             Debug.Log("短语聊天playerIndex:"+playerIndex+" str:"+str);
             lbChat[playerIndex].text = str;
             ShowBubble(playerIndex);
-            // Stopping by name cancels every running AutoHideBubble, not only this player's. An
-            // earlier bubble from another player then stays shown until that player talks again.
-            StopCoroutine("AutoHideBubble");
-            StartCoroutine("AutoHideBubble", playerIndex);
+            // Each player's bubble has its own hide timer; a new phrase restarts only that one.
+            if (hideBubble[playerIndex] != null) StopCoroutine(hideBubble[playerIndex]);
+            hideBubble[playerIndex] = StartCoroutine(AutoHideBubble(playerIndex));
         }
     }
     /// <summary>

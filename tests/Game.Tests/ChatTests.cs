@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -28,6 +29,14 @@ public partial class GameTests
         return found;
     }
 
+    static int Played()
+    {
+        lock (EngineHost.Reports)
+        {
+            return EngineHost.Reports.Count(r => r.Contains("voice: playing"));
+        }
+    }
+
     [Fact]
     public void T30_PhrasesAndEmojiShowAtTheSendersSeat()
     {
@@ -52,6 +61,11 @@ public partial class GameTests
         string last = Regex.Match(items, "ChatItem\\(Clone\\)#13/Label  label \"([^\"]*)\"").Groups[1].Value;
         Run("click " + Table + "UIChat/PanelTip/ScrollView/Grid/ChatItem(Clone)#13");
         Assert.Contains("Player0/Bubble/Label  label \"" + last + "\"", WaitShow(Table + "UI_UserInfo/Player0/Bubble", last));
+        // The other player's phrase within the three seconds: each bubble still goes after its own three.
+        rival.Chat(3, 0, "好");
+        Assert.Contains("Player1/Bubble/Label  label \"好\"", WaitShow(Table + "UI_UserInfo/Player1/Bubble", "好"));
+        Assert.True(WaitGone(Table + "UI_UserInfo/Player0/Bubble", "Bubble/Label", 5));
+        Assert.True(WaitGone(Table + "UI_UserInfo/Player1/Bubble", "Bubble/Label", 5));
 
         Run("click " + Table + "UIChat2/ChatRoot/ChatButton");
         Run("click " + Table + "UIChat2/Window/BtnExpress");
@@ -109,6 +123,12 @@ public partial class GameTests
 
         rival.Chat(5, 0, url);
         Assert.True(EngineHost.RunUntil(() => Reported("voice: playing"), 10));
+
+        // Recording while the clip plays stops it; it is played again once the recording ends.
+        int played = Played();
+        Run("press " + button);
+        Run("release " + button);
+        Assert.True(EngineHost.RunUntil(() => Played() > played, 10));
     }
 }
 

@@ -51,7 +51,9 @@ public partial class GameTests
         Run("click UIRoot/UIFeedback/BtnClose");
 
         Run("click " + Top + "userInfo/headkuang");
-        Assert.Contains("Id/Label  label \"" + Desk.Me.Uid + "\"", WaitShow("UIRoot/UIPlayerInfo/Hall", "Id/Label"));
+        string info = WaitShow("UIRoot/UIPlayerInfo/Hall", "Id/Label");
+        Assert.Contains("Id/Label  label \"" + Desk.Me.Uid + "\"", info);
+        Assert.Contains("Ip/Label  label \"127.0.0.1\"", info);
         Run("click UIRoot/UIPlayerInfo/Mask");
         Assert.StartsWith("error", Run("show UIRoot/UIPlayerInfo"));
     }

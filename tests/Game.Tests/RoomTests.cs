@@ -55,6 +55,8 @@ public partial class GameTests
         OpenCreateDesk("Jushu/Item0");
         roomKey = ShownKey();
         Assert.Matches("^\\d{6}$", roomKey);
+        // The server's default pay type (owner pays) was selected: its diamonds and pay type are sent.
+        Assert.Equal(1, ServerLogged("room " + roomKey + " created by " + Desk.Me.Uid + ": 0#1#2#2#1#0"));
         string top = Run("show " + Table + "UITopInfo");
         Assert.Contains("BrankerTypeLabel/Label  label \"固定庄家\"", top);
         Assert.Contains("PlayTypeLabel/Label  label \"三公\"", top);

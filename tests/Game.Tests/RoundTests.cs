@@ -55,6 +55,8 @@ public partial class GameTests
         string chips = WaitShow(Table + "UIChip/WinLose", "WinLose/Player1  label");
         Assert.Contains("WinLose/Player0  label \"" + Signed(mine[0]) + "\"", chips);
         Assert.Contains("WinLose/Player1  label \"" + Signed(his[0]) + "\"", chips);
+        // Once the chips have flown, winner and loser alike keep their new totals.
+        Assert.True(EngineHost.RunUntil(() => Desk.Me.m_Coin0 == mine[1] && Desk.GetPlayerByPlayerIndex(1).m_Coin0 == his[1], 10));
     }
 
     /// <summary>
@@ -121,6 +123,13 @@ public partial class GameTests
 
         AssertScores(Settlement(rival.Expect(4, 28)));
         Assert.Contains("pattern_sanGong  sprite word_tx_point" + pattern, Run("show " + Table + "UIPoker/Player0/PatternType"));
+
+        // A new balance for a player, as the server's player data brings it, shows at his seat.
+        Player him = Desk.GetPlayerByPlayerIndex(1);
+        long total = him.m_Coin0;
+        him.m_Coin0 = total + 7;
+        Assert.Contains("Player1/PlayerInfo/CoinIcon/Label  label \"" + (total + 7) + "\"", WaitShow(Table + "UI_UserInfo/Player1", "\"" + (total + 7) + "\""));
+        him.m_Coin0 = total;
     }
 
     [Fact]

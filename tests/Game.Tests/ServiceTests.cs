@@ -53,6 +53,13 @@ public partial class GameTests
         string round = WaitShow("UIRoot/UIReport/Details/ScrollView/Grid/Item(Clone)#1/Detail", "pattern_sanGong");
         Assert.Contains("Player0/Bet/Label", round);
         Assert.Contains("Player1/PatternType/pattern/pattern_sanGong  sprite word_tx_point", round);
+        // The details closed while the row closes, then opened again: the row still opens.
+        Run("click UIRoot/UIReport/Details/ScrollView/Grid/Item(Clone)#1/BtnDetail");
+        Run("click UIRoot/UIReport/BtnClose");
+        Run("click " + row + "/header/Detail");
+        WaitShow("UIRoot/UIReport/Details", "第2局");
+        Run("click UIRoot/UIReport/Details/ScrollView/Grid/Item(Clone)#1/BtnDetail");
+        Assert.Equal(round, WaitShow("UIRoot/UIReport/Details/ScrollView/Grid/Item(Clone)#1/Detail", "pattern_sanGong"));
 
         // Its replay shows the round at the table: my cards and pattern, the scores.
         Run("click UIRoot/UIReport/Details/ScrollView/Grid/Item(Clone)#1/Replay");
@@ -70,23 +77,38 @@ public partial class GameTests
     [Fact]
     public void T41_RecordLookupToolShowsWhatItsFieldsName()
     {
-        string offlineKey;
+        string offlineKey, firstRound;
         using (HttpClient http = new HttpClient())
         {
             string json = http.GetStringAsync(HttpBase + "/Poker/Sangong/getCombatRecord?uid=" + Desk.Me.Uid + "&page=1&size=5").Result;
             LitJson.JsonData records = LitJson.JsonMapper.ToObject(json)["data"];
             offlineKey = Enumerable.Range(0, records.Count).Select(i => records[i])
                 .First(r => r["tabkey"].ToString() == freeRoomKey)["offlinekey"].ToString();
+            json = http.GetStringAsync(HttpBase + "/Poker/Niuniu/getCombatDetail?offlinekey=" + offlineKey).Result;
+            firstRound = LitJson.JsonMapper.ToObject(json)["data"][0]["senum"].ToString();
         }
 
         Run("set DebugCheckRecord uid " + Desk.Me.Uid);
         Run("gui Check Uid");
         Assert.NotEqual("", RecordRow(WaitShow("UIRoot/UIReportDebug", freeRoomKey), freeRoomKey));
 
+        // A round looked up before any room's rounds were loaded.
+        Run("set DebugCheckRecord roundId " + firstRound);
+        Run("gui Check roundId");
+        Assert.Contains("pattern_sanGong  sprite word_tx_point", WaitShow("UIRoot/UIReportDebug/Details", "pattern_sanGong"));
+        Run("gui Clear offline key");
+
         Run("set DebugCheckRecord offlineKey " + offlineKey);
         Run("gui Check offline key");
         string details = WaitShow("UIRoot/UIReportDebug/Details", "第2局");
         string juhao = Regex.Match(details, "第1局\\((\\d+)\\)").Groups[1].Value;
+        // The tool closed while a row opens, then opened again: the row still opens.
+        Run("click UIRoot/UIReportDebug/Details/ScrollView/Grid/Item(Clone)#1/BtnDetail");
+        Run("gui Clear offline key");
+        Run("gui Check offline key");
+        WaitShow("UIRoot/UIReportDebug/Details", "第2局");
+        Run("click UIRoot/UIReportDebug/Details/ScrollView/Grid/Item(Clone)#1/BtnDetail");
+        Assert.Contains("pattern_sanGong", WaitShow("UIRoot/UIReportDebug/Details/ScrollView/Grid/Item(Clone)#1/Detail", "pattern_sanGong"));
 
         string first = Regex.Match(details, "Item\\(Clone\\)#1/Jushu  label \"[^(]*\\((\\d+)\\)").Groups[1].Value;
         Run("click UIRoot/UIReportDebug/Details/ScrollView/Grid/Item(Clone)#1/Replay");
