@@ -124,11 +124,14 @@ public partial class GameTests
         rival.Chat(5, 0, url);
         Assert.True(EngineHost.RunUntil(() => Reported("voice: playing"), 10));
 
-        // Recording while the clip plays stops it; it is played again once the recording ends.
+        // Recording while a clip plays stops it; it is played again once the recording ends.
+        EngineHost.RunFor(5);
         int played = Played();
+        rival.Chat(5, 0, url);
+        Assert.True(EngineHost.RunUntil(() => Played() > played, 10));
         Run("press " + button);
         Run("release " + button);
-        Assert.True(EngineHost.RunUntil(() => Played() > played, 10));
+        Assert.True(EngineHost.RunUntil(() => Played() > played + 1, 10));
     }
 }
 
