@@ -125,7 +125,11 @@ public class UIEndCount : MonoBehaviour
         
 
         // A local player who is not among the entries (a spectator) keeps no slot.
-        bool hasSelf = !data.Exists(d => Desk.GetPlayerBySiteId(d.siteId) != null && Desk.GetPlayerBySiteId(d.siteId).Uid == Desk.Me.Uid);
+        bool hasSelf = !data.Exists(d =>
+        {
+            Player p = Desk.GetPlayerBySiteId(d.siteId);
+            return p != null && p.Uid == Desk.Me.Uid;
+        });
         for (int i = 0; i < data.Count; i++)
         {
             // Until the local player has been seen, the others shift up by one because slot 0 is
