@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 7: phrases, emoji, the scrolling chat line, props and voice at a table of two.
+/// Phrases, emoji, the scrolling chat line, props and voice at a table of two.
 /// </summary>
 public partial class GameTests
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 4: the version check, WeChat login, the hall and its menu, against the server stand-in.
+/// The version check, WeChat login, the hall and its menu, against the server stand-in.
 /// </summary>
 public partial class GameTests
 {

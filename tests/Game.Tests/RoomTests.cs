@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 5: create a room, invite, join by number, watch, sit down, leave, the room list.
+/// Create a room, invite, join by number, watch, sit down, leave, the room list.
 /// </summary>
 public partial class GameTests
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: rounds at the table, the rival being a protocol client. The free-banker room of T16
+/// Rounds at the table, the rival being a protocol client. The free-banker room of T16
 /// plays two rounds to the final report; a look-at-cards room plays two and has its banker quit; a
 /// fixed-banker room goes through a dropped connection and a dismiss vote.
 /// </summary>

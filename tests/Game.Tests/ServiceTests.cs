@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 8: records (their share and replay), the record lookup tool, mail, shop, agent, share
+/// Records (their share and replay), the record lookup tool, mail, shop, agent, share
 /// and the log window, in the hall after the rooms played above.
 /// </summary>
 public partial class GameTests
