@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's object model: Object (destroyed-equals-null), GameObject, Component,
 // Transform and Behaviour; Instantiate clones a tree and points references inside it at the copy.
-// Find/FindChild and GetComponent make what the missing scene held (see design.md).
+// Find/FindChild and GetComponent make what the missing scene held.
 using System;
 using System.Collections;
 using System.Collections.Generic;
