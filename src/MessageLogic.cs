@@ -159,11 +159,11 @@ public class MessageLogic : MonoBehaviour {
     {
         get
         {
-            return _cd;
+            return _checkDisconnect;
         }
         set
         {
-            _cd = value;
+            _checkDisconnect = value;
             Debug.Log("CheckDisconnect=" + value);
         }
     }
@@ -1759,7 +1759,7 @@ public class MessageLogic : MonoBehaviour {
     private int ret_1_1;
     private bool isFocusReconnect;
     private float focusLostTime;
-    private bool _cd;
+    private bool _checkDisconnect;
     private IEnumerator loginCoroutine;
     private IEnumerator gameCoroutine;
     private SocketConnecter loginConnecter;
@@ -2323,7 +2323,7 @@ public class MessageLogic : MonoBehaviour {
 
         if (curNum > 0)
         {
-            for (int tuslen = 0; tuslen < curNum; tuslen++)
+            for (int k = 0; k < curNum; k++)
             {
                 byte siteId = Msg.ReadByte();
                 int uid = Msg.ReadInt32();
@@ -2343,30 +2343,30 @@ public class MessageLogic : MonoBehaviour {
                     continue;
                 }
 
-                Debug.Log("k:" + tuslen + " siteId:" + siteId + " uid:" + uid);
-                byte has = Desk.IfPlayerSitted(uid);
+                Debug.Log("k:" + k + " siteId:" + siteId + " uid:" + uid);
+                byte seatedIndex = Desk.IfPlayerSitted(uid);
                 int idx;
                 if (uid == Desk.Me.Uid)
                 {
                     idx = 0;
                 }
-                else if (has == 255)
+                else if (seatedIndex == 255)
                 {
                     idx = Desk.GetSiteIndexBySiteId(siteId);
                 }
                 else
                 {
-                    idx = has; 
+                    idx = seatedIndex; 
                 }
                 if (idx < 0 || idx >= p.Length || idx >= tempDeskPlayers.Length)
                 {
                     continue;
                 }
-                if (tuslen < plidx.Length)
+                if (k < plidx.Length)
                 {
-                    plidx[tuslen] = idx;
+                    plidx[k] = idx;
                 }
-                Debug.Log("tempIndex" + tuslen+" :" + idx);
+                Debug.Log("tempIndex" + k+" :" + idx);
                 Debug.Log("     <color=#00FFFF>Siteid:"+ siteId + " Uid:"+ uid + " nick:"+ nick + " ip:"+ dwIpAddress + " coin0:"+ coin0 + " playState:"+ playState + " RegisterTime:" + registerTime + " GameWinNum:" + GameWinNum + " GameLoseNum:" + GameLoseNum + " chatLevel:" + chatLevel + " LoginCity:" + loginCity.TrimEnd('\0') + " sex:" + sex+"</color>");
 
                 p[idx].PlayerIndex = (byte)idx;
