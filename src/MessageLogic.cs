@@ -2194,7 +2194,7 @@ public class MessageLogic : MonoBehaviour {
             for (int i = 0; i < curNum; i++)
             {
                 int userId = Msg.ReadInt32();
-                byte siteId = Desk.GetPlayerIndexBySiteId(Msg.ReadByte());
+                byte playerIndex = Desk.GetPlayerIndexBySiteId(Msg.ReadByte());
                 string nick = Msg.ReadUTf8String(32);
             }
         }
@@ -2405,16 +2405,16 @@ public class MessageLogic : MonoBehaviour {
 	void DecodeMsg_3_72(MessageDate Msg)
 	{
 		byte ret = Msg.ReadByte();
-		byte siteId = Desk.GetPlayerIndexBySiteId(Msg.ReadByte());
+		byte playerIndex = Desk.GetPlayerIndexBySiteId(Msg.ReadByte());
 		string userName = Msg.ReadUTf8String(32).TrimEnd('\0');
 		int leftTime = Msg.ReadInt32();
 
-	    Debug.Log("<color=#00FFFF>申请解散 DecodeMsg_3_72 ret:" + ret + " playerindex:" + siteId + " nick:" + userName + " leftTime:" + leftTime + "</color>");
+	    Debug.Log("<color=#00FFFF>申请解散 DecodeMsg_3_72 ret:" + ret + " playerindex:" + playerIndex + " nick:" + userName + " leftTime:" + leftTime + "</color>");
         if (ret == 0)
 		{
 			UIDismiss.Self.Show ();
 			UIDismiss.Self.InitLight(userName, leftTime);
-			UIDismiss.Self.SetLight (siteId,true);
+			UIDismiss.Self.SetLight (playerIndex,true);
 		}
 		else if(ret == 1)
 		{
