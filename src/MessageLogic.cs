@@ -1966,11 +1966,11 @@ public class MessageLogic : MonoBehaviour {
 
             if (Desk.Me.isOwner)
             {
-                UIGameTips.Self.ShowCenterTip(15);
+                UIGameTips.Self.ShowCenterTip((byte)TipOpt.S_PREPARE_C);
             }
             else
             {
-                UIGameTips.Self.ShowCenterTip(11);
+                UIGameTips.Self.ShowCenterTip((byte)TipOpt.S_OBERSERVE_S);
             }
 
 
@@ -1998,7 +1998,7 @@ public class MessageLogic : MonoBehaviour {
                 UIUserInfo.Self.SetBtnSeatPosition(false);
                 UIMenu.Self.SetDismissClickable(true);
 
-                if(brankerType == default(BrankerType))
+                if(brankerType == BrankerType.GuDing)
                 {
                     UIMenu.Self.SetLeaveClickable(false);
                     UIUserInfo.Self.HideSeat();
@@ -2013,7 +2013,7 @@ public class MessageLogic : MonoBehaviour {
 
             if ((int)Desk.DeskState > 10)
             {
-                UIGameTips.Self.ShowCenterTip(11);
+                UIGameTips.Self.ShowCenterTip((byte)TipOpt.S_OBERSERVE_S);
                 UIGameTips.Self.ShowNotInGameTips();
             }
         }
@@ -2077,7 +2077,7 @@ public class MessageLogic : MonoBehaviour {
 
             if ((int)Desk.DeskState > 10 && Desk.DeskState != DeskState.D_STATE_GAMEOVER)
             {
-                UIGameTips.Self.ShowCenterTip(13);
+                UIGameTips.Self.ShowCenterTip((byte)TipOpt.S_WAITNEXTTURN_C);
                 UIGameTips.Self.ShowNotInGameTips();
             }
             else
@@ -2379,7 +2379,7 @@ public class MessageLogic : MonoBehaviour {
 
                 if (playState == UserState.U_STATE_READY)
                 {
-                    UIGameTips.Self.ShowPlayerTips((byte)idx, 5);
+                    UIGameTips.Self.ShowPlayerTips((byte)idx, GameEvent.GAME_EVENT_READ);
                 }
 
                 p[idx].GameWinNum = GameWinNum;
