@@ -979,8 +979,7 @@ public class MessageLogic : MonoBehaviour {
 		
 		Msg.MessageSize = (ushort)Index;
 
-		int ret = SendMessage(Msg);
-		return ret;
+		return SendMessage(Msg);
 	}
 	// 2协议
     public static int SendMsg_2_1(int token, int uid, int sp, int gameid, string uname, string pwd)
@@ -1042,8 +1041,7 @@ public class MessageLogic : MonoBehaviour {
 		
 		Msg.MessageSize = (ushort)Index;
 
-		int ret = SendMessage(Msg);	
-		return  ret;
+		return SendMessage(Msg);
 
 	}
 
@@ -1053,9 +1051,7 @@ public class MessageLogic : MonoBehaviour {
 		InitMessageHead(Msg,(int)MessageCmd.Cmd_JinRu,(int)MessageJinRuSub.Cmd_2_3);
 		Msg.WriteDate (opt);
 		Msg.WriteDate (val);
-		int res = SendMessage(Msg);
-		
-		return res;
+		return SendMessage(Msg);
 	}
 
     public static int SendMsg_2_10()
@@ -1064,8 +1060,7 @@ public class MessageLogic : MonoBehaviour {
 		InitMessageHead(Msg,2,10);
 		byte opt = 0x01;
 		Msg.WriteDate (opt);
-		int res = SendMessage(Msg);
-		return res;
+		return SendMessage(Msg);
     }
 
     public static void SendMsg_2_80(byte type, byte headId, byte sex, string nick)
