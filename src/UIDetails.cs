@@ -76,11 +76,11 @@ public class UIDetails : MonoBehaviour
         int start = lsDetailsItems.Count;
         for (int j = 0; j < num; j++)
         {
-            GameObject obj = GameObject.Instantiate(itemPrefab) as GameObject;
-            obj.transform.parent = gridTran;
-            obj.transform.localPosition = new Vector3(0, -70 * (start + j), 0);
-            obj.transform.localScale = Vector3.one;
-            UIDetailsItem item = obj.GetComponent<UIDetailsItem>();
+            GameObject itemObj = GameObject.Instantiate(itemPrefab) as GameObject;
+            itemObj.transform.parent = gridTran;
+            itemObj.transform.localPosition = new Vector3(0, -70 * (start + j), 0);
+            itemObj.transform.localScale = Vector3.one;
+            UIDetailsItem item = itemObj.GetComponent<UIDetailsItem>();
             item.Init();
             item.Index = start + j;
             item.onClickRoundDetail = RequestRoundDetail;
@@ -558,7 +558,7 @@ public class UIDetails : MonoBehaviour
         if (callback != null) callback();
     }
 
-    IEnumerator LerpCloseText(UISprite spTextBg, int _height, float totalTime, Action callback)
+    IEnumerator LerpCloseText(UISprite spTextBg, int closedHeight, float totalTime, Action callback)
     {
         isLerping = true;
         Debug.Log("LerpCloseText 隐藏");
@@ -581,7 +581,7 @@ public class UIDetails : MonoBehaviour
             // below move up by the amount removed.
             int h = (int)(height - height * rate);
             if (h < 0) h = 0;
-            h += _height;
+            h += closedHeight;
             spTextBg.height = h;
             for (int i = 0; i < lsItems.Count; i++)
             {
@@ -601,14 +601,14 @@ public class UIDetails : MonoBehaviour
     /// Moves rows below the given row back up by the sprite's extra height at once, with no
     /// animation and without resizing the sprite.
     /// </summary>
-    private void QuickCloseText(UISprite spTextBg, int _height)
+    private void QuickCloseText(UISprite spTextBg, int closedHeight)
     {
         List<UIDetailsItem> lsItems = lsDetailsItems;
         for (int i = 0; i < lsItems.Count; i++)
         {
             if (lsItems[i].transform.localPosition.y < spTextBg.transform.parent.localPosition.y)
             {
-                lsItems[i].transform.localPosition +=  new Vector3(0, spTextBg.height - _height);
+                lsItems[i].transform.localPosition +=  new Vector3(0, spTextBg.height - closedHeight);
             }
         }
     }
