@@ -57,11 +57,11 @@ public static class GameSDK
     /// </summary>
     public static string[] GetCurrAccount()
     {
-        string[] acfo = new string[] {string.Empty, string.Empty, string.Empty};
-        acfo[0] = PlayerPrefs.GetString(CURR_ACCOUNT_KEY, string.Empty);
-        acfo[1] = PlayerPrefs.GetInt(CURR_ACCOUNT_SEX_KEY, 0).ToString();
-        acfo[2] = PlayerPrefs.GetString(CURR_ACCOUNT_TOKEN_KEY, string.Empty);
-        return acfo;
+        string[] accountInfo = new string[] {string.Empty, string.Empty, string.Empty};
+        accountInfo[0] = PlayerPrefs.GetString(CURR_ACCOUNT_KEY, string.Empty);
+        accountInfo[1] = PlayerPrefs.GetInt(CURR_ACCOUNT_SEX_KEY, 0).ToString();
+        accountInfo[2] = PlayerPrefs.GetString(CURR_ACCOUNT_TOKEN_KEY, string.Empty);
+        return accountInfo;
     }
 
     /// <summary>
@@ -69,14 +69,14 @@ public static class GameSDK
     /// </summary>
     public static string[] GetAccountInfoByIndex(int index)
     {
-        string[] acfo = new string[] { string.Empty, string.Empty};
+        string[] accountInfo = new string[] { string.Empty, string.Empty};
         int num = GetAccountNum();
         if (index < num)
         {
-            acfo[0] = PlayerPrefs.GetString(ACCOUNT_PREFIX_KEY + index, string.Empty);
-            acfo[1] = PlayerPrefs.GetInt(ACCOUNT_SEX_PREFIX_KEY + index, 0).ToString();
+            accountInfo[0] = PlayerPrefs.GetString(ACCOUNT_PREFIX_KEY + index, string.Empty);
+            accountInfo[1] = PlayerPrefs.GetInt(ACCOUNT_SEX_PREFIX_KEY + index, 0).ToString();
         }
-        return acfo;
+        return accountInfo;
     }
 
     /// <summary>
@@ -285,16 +285,16 @@ public static class GameSDK
     /// </summary>
     public static string EncodePwd(string realPwd)
     {
-        string Suffix = GetRandom(4);
-        string Prefix = GetRandom(6);
-        return DESEncrypt.encrypt(Suffix + realPwd + Prefix);
+        string prefix = GetRandom(4);
+        string suffix = GetRandom(6);
+        return DESEncrypt.encrypt(prefix + realPwd + suffix);
     }
 
     public static string CombinationPwd(string realPwd)
     {
-        string Suffix = GetRandom(4);
-        string Prefix = GetRandom(6);
-        return Suffix + realPwd + Prefix;
+        string prefix = GetRandom(4);
+        string suffix = GetRandom(6);
+        return prefix + realPwd + suffix;
     }
 
     #endregion
@@ -334,21 +334,21 @@ public static class GameSDK
     /// </summary>
     public static bool CheckInteger(string num)
     {
-        string @value;
+        string trimmed;
         string Expression = "^[0-9]*[1-9][0-9]*$";       //判断正整数 
-        @value = num.Trim();
-        Match match = Regex.Match(@value, Expression);
+        trimmed = num.Trim();
+        Match match = Regex.Match(trimmed, Expression);
         return match.Success;
     }
 
     public static bool CheckUserid(string userid)
     {
-        string @value;
+        string trimmed;
         string Expression = @"^[_a-zA-Z0-9@.]{3,32}$";
-        @value = userid.Trim();
-        if (@value.Length < 3 || @value.Length > 32)
+        trimmed = userid.Trim();
+        if (trimmed.Length < 3 || trimmed.Length > 32)
             return false;
-        Match match = Regex.Match(@value, Expression);
+        Match match = Regex.Match(trimmed, Expression);
         return match.Success;
     }
 
