@@ -361,13 +361,11 @@ public static class GameSDK
 
     public static DateTime GetNoralTime(string now)
     {
-        string now1 = now;
-        DateTime dime2 = TimeZone.CurrentTimeZone
+        DateTime dtStart = TimeZone.CurrentTimeZone
                 .ToLocalTime(new DateTime(1970, 1, 1));
-        long lTime = long.Parse(now1 + "0000000");
+        long lTime = long.Parse(now + "0000000");
         TimeSpan toNow = new TimeSpan(lTime);
-        DateTime normalTime = dime2.Add(toNow);
-        return normalTime;
+        return dtStart.Add(toNow);
     }
 
 
