@@ -107,7 +107,7 @@ public class ChanceManager : MonoBehaviour
 				valueLabel.color = HighlightColor;
 			}
 			// Example: 3 matching cards give 3 / 48 = 0.0625, rounded to 0.06 and shown as 6%.
-			float ChancePercent = (float)val/(float)baseNum;
+			float ChancePercent = (float)val/baseNum;
 			double ChancePercent1 = Math.Round(ChancePercent, 2);
 
 			valueLabel.text = ChancePercent1 * 100 + "%";
@@ -178,16 +178,16 @@ public class ChanceManager : MonoBehaviour
 	private int getPaiChanceNum(ChancePk[] allPai)
 	{
 		// Four copies per rank, minus those already in hand. Holding two 7s leaves 2.
-		int chanceNum = 4;
+		int remaining = 4;
 		ChancePk lastPk = allPai[4];
 		for(int i=0;i<4;i++)
 		{
 			if(allPai[i].OutPaival == lastPk.OutPaival)
 			{
-				chanceNum = chanceNum-1;
+				remaining = remaining-1;
 			}
 		}
-		return chanceNum;
+		return remaining;
 	}
 	
 	/// <summary>
@@ -209,7 +209,7 @@ public class ChanceManager : MonoBehaviour
 			{
                 for (int t = j + 1; t < cnt; ++t)
 			    {
-				    int temnum = handpai[i].SpePaival + handpai[j].SpePaival + handpai[t].SpePaival;
+				    int tripleSum = handpai[i].SpePaival + handpai[j].SpePaival + handpai[t].SpePaival;
 							
 				    List<ChancePk> tmplist = new List<ChancePk>();
 				    foreach(ChancePk tmpPk in handpai)
@@ -219,7 +219,7 @@ public class ChanceManager : MonoBehaviour
 						
 				    // Uses SpePaival sums. The first triple summing to a multiple of 10 decides,
 				    // and the other two cards' sum mod 10 gives the type.
-				    if (temnum >= 10 && temnum % 10 == 0)
+				    if (tripleSum >= 10 && tripleSum % 10 == 0)
 				    {
 					    // ChancePk does not override equality, so Remove drops these exact objects
 					    // even when another card has the same value.
