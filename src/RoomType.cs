@@ -131,10 +131,10 @@ public static class Room
     /// </summary>
     public static RoomType GetCurrRoomType()
     {
-        int curr_type = currRoomInfo.roomIndex;
+        int currRoomIndex = currRoomInfo.roomIndex;
         for (int j = 0; j < RoomList.Count; j++)
         {
-            if (RoomList[j].RoomIndex == curr_type)
+            if (RoomList[j].RoomIndex == currRoomIndex)
             {
                 return RoomList[j];
             }
