@@ -303,7 +303,7 @@ public class UILoginView : MonoBehaviour
 
     private string getPk(string pk)
     {
-        string st = string.Empty;
+        string cardName = string.Empty;
         int pai = int.Parse(pk);
         byte color = (byte)((pai >> 5) & 0x0f);
         byte value = 0;
@@ -328,31 +328,31 @@ public class UILoginView : MonoBehaviour
 
         if (color == 1)
         {
-            st = "方块";
+            cardName = "方块";
         }
         else if (color == 2)
         {
-            st = "梅花";
+            cardName = "梅花";
         }
         else if (color == 4)
         {
-            st = "红桃";
+            cardName = "红桃";
         }
         else if (color == 8)
         {
-            st = "黑桃";
+            cardName = "黑桃";
         }
-        st += value;
-        return st + '|';
+        cardName += value;
+        return cardName + '|';
     }
 
     private void showTest()
     {
         if (GUI.Button(new Rect(0, 0, 100, 50), "Login"))
         {
-            int id3;
-            int.TryParse(id, out id3);
-            if (id3 > 999 && id3 < 10000)
+            int idNumber;
+            int.TryParse(id, out idNumber);
+            if (idNumber > 999 && idNumber < 10000)
             {
                 Debug.Log(id);
             }
