@@ -81,8 +81,8 @@ public class UIReport : MonoBehaviour {
         SoundHelper.Self.PlayOneShot("btnclick");
         // If the detail view was open, closing it only returns to the list. The panel itself is
         // hidden only when no detail view was showing.
-        bool success = _UIDetails.Hide();
-        if(success) {
+        bool detailsWereOpen = _UIDetails.Hide();
+        if(detailsWereOpen) {
             titleSp.spriteName = "word_title_zj";
             titleSp.MakePixelPerfect();
             scrollView.gameObject.SetActive(true);
@@ -117,8 +117,8 @@ public class UIReport : MonoBehaviour {
         }
         // The offset is how far the bottom of the content is from the panel edge. A value of 50 or
         // less means the list is scrolled to the bottom, which triggers loading the next page.
-        Vector3 v1 = scrollView.panel.CalculateConstrainOffset((Vector2)scrollView.bounds.min, (Vector2)scrollView.bounds.min);
-        if(v1.y <= 50 && !IsLoading) {
+        Vector3 offset = scrollView.panel.CalculateConstrainOffset((Vector2)scrollView.bounds.min, (Vector2)scrollView.bounds.min);
+        if(offset.y <= 50 && !IsLoading) {
             IsLoading = true;
             currPageNo++;
             LoadCombatList(false);
@@ -146,8 +146,8 @@ public class UIReport : MonoBehaviour {
         // The signature is the MD5 of uid, page, size, timestamp and key concatenated with no
         // separators. For uid 12, page 1, size 5 and timestamp 1700000000 the text is
         // "12151700000000" followed by the key. The server must build the same string.
-        string str = uid.ToString() + currPageNo + pageSize + unixTimestamp + GameConfig.Md5Key;
-        string sign = GameSDK.Md5(str);
+        string key = uid.ToString() + currPageNo + pageSize + unixTimestamp + GameConfig.Md5Key;
+        string sign = GameSDK.Md5(key);
         string url = string.Format(GameConfig.URL_GetCombatList
             + "?uid={0}&page={1}&size={2}&timestamp={3}&sign={4}", uid, currPageNo, pageSize, unixTimestamp, sign);
 
