@@ -80,12 +80,11 @@ public class WinEffect : MonoBehaviour
         spStarRotate.color = Color.white;
         float disappearTime = 0.3f;
 
-        // The star spins for one second, then its colour tween fades it over 0.3 s. The method
-        // name says move light, but it drives the star's tween.
+        // The star spins for one second, then its colour tween fades it over 0.3 s.
         yield return new WaitForSeconds(1f);
-        TweenMoveLight(disappearTime);
+        TweenStarRotate(disappearTime);
     }
-    private void TweenMoveLight(float time)
+    private void TweenStarRotate(float time)
     {
         tcStarRotate.ResetToBeginning();
         tcStarRotate.duration = time; ;
