@@ -40,28 +40,28 @@ public class FlyChipEffect : MonoBehaviour {
 
     IEnumerator FlyChipAnimation() {
         for(int i=0; i<20; i++) {
-            UISprite temp = null;
+            UISprite chip = null;
             if(coins.size > 0) {
-                temp = coins.Pop();
+                chip = coins.Pop();
             }
             // The pool can run dry when bursts overlap, so a fresh chip is created rather than
             // skipped.
-            if(temp == null) {
-                temp = Object.Instantiate(coin).GetComponent<UISprite>();
+            if(chip == null) {
+                chip = Object.Instantiate(coin).GetComponent<UISprite>();
             }
 
-            temp.gameObject.SetActive(true);
-            temp.transform.parent = this.transform;
-            temp.transform.localPosition = Vector2.zero;
-            temp.transform.localScale = new Vector2(0.5f, 0.5f);
+            chip.gameObject.SetActive(true);
+            chip.transform.parent = this.transform;
+            chip.transform.localPosition = Vector2.zero;
+            chip.transform.localScale = new Vector2(0.5f, 0.5f);
             // Even chips go to endPos1 and odd ones to endPos2, splitting the burst into two
             // nearby landing spots.
-            iTween.moveTo(temp.gameObject, time, 0f, i % 2 == 0 ? endPos1 : endPos2);
-            temp.GetComponent<TweenScale>().duration = time;
-            temp.GetComponent<TweenScale>().PlayForward();
-            temp.GetComponent<TweenAlpha>().duration = time;
-            temp.GetComponent<TweenAlpha>().PlayForward();
-            StartCoroutine(OnFinish(temp));
+            iTween.moveTo(chip.gameObject, time, 0f, i % 2 == 0 ? endPos1 : endPos2);
+            chip.GetComponent<TweenScale>().duration = time;
+            chip.GetComponent<TweenScale>().PlayForward();
+            chip.GetComponent<TweenAlpha>().duration = time;
+            chip.GetComponent<TweenAlpha>().PlayForward();
+            StartCoroutine(OnFinish(chip));
             // Staggers launches by 0.1 s, so twenty chips take about 2 s to leave while each
             // flight lasts 0.5 s.
             yield return new WaitForSeconds(0.1f);
