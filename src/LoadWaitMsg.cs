@@ -38,10 +38,10 @@ public class LoadWaitMsg : MonoBehaviour
 
 	IEnumerator RotationLoading(float waitTime, ExeFunction timeoutCall)
 	{
-		float tm=0f;
-		while(selfObj.activeSelf && tm<waitTime)
+		float elapsed=0f;
+		while(selfObj.activeSelf && elapsed<waitTime)
 		{
-			tm+=Time.deltaTime;
+			elapsed+=Time.deltaTime;
 			iconTran.localRotation=iconTran.localRotation*Quaternion.Euler(0,0,-10);
 			yield return 5;
 		}
