@@ -20,7 +20,7 @@ public class UIEndCount : MonoBehaviour
     /// <summary>
     /// Slot 0 is reserved for the local player; the others fill slots 1 to 5.
     /// </summary>
-    EndCountItem[] prefabEndCountItem = new EndCountItem[6];
+    EndCountItem[] endCountItems = new EndCountItem[6];
 
     Vector3 vBtnShareLeft = new Vector3(-183, -289);
     Vector3 vBtnShareCenter = new Vector3(0, -289);
@@ -45,10 +45,10 @@ public class UIEndCount : MonoBehaviour
         lbTurn = tfTop.Find("TurnNum/Label").GetComponent<UILabel>();
         lbDate = tfTop.Find("Date").GetComponent<UILabel>();
 
-        for (int i = 0; i < prefabEndCountItem.Length; i++)
+        for (int i = 0; i < endCountItems.Length; i++)
         {
-            prefabEndCountItem[i] = transform.Find("Center/Item" + i).GetComponent<EndCountItem>();
-            prefabEndCountItem[i].gameObject.SetActive(false);
+            endCountItems[i] = transform.Find("Center/Item" + i).GetComponent<EndCountItem>();
+            endCountItems[i].gameObject.SetActive(false);
         }
 
         UIEventListener.Get(btnShare).onClick = OnClickShare;
@@ -99,11 +99,11 @@ public class UIEndCount : MonoBehaviour
 
     public void Clear()
     {
-        for (int i = 0; i < prefabEndCountItem.Length; i++)
+        for (int i = 0; i < endCountItems.Length; i++)
         {
             // Start may not have filled the slots yet, because Hide can run before it.
-            if (prefabEndCountItem[i])
-            prefabEndCountItem[i].gameObject.SetActive(false);
+            if (endCountItems[i])
+            endCountItems[i].gameObject.SetActive(false);
         }
     }
 
@@ -144,16 +144,16 @@ public class UIEndCount : MonoBehaviour
 
             if (player.Uid == Desk.Me.Uid)
             {
-                prefabEndCountItem[0].gameObject.SetActive(true);
-                prefabEndCountItem[0].SetItem(player.Nick, player.Uid.ToString(),
+                endCountItems[0].gameObject.SetActive(true);
+                endCountItems[0].SetItem(player.Nick, player.Uid.ToString(),
                     data[i].score, data[i].isBiggestWinnerOrLoser, data[i].isOwner);
 
                 hasSelf = true;
                 continue;
             }
             
-            prefabEndCountItem[index].gameObject.SetActive(true);
-            prefabEndCountItem[index].SetItem(player.Nick, player.Uid.ToString(),
+            endCountItems[index].gameObject.SetActive(true);
+            endCountItems[index].SetItem(player.Nick, player.Uid.ToString(),
                 data[i].score, data[i].isBiggestWinnerOrLoser, data[i].isOwner);
             
         }
@@ -184,16 +184,16 @@ public class UIEndCount : MonoBehaviour
 
             if (data[i].uid == Desk.Me.Uid)
             {
-                prefabEndCountItem[0].gameObject.SetActive(true);
-                prefabEndCountItem[0].SetItem(data[i].nick, data[i].uid.ToString(),
+                endCountItems[0].gameObject.SetActive(true);
+                endCountItems[0].SetItem(data[i].nick, data[i].uid.ToString(),
                     data[i].score, data[i].isBiggestWinnerOrLoser, data[i].isOwner);
 
                 hasSelf = true;
                 continue;
             }
 
-            prefabEndCountItem[index].gameObject.SetActive(true);
-            prefabEndCountItem[index].SetItem(data[i].nick, data[i].uid.ToString(),
+            endCountItems[index].gameObject.SetActive(true);
+            endCountItems[index].SetItem(data[i].nick, data[i].uid.ToString(),
                 data[i].score, data[i].isBiggestWinnerOrLoser, data[i].isOwner);
         }
     }
