@@ -324,11 +324,11 @@ public class GameMsg : MonoBehaviour
         GameRun.Self.bankerIndex = Desk.GetPlayerIndexBySiteId(bankerServerSiteId);
         // Desk state 19, or state 43 and above with banker type 0, means no banker applies, so
         // bankerIndex is set to the 255 sentinel.
-        if (deskState == 19)
+        if ((DeskState)deskState == DeskState.D_STATE_WAIT_QIANGZHUANG)
         {
             GameRun.Self.bankerIndex = 255;
         }
-        if (deskState >= 43 && (int)brankerType == 0)
+        if ((DeskState)deskState >= DeskState.D_STATE_WAIT_LIANGPAI && brankerType == BrankerType.GuDing)
         {
             GameRun.Self.bankerIndex = 255;
         }
@@ -503,7 +503,7 @@ public class GameMsg : MonoBehaviour
             GameRun.Self.G_Reconnect(countdown_second, getBankerRates, countDatas, isAllShowPoker, rateLimit);
             // Player states below 30 are treated as not taking part in the current round, so
             // leaving is allowed unless the game is already over.
-            if ((int)Desk.Me.playState.playState < 30 && Desk.DeskState != DeskState.D_STATE_GAMEOVER) {
+            if (Desk.Me.playState.playState < UserState.U_STATE_PLAY_GAME && Desk.DeskState != DeskState.D_STATE_GAMEOVER) {
                 UIMenu.Self.SetLeaveClickable(true);
                 UIGameTips.Self.ShowNotInGameTips();
             }
@@ -523,7 +523,7 @@ public class GameMsg : MonoBehaviour
 
         // The owner cannot leave in banker type 0, and this overrides the leave-button settings
         // made above.
-        if (Desk.Me.isOwner && (int)Desk.brankerType == 0) {
+        if (Desk.Me.isOwner && Desk.brankerType == BrankerType.GuDing) {
             UIMenu.Self.SetLeaveClickable(false);
         }
 
@@ -533,7 +533,7 @@ public class GameMsg : MonoBehaviour
         // only with at least two players ready.
         if (Desk.Me.isOwner && GameRun.Self.curJushu == 0)
         {
-            UIGameTips.Self.ShowCenterTip(15);
+            UIGameTips.Self.ShowCenterTip((byte)TipOpt.S_PREPARE_C);
             UIStart.Self.ShowBtnStart();
             UIStart.Self.ShowBtnShare ();
             if (readyPalyerNum >= 2)
@@ -704,7 +704,7 @@ public class GameMsg : MonoBehaviour
         Debug.Log(string.Format("<color=#00FFFF>抢庄广播 DealMsg_4_15 serverSiteId:{0} opt:{1}</color>", serverSiteId, rateIndex));
         byte playerIndex = Desk.GetPlayerIndexBySiteId(serverSiteId);
         if (playerIndex == Desk.Me.PlayerIndex) {
-            UIGameTips.Self.ShowCenterTip(16);
+            UIGameTips.Self.ShowCenterTip((byte)TipOpt.S_BUQIANG);
         }
         UIGameTips.Self.ShowPlayerTips(playerIndex, rateIndex);
         UIUserInfo.Self.SetGetBankerRate(playerIndex, rateIndex);
