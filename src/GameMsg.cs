@@ -1096,7 +1096,7 @@ public class GameMsg : MonoBehaviour
         var endDatas = new List<UIEndCount.EndCountData>[realTurnNum];
         List<byte> showShareAward = new List<byte>();
         int loopEnd = isGameOver == 1 ? realTurnNum : 1;
-        for (int i=0, loopEnd_i=loopEnd; i < loopEnd_i; ++i)
+        for (int i = 0; i < loopEnd; ++i)
         {
             int curTurnNum = msg.ReadInt32();
             endDatas[i] = new List<UIEndCount.EndCountData>();
@@ -1222,12 +1222,12 @@ public class GameMsg : MonoBehaviour
     /// chars.Length - 1 is passed, so the last character in chars is never picked.
     /// </summary>
     string GetSeed() { 
-		string ss = string.Empty;
+		string seed = string.Empty;
 		string chars = "1234567890ABCDEFGHIJKLMNOPQRSTUVWXYZ";
 		for (int i = 0; i < 12; i++) {
-			ss+=chars[UnityEngine.Random.Range(0, chars.Length-1)];
+			seed+=chars[UnityEngine.Random.Range(0, chars.Length-1)];
 		}
-		return ss;
+		return seed;
 	}
 
 	private static GameMsg self = null;
