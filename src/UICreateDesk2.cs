@@ -322,15 +322,15 @@ public class UICreateDesk2 : MonoBehaviour
             }
         }
         string[] lsRateTypeCount = GameSDK.lsRateType.Split('#');
-        List<string> list = new List<string>();
+        List<string> rateNames = new List<string>();
         for (int i = 0; i < lsRateTypeCount.Length; i++)
         {
             lsRateTypeArray.Add(lsRateTypeCount[i]);
             // Each rate type number indexes sRate directly, so the config may only use 0 or 1. The
             // popup shows these strings in config order, and rateIndex refers to that order.
-            list.Add(sRate[int.Parse(lsRateTypeCount[i])]);
+            rateNames.Add(sRate[int.Parse(lsRateTypeCount[i])]);
         }
-        popRateType.SetRate(list);
+        popRateType.SetRate(rateNames);
 
         string[] lsBankerCount = GameSDK.lsBankerType.Split('#');
         for (int i = 0; i < togBankerRule.Length; i++)
