@@ -546,11 +546,11 @@ public class UICreateDesk2 : MonoBehaviour
                 {
                     // Banker rule 4 shows a single difen value; every other rule shows "x/2x", for
                     // example "5/10".
-                    togDifen[j].FindChild("Label").GetComponent<UILabel>().text = (i == 4) ? lsDifen[j] : lsDifen[j] + "/" + (int.Parse(lsDifen[j]) * 2);
+                    togDifen[j].FindChild("Label").GetComponent<UILabel>().text = (i == (int)BrankerType.DaHunZhan) ? lsDifen[j] : lsDifen[j] + "/" + (int.Parse(lsDifen[j]) * 2);
                 }
                 // Banker rule 2 moves the first Other toggle to make room. This goes with
                 // GetOtherSetting ignoring togOther[1] under that rule.
-                if (i == 2)
+                if (i == (int)BrankerType.Free)
                 {
                     togOther[0].gameObject.transform.localPosition = new Vector3(117, 0);
                 }
@@ -609,7 +609,7 @@ public class UICreateDesk2 : MonoBehaviour
         // label with "无" turned into 0, so the sent value is the label text: for example base 2 ×
         // difen 5 gives "10". The tenth field is the grab-banker limit index plus one only when
         // banker rule 3 is chosen, and 1 otherwise.
-        string args = GameSDK.playType + "#" + bankerIndex + "#" + lsRateTypeArray[rateIndex] + "#" + lsDifen[difenIndex] + "#" + lsJushu[jushuIndex] + "#" + (paytypeIndex == 0 ? lsYuanbao[jushuIndex] : lsAAYuanbao[jushuIndex]) + "#" + (paytypeIndex + 1) + "#" + 0 + "#" + ((Utility.FindChild(togBankerBaseScore[baseScoreIndex], "Label").GetComponent<UILabel>().text).Replace('无', '0')) + "#" + (bankerIndex == 3 ? getBankerLimitIndex + 1 : 1) + "#" + GetOtherSetting() + "#" + GetSpecialPatternSetting() + "#" + GetLaiziSetting();
+        string args = GameSDK.playType + "#" + bankerIndex + "#" + lsRateTypeArray[rateIndex] + "#" + lsDifen[difenIndex] + "#" + lsJushu[jushuIndex] + "#" + (paytypeIndex == 0 ? lsYuanbao[jushuIndex] : lsAAYuanbao[jushuIndex]) + "#" + (paytypeIndex + 1) + "#" + 0 + "#" + ((Utility.FindChild(togBankerBaseScore[baseScoreIndex], "Label").GetComponent<UILabel>().text).Replace('无', '0')) + "#" + (bankerIndex == (int)BrankerType.KanPai ? getBankerLimitIndex + 1 : 1) + "#" + GetOtherSetting() + "#" + GetSpecialPatternSetting() + "#" + GetLaiziSetting();
         Debug.Log("发送创建房间数据:" + args);
         form.AddField("arguments", args);
         WWW www = new WWW(GameConfig.URL_CreatDesk, form);
@@ -691,7 +691,7 @@ public class UICreateDesk2 : MonoBehaviour
             // Bits are built from the highest index down, so togOther[0] ends up in bit 0, [1] in
             // bit 1 and [2] in bit 2. With banker rule 2, togOther[1] is forced to 0 whatever its
             // toggle shows. For example, with [0] and [2] on, the result is 0b101 = 5.
-            value += ((i == 1 && bankerIndex == 2) ? 0 : (togOther[i].value ? 1 : 0));
+            value += ((i == 1 && bankerIndex == (int)BrankerType.Free) ? 0 : (togOther[i].value ? 1 : 0));
             if (i > 0)
             {
                 value = value << 1;
