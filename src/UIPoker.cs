@@ -65,8 +65,7 @@ public class UIPoker : MonoBehaviour
 					// object's space, then put back, so the deal animation can target it directly.
 					Transform cacheParent = t.parent;
 					t.parent = transform;
-					Vector3 temp = t.localPosition;
-					sendPokerPos[i].Add(temp);									// 可以修改UIPoker下面坐标来修改发牌位置
+					sendPokerPos[i].Add(t.localPosition);									// 可以修改UIPoker下面坐标来修改发牌位置
 					t.parent = cacheParent;
 				}
 				
@@ -146,12 +145,12 @@ public class UIPoker : MonoBehaviour
 	private IEnumerator SendPoker(List<byte> siteIds, byte pokerNum) 
 	{
 		siteIds.Sort();
-		string temp = string.Empty;
+		string siteIdsText = string.Empty;
 		for(int i = 0; i < siteIds.Count; i++)
 		{
-			temp = temp + siteIds[i] + " ";
+			siteIdsText = siteIdsText + siteIds[i] + " ";
 		}
-		Debug.Log("发牌动画siteIds: " + temp+" Desk.Me.PlayerIndex:"+Desk.Me.PlayerIndex+" pokerNum:"+pokerNum+" sendPokerIndex:"+sendPokerIndex);
+		Debug.Log("发牌动画siteIds: " + siteIdsText+" Desk.Me.PlayerIndex:"+Desk.Me.PlayerIndex+" pokerNum:"+pokerNum+" sendPokerIndex:"+sendPokerIndex);
 
 
 		
