@@ -82,7 +82,7 @@ public static class Desk
     {
         // Count taken before applying changes so the DeskFull event fires only on the transition
         // into a full table, not on every update while full.
-        int cc = Desk.currDeskPlayerNum;
+        int playerNumBefore = Desk.currDeskPlayerNum;
         bool IsPlayerLeft = false;
         for (byte k = 0; k < siteEnable.Length; k++)
         {
@@ -92,17 +92,17 @@ public static class Desk
             {
                 Debug.Log("有玩家进入");
                 Players[k].Enable = true;
-                byte num = 0;
+                byte sittedNum = 0;
                 for (int i = 0; i < Desk.Players.Length; i++)
                 {
                     if (Desk.Players[i].Enable)
                     {
-                        num++;
+                        sittedNum++;
                     }
                 }
-                Debug.Log("sittedNum:" + num + " k:" + k);
+                Debug.Log("sittedNum:" + sittedNum + " k:" + k);
                 // Hides the seat picker once this client sits down or all seats are taken.
-                if (Players[k] == Me || num >= normalPlayerNum)
+                if (Players[k] == Me || sittedNum >= normalPlayerNum)
                 {
                     UIUserInfo.Self.HideSeat(100);
                 }
@@ -117,7 +117,7 @@ public static class Desk
                 // The start button is enabled only for the owner with at least minStartPlayerNum
                 // seated; with fixed banker (GuDing) an owner who is a side spectator still cannot
                 // start.
-                if (num >= minStartPlayerNum && Me.isOwner == true)
+                if (sittedNum >= minStartPlayerNum && Me.isOwner == true)
                 {
                     if (DeskState == DeskState.D_STATE_WAIT_START)
                     {
@@ -169,15 +169,15 @@ public static class Desk
 
                 
                 Players[k].Enable = false;
-                byte fff = 0;
+                byte sittedNum = 0;
                 for (int i = 0; i < Desk.Players.Length; i++)
                 {
                     if (Desk.Players[i].Enable)
                     {
-                        fff++;
+                        sittedNum++;
                     }
                 }
-                if (fff < minStartPlayerNum && Me.isOwner == true)
+                if (sittedNum < minStartPlayerNum && Me.isOwner == true)
                 {
                     UIStart.Self.SetBtnStartClickable(false);
                 }
@@ -196,8 +196,7 @@ public static class Desk
             }
         }
 
-        int curnum = Desk.currDeskPlayerNum;
-        if (curnum == normalPlayerNum && cc < normalPlayerNum)
+        if (Desk.currDeskPlayerNum == normalPlayerNum && playerNumBefore < normalPlayerNum)
         {
             if (event_Desk != null)
                 event_Desk(Event_Desk_Type.DeskFull, string.Empty);
@@ -230,8 +229,7 @@ public static class Desk
 
     public static string DumpPlayer(Player p)
     {
-        string str = "uid:" + p.Uid + " nick:" + p.Nick + " playerSiteId:" + p.Siteid + " playerIndex:" + p.PlayerIndex + " playState:" + p.playState.playState + " enable:" + p.Enable;
-        return str;
+        return "uid:" + p.Uid + " nick:" + p.Nick + " playerSiteId:" + p.Siteid + " playerIndex:" + p.PlayerIndex + " playState:" + p.playState.playState + " enable:" + p.Enable;
     }
 
 
