@@ -10,7 +10,7 @@ public class NativeBridgeUtil : MonoBehaviour
     static NativeBridgeUtil self = null;
     com.fendevo.unity3d.CommSDK csdk;
     bool isLoginSuccess;
-    bool isLogins;
+    bool hasTriedBackupHost;
     static ExeFunction kg;
 
 
@@ -324,7 +324,7 @@ public class NativeBridgeUtil : MonoBehaviour
             }
         }
         StopAllCoroutines();
-        isLogins = false;
+        hasTriedBackupHost = false;
         isLoginSuccess = false;
 
         StartCoroutine(Login(info));
@@ -342,11 +342,11 @@ public class NativeBridgeUtil : MonoBehaviour
     }
     void LoginAgain2(WechatAuthInfo info)
     {
-        if (!isLogins && !string.IsNullOrEmpty(GameConfig.sdomain) && !GameConfig.isHttpUserDefalutPort)
+        if (!hasTriedBackupHost && !string.IsNullOrEmpty(GameConfig.sdomain) && !GameConfig.isHttpUserDefalutPort)
         {
             GameConfig.URL_HOST = GameConfig.sdomain;
             GameConfig.LoginPort = GameConfig.sdomainPort;
-            isLogins = true;
+            hasTriedBackupHost = true;
             StopAllCoroutines();
             StartCoroutine(Login(info)); 
         }
