@@ -154,12 +154,12 @@ public class GameRecordDetail : MonoBehaviour
                         + " curCoin:" + currentCoint + " pokerValue:" + pokerValue + " patternType:" + poker_type
                         + " siteid:" + siteId + " winlose:" + winlose + " bet:" + chip + " playType:" + playType
                         + " juhao:" + cno + " deskid:" + did + " bankerIndex:" + zhuangjia + " dijin:" + deal);
-                    PlaybackPlayerInfo ui = new PlaybackPlayerInfo((byte)siteId, nick, head, currentCoint);
-                    PlaybackChipInfo ci = new PlaybackChipInfo((byte)siteId, winlose, chip);
-                    PlaybackPokerInfo pi = new PlaybackPokerInfo((byte)siteId, pokerValue, poker_type);
-                    lsPlayerInfo.Add(ui);
-                    lsChipInfo.Add(ci);
-                    lsPokerInfo.Add(pi);
+                    PlaybackPlayerInfo playerInfo = new PlaybackPlayerInfo((byte)siteId, nick, head, currentCoint);
+                    PlaybackChipInfo chipInfo = new PlaybackChipInfo((byte)siteId, winlose, chip);
+                    PlaybackPokerInfo pokerInfo = new PlaybackPokerInfo((byte)siteId, pokerValue, poker_type);
+                    lsPlayerInfo.Add(playerInfo);
+                    lsChipInfo.Add(chipInfo);
+                    lsPokerInfo.Add(pokerInfo);
                     // The banker, desk, round number, stake and play type are overwritten by each
                     // row, so the last row's values win; every row is expected to carry the same
                     // round-level data.
@@ -182,8 +182,7 @@ public class GameRecordDetail : MonoBehaviour
                     {
                         item.playerIndex += 6;
                         item.playerIndex -= mySite;
-                        byte mp = 6;
-                        item.playerIndex %= mp;
+                        item.playerIndex %= 6;
                     }
                 }
                 foreach (var item in lsChipInfo)
@@ -192,8 +191,7 @@ public class GameRecordDetail : MonoBehaviour
                     {
                         item.playerIndex += 6;
                         item.playerIndex -= mySite;
-                        byte mp = 6;
-                        item.playerIndex %= mp;
+                        item.playerIndex %= 6;
                     }
                 }
                 foreach (var item in lsPokerInfo)
@@ -202,8 +200,7 @@ public class GameRecordDetail : MonoBehaviour
                     {
                         item.playerIndex += 6;
                         item.playerIndex -= mySite;
-                        byte mp = 6;
-                        item.playerIndex %= mp;
+                        item.playerIndex %= 6;
                     }
                 }
 
