@@ -319,8 +319,7 @@ public class UIReportDebug : MonoBehaviour
 
         // Full rows take 450 units and half rows 260. For example, two full rows and one half row
         // put the next row at -1160.
-        int curPostionY = fullNum * -450 + halfNum * -260;
-        return curPostionY;
+        return fullNum * -450 + halfNum * -260;
     }
 
 	int GetFirstHideItemIndex ()
