@@ -215,10 +215,10 @@ public class UIJoinDesk : MonoBehaviour
 	/// </summary>
 	public void QuickEnterIntent (string s)
 	{
-		char[] menary = s.ToCharArray ();
-		for (int i = 0; i < menary.Length; i++)
+		char[] digits = s.ToCharArray ();
+		for (int i = 0; i < digits.Length; i++)
 		{
-			NumOnClick (transform.Find ("Num" + menary[i]).gameObject);
+			NumOnClick (transform.Find ("Num" + digits[i]).gameObject);
 		}
 	}
 }
