@@ -111,7 +111,7 @@ public class ServerConnecter
             // and disposed.
             StopTimer();
             timeOutTimer = new System.Timers.Timer(MessageLogic.OneConnOutTime * 1000);
-            timeOutTimer.Elapsed += new ElapsedEventHandler(theout);
+            timeOutTimer.Elapsed += new ElapsedEventHandler(OnConnectTimeout);
             timeOutTimer.AutoReset = false;
             timeOutTimer.Enabled = true;
 
@@ -142,7 +142,7 @@ public class ServerConnecter
     /// <summary>
     /// Runs on a timer thread pool thread, not on the connecting thread.
     /// </summary>
-    public void theout(object source, ElapsedEventArgs e)
+    public void OnConnectTimeout(object source, ElapsedEventArgs e)
     {
         if (!isConnectFinish)
         {
