@@ -26,8 +26,7 @@ public class ErrorCode : MonoBehaviour
         {
             if (xe.GetAttribute("Id").Equals(i.ToString()))
             {
-                string t = xe.GetAttribute("text");
-                return t;
+                return xe.GetAttribute("text");
             }
         }
         return "-2";
@@ -40,8 +39,7 @@ public class ErrorCode : MonoBehaviour
         {
             if (xe.GetAttribute("Id").Equals(i.ToString()))
             {
-                string t = xe.GetAttribute("text");
-                return t;
+                return xe.GetAttribute("text");
             }
         }
         return string.Empty;
@@ -54,8 +52,7 @@ public class ErrorCode : MonoBehaviour
         {
             if (xe.GetAttribute("Id").Equals(i))
             {
-                string t = xe.GetAttribute("text");
-                return t;
+                return xe.GetAttribute("text");
             }
         }
         return string.Empty;
