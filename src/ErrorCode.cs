@@ -19,12 +19,12 @@ public class ErrorCode : MonoBehaviour
 	}
 
 
-    static public string GetErrorCode(int i)
+    static public string GetErrorCode(int id)
     {
         XmlNodeList xnl = xml.SelectSingleNode("RECORDS").ChildNodes;
         foreach (XmlElement xe in xnl)
         {
-            if (xe.GetAttribute("Id").Equals(i.ToString()))
+            if (xe.GetAttribute("Id").Equals(id.ToString()))
             {
                 return xe.GetAttribute("text");
             }
@@ -32,12 +32,12 @@ public class ErrorCode : MonoBehaviour
         return "-2";
     }
 
-    static public string GetErrorCode(byte i)
+    static public string GetErrorCode(byte id)
     {
         XmlNodeList xnl = xml.SelectSingleNode("RECORDS").ChildNodes;
         foreach (XmlElement xe in xnl)
         {
-            if (xe.GetAttribute("Id").Equals(i.ToString()))
+            if (xe.GetAttribute("Id").Equals(id.ToString()))
             {
                 return xe.GetAttribute("text");
             }
@@ -45,12 +45,12 @@ public class ErrorCode : MonoBehaviour
         return string.Empty;
     }
 
-    static public string GetErrorCode(string i)
+    static public string GetErrorCode(string id)
     {
         XmlNodeList xnl = xml.SelectSingleNode("RECORDS").ChildNodes;
         foreach (XmlElement xe in xnl)
         {
-            if (xe.GetAttribute("Id").Equals(i))
+            if (xe.GetAttribute("Id").Equals(id))
             {
                 return xe.GetAttribute("text");
             }
