@@ -79,26 +79,26 @@ public class UITimeCount : MonoBehaviour
         // The label counts down one step per real second. The fill bar is updated every frame from
         // elapsed time, so it drains smoothly. For example, with djs 10, after 2.5 seconds the
         // label shows 8 and the fill is 0.75.
-        int timenum = djstime;
+        int secondsLeft = djstime;
         isflg = true;
         //增加平滑控制
-        float bTime = Time.realtimeSinceStartup;
-        float numbTime = bTime;
-        float smoothval = 0;
-        float val = 0;
-        float numval = 0;
+        float startTime = Time.realtimeSinceStartup;
+        float tickStartTime = startTime;
+        float elapsedRatio = 0;
+        float elapsed = 0;
+        float tickElapsed = 0;
 
-        while (val < djstime)
+        while (elapsed < djstime)
         {
-            val = Time.realtimeSinceStartup - bTime;
-            numval = Time.realtimeSinceStartup - numbTime;
-            if (numval >= 1)
+            elapsed = Time.realtimeSinceStartup - startTime;
+            tickElapsed = Time.realtimeSinceStartup - tickStartTime;
+            if (tickElapsed >= 1)
             {
-                numbTime = Time.realtimeSinceStartup;
-                timenum--;
-                lbTime.text = ": " + timenum + "";
+                tickStartTime = Time.realtimeSinceStartup;
+                secondsLeft--;
+                lbTime.text = ": " + secondsLeft + "";
                 //声音检测
-                if (timenum <= warningTimeLine)
+                if (secondsLeft <= warningTimeLine)
                 {
                     if (UIGameTips.Self.GetCurTip().Equals(GameString.cnString.getBanker)
                         || UIGameTips.Self.GetCurTip().Equals(GameString.cnString.bet)
@@ -108,8 +108,8 @@ public class UITimeCount : MonoBehaviour
                     }
                 }
             }
-            smoothval = val / djstime;
-            spForeground.fillAmount = 1 - smoothval;
+            elapsedRatio = elapsed / djstime;
+            spForeground.fillAmount = 1 - elapsedRatio;
             yield return 2;
         }
         HideClock();
