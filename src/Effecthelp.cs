@@ -64,24 +64,24 @@ public class Effecthelp : MonoBehaviour
     {
         // Fades fromalpha to toalpha over time, then back again. On the last frame of each half
         // the factor can pass 1; Mathf.Lerp clamps it, so alpha ends exactly on the target.
-        float bTime = Time.time;
-        float smoothval = 0f, val = 0;
-        while (val < time)
+        float startTime = Time.time;
+        float progress = 0f, elapsed = 0;
+        while (elapsed < time)
         {
-            val = Time.time - bTime;
-            smoothval = val / time;
+            elapsed = Time.time - startTime;
+            progress = elapsed / time;
             // RGB is always overwritten with white; only alpha varies.
-            light.color = new Color32(255, 255, 255, (byte)Mathf.Lerp(fromalpha, toalpha, smoothval));
+            light.color = new Color32(255, 255, 255, (byte)Mathf.Lerp(fromalpha, toalpha, progress));
             // Any non-special yield value waits one frame.
             yield return 2;
         }
-        bTime = Time.time;
-        smoothval = 0f; val = 0f;
-        while (val < time)
+        startTime = Time.time;
+        progress = 0f; elapsed = 0f;
+        while (elapsed < time)
         {
-            val = Time.time - bTime;
-            smoothval = val / time;
-            light.color = new Color32(255, 255, 255, (byte)Mathf.Lerp(toalpha, fromalpha, smoothval));
+            elapsed = Time.time - startTime;
+            progress = elapsed / time;
+            light.color = new Color32(255, 255, 255, (byte)Mathf.Lerp(toalpha, fromalpha, progress));
             yield return 2;
         }
     }
