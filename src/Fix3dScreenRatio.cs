@@ -21,7 +21,7 @@ public class Fix3dScreenRatio : MonoBehaviour
         _camera = GetComponent<Camera>();
 
         UIRoot root = FindObjectOfType<UIRoot>();
-        float ratio = Convert.ToSingle(hightTs / 720.0f);
+        float ratio = hightTs / 720.0f;
 
         _camera.fieldOfView = 30f * ratio;
     }
