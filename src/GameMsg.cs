@@ -548,7 +548,7 @@ public class GameMsg : MonoBehaviour
         }
 
         //解散房间发起提出
-        if (dismissSiteId != (byte)255)
+        if (dismissSiteId != 255)
         {
             Debug.Log("打开申请解散的界面:"+betOpt+"_"+openAbles.Count);
             Player player = Desk.GetPlayerBySiteId(dismissSiteId);
