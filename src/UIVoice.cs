@@ -37,8 +37,8 @@ public class UIVoice : MonoBehaviour
     /// Nine recording-animation mic frames and six seat indicators; the lengths drive the loops in
     /// Awake, so they must match the children named in the scene.
     /// </summary>
-    private GameObject[] voiceAnimateObjects = new GameObject[9];
-    private GameObject[] playerVoices = new GameObject[6];
+    private GameObject[] voiceAnimateObjects = new GameObject[MaxMicAnimate];
+    private GameObject[] playerVoices = new GameObject[Desk.DeskPlayerNum];
     private IEnumerator voiceAnimation;
     private IEnumerator countDownEnumerator;
     private IEnumerator playerVoiceAnimation;
@@ -189,8 +189,7 @@ public class UIVoice : MonoBehaviour
         }
         if (lastPlayerIdx > -1)
         {
-            int idx = lastPlayerIdx;
-            playerVoices[idx].SetActive(false);
+            playerVoices[lastPlayerIdx].SetActive(false);
             lastPlayerIdx = -1;
         }
     }
@@ -210,8 +209,7 @@ public class UIVoice : MonoBehaviour
         // Recorded so HideLastPlayerVoice can switch this seat off if playback ends or is
         // interrupted before the loop finishes.
         lastPlayerIdx = speakPlayer;
-        int tempid = speakPlayer;
-        GameObject playerVoice = playerVoices[tempid];
+        GameObject playerVoice = playerVoices[speakPlayer];
         playerVoice.SetActive(true);
         GameObject[] mics = new GameObject[3];
         for (int i = 0; i < 3; i++)
@@ -334,17 +332,17 @@ public class UIVoice : MonoBehaviour
                     return;
                 }
 
-				int rz = 1;
+				int result = 1;
                 string filename = Desk.Me.Uid + System.DateTime.Now.ToFileTime().ToString();
                 string path = Path + "/" + filename + ".amr";
 
                 // The file name is the uid plus the current file time, so each recording gets its
                 // own file.
-                rz = YunVaImSDK.instance.RecordStartRequest(path,0);
+                result = YunVaImSDK.instance.RecordStartRequest(path,0);
 
-                if (rz != 0)
+                if (result != 0)
                 {
-					switch(rz)
+					switch(result)
                     {
 						case 1911:
 							UIMsgBox.ShowMsgBox("[7e5023FF]未授权麦克风权限，请前往“设置”下打开权限 [-]");
@@ -381,8 +379,7 @@ public class UIVoice : MonoBehaviour
                 {
                     StopCoroutine(countDownEnumerator);
                 }
-                // Ten seconds, the same value as MAX_TIME.
-                countDownEnumerator = CreateCountDown(0, 10);
+                countDownEnumerator = CreateCountDown(0, MAX_TIME);
                 StartCoroutine(countDownEnumerator);
             }
             else
@@ -566,9 +563,9 @@ public class UIVoice : MonoBehaviour
         var user = new YYUser();
         user.nickname = uid;
         user.uid = uid;
-        var tt = JsonMapper.ToJson(user);
+        var userJson = JsonMapper.ToJson(user);
         Debug.Log("YunVaOnLogin:" + uid + "," + nick);
-        YunVaImSDK.instance.YunVaOnLogin(tt, "1", new string[]{"0x002"}, 0, OnLoginResult);
+        YunVaImSDK.instance.YunVaOnLogin(userJson, "1", new string[]{"0x002"}, 0, OnLoginResult);
         yield break;
     }
 
@@ -589,7 +586,7 @@ public class UIVoice : MonoBehaviour
         this.yunvaIsInit = result == 0; 
 
 
-		int ret1 = YunVaImSDK.instance.RecordSetInfoReq(true);
+		YunVaImSDK.instance.RecordSetInfoReq(true);
 
 
         return this.yunvaIsInit;
@@ -611,9 +608,9 @@ public class UIVoice : MonoBehaviour
     /// Only a disconnect is handled here; isConnect is set back to true by the reconnect notice or
     /// a successful login.
     /// </summary>
-    void OnNetWorkStateNotify(object Parser)
+    void OnNetWorkStateNotify(object data)
     {
-        ImNetStateNotify notify = Parser as ImNetStateNotify;
+        ImNetStateNotify notify = data as ImNetStateNotify;
         if (notify != null)
         {
             if (notify.netState == YvNetStatus.YvNetStatusDisconnect)//断线
@@ -635,7 +632,7 @@ public class UIVoice : MonoBehaviour
         byte speakPlayer = byte.MaxValue;
         // Maps the sender's seat id to a local player slot 0-5 by matching Siteid among enabled
         // players.
-        for (byte i = 0; i < 6; i++)
+        for (byte i = 0; i < Desk.DeskPlayerNum; i++)
         {
             if (Desk.Players[i] != null && Desk.Players[i].Siteid == notify.seatid && Desk.Players[i].Enable)
             {
