@@ -98,7 +98,7 @@ public class GameRun : MonoBehaviour
     {
         Debug.Log("exitDesk::p.PlayerIndex:" + p.PlayerIndex);
         // Only seat indexes below 6 have a portrait and tips to hide.
-        if (p.PlayerIndex < 6)
+        if (p.PlayerIndex < Desk.DeskPlayerNum)
         {
             UIUserInfo.Self.HidePlayer(p.PlayerIndex);
             UIGameTips.Self.HidePlayerTip(p.PlayerIndex);
@@ -146,7 +146,7 @@ public class GameRun : MonoBehaviour
         {
             UITimeCount.Self.RunClock(timeCount);
         }
-        if (bankerIndex >= 0 && bankerIndex < 6)
+        if (bankerIndex >= 0 && bankerIndex < Desk.DeskPlayerNum)
         {
             UIUserInfo.Self.ReconnectShowBanker(bankerIndex);
         }
@@ -831,18 +831,18 @@ public class GameRun : MonoBehaviour
         // starts at 01. As bytes, an incoming 255 (no gold-flower pattern) wraps to 0 here.
         sg++;
         jh++;
-        string cardValue = string.Empty;
+        string sgName = string.Empty;
         string jhName = string.Empty;
         if (GameConfig.isPuTongHua)
         {
             if (sex == 1)
             {
-                cardValue = "pt_man/sg_man_pt_sgpx_";
+                sgName = "pt_man/sg_man_pt_sgpx_";
                 jhName = "pt_man/sg_man_pt_jhpx_";
             }
             else
             {
-                cardValue = "pt_woman/sg_woman_pt_sgpx_";
+                sgName = "pt_woman/sg_woman_pt_sgpx_";
                 jhName = "pt_woman/sg_woman_pt_jhpx_";
             }
         }
@@ -850,21 +850,21 @@ public class GameRun : MonoBehaviour
         {
             if (sex == 1)
             {
-                cardValue = "hn_man/sg_man_hn_sgpx_";
+                sgName = "hn_man/sg_man_hn_sgpx_";
                 jhName = "hn_man/sg_man_hn_jhpx_";
             }
             else
             {
-                cardValue = "hn_woman/sg_woman_hn_sgpx_";
+                sgName = "hn_woman/sg_woman_hn_sgpx_";
                 jhName = "hn_woman/sg_woman_hn_jhpx_";
             }
         }
         // Pads to two digits so the clip name matches, e.g. an incoming sg of 0 becomes 1 and
         // yields "..._sgpx_01", an incoming 9 yields "..._sgpx_10".
-        cardValue += (sg < 10 ? "0" + sg : sg + "");
+        sgName += (sg < 10 ? "0" + sg : sg + "");
         jhName += (jh < 10 ? "0" + jh : jh + "");
 
-        SoundHelper.Self.PlayOneShot(cardValue, SoundType.playerSound, 0);
+        SoundHelper.Self.PlayOneShot(sgName, SoundType.playerSound, 0);
         // The gold-flower clip plays only in the JinHua play type, half a second after the
         // three-card clip so the two voices do not overlap.
         if (jh != 0
