@@ -403,17 +403,17 @@ public class UIShop : MonoBehaviour
             if (GameSDK.Has(json, "data"))
             {
                 List<RechageRecordItem> recordItems = new List<RechageRecordItem>();
-                JsonData goods = json["data"];
-                for (int i = 0; i < goods.Count; i++)
+                JsonData records = json["data"];
+                for (int i = 0; i < records.Count; i++)
                 {
-                    JsonData good = goods[i];
+                    JsonData record = records[i];
                     RechageRecordItem item = new RechageRecordItem();
 
-                    item.tradeno = good["tradeno"].ToString();
-                    item.amount = good["amount"].ToString();
-                    item.coin = int.Parse(good["coin"].ToString());
-                    item.order_status = int.Parse(good["order_status"].ToString());
-                    item.dtime = good["dtime"].ToString();
+                    item.tradeno = record["tradeno"].ToString();
+                    item.amount = record["amount"].ToString();
+                    item.coin = int.Parse(record["coin"].ToString());
+                    item.order_status = int.Parse(record["order_status"].ToString());
+                    item.dtime = record["dtime"].ToString();
                     recordItems.Add(item);
                 }
                 SetRecords(recordItems, reload);
@@ -454,19 +454,19 @@ public class UIShop : MonoBehaviour
             if (GameSDK.Has(json, "data"))
             {
                 List<RechageRecordItem> recordItems = new List<RechageRecordItem>();
-                JsonData goods = json["data"];
-                for (int i = 0; i < goods.Count; i++)
+                JsonData records = json["data"];
+                for (int i = 0; i < records.Count; i++)
                 {
-                    JsonData good = goods[i];
+                    JsonData record = records[i];
                     RechageRecordItem item = new RechageRecordItem();
 
-                    item.tradeno = good["tradeno"].ToString();
-                    item.amount = good["tradecoin"].ToString();
-                    item.coin = int.Parse(good["endcoin"].ToString());
-                    item.tradedesc = good["tradedesc"].ToString();
+                    item.tradeno = record["tradeno"].ToString();
+                    item.amount = record["tradecoin"].ToString();
+                    item.coin = int.Parse(record["endcoin"].ToString());
+                    item.tradedesc = record["tradedesc"].ToString();
                     // cointype is stored in order_status, so the row reads it as the status.
-                    item.order_status = int.Parse(good["cointype"].ToString());
-                    item.dtime = good["dtime"].ToString();
+                    item.order_status = int.Parse(record["cointype"].ToString());
+                    item.dtime = record["dtime"].ToString();
                     recordItems.Add(item);
                 }
                 SetRecords(recordItems, reload);
