@@ -284,12 +284,10 @@ public static class Utility {
     /// <returns></returns>
     public static DateTime ConvertIntDateTime(double d)
     {
-        DateTime time = DateTime.MinValue;
         // The epoch is shifted into the machine's local time zone, so the seconds count as local
         // time, not UTC.
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-        time = startTime.AddSeconds(d);
-        return time;
+        return startTime.AddSeconds(d);
     }
 
     /// <summary>
@@ -299,10 +297,8 @@ public static class Utility {
     /// <returns></returns>
     public static double ConvertDateTimeInt(System.DateTime time)
     {
-        double intResult = 0;
         System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        intResult = (time - startTime).TotalSeconds;
-        return intResult;
+        return (time - startTime).TotalSeconds;
     }
 
     /// <summary>
@@ -315,8 +311,7 @@ public static class Utility {
         DateTime dtFrom1970 = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
         // 10,000,000 ticks make one second. Integer division drops any fraction, truncating toward
         // zero.
-        long iTime = (datetime.Ticks - dtFrom1970.Ticks) / 10000000;
-        return iTime;
+        return (datetime.Ticks - dtFrom1970.Ticks) / 10000000;
     }
 
     /// <summary>
@@ -413,7 +408,7 @@ public static class Utility {
         {
             int type = (value >> 5) & 15;
             // Suits 8 and 2 are drawn black and the rest red (0xCC).
-            Color32 typeColor = type == 8 || type == 2 ? new Color32(0, 0, 0, 255) : new Color32(0xCC, 0, 0, 255); ;
+            Color32 typeColor = type == 8 || type == 2 ? new Color32(0, 0, 0, 255) : new Color32(0xCC, 0, 0, 255);
 
             int cardValue = value & 31;
             string cardValueSprite = "cardNB";
@@ -430,7 +425,7 @@ public static class Utility {
         if (value > 0)
         {
             int type = (value >> 5) & 15;
-            Color32 typeColor = type == 8 || type == 2 ? new Color32(0, 0, 0, 255) : new Color32(0xCC, 0, 0, 255); ;
+            Color32 typeColor = type == 8 || type == 2 ? new Color32(0, 0, 0, 255) : new Color32(0xCC, 0, 0, 255);
             int cardValue = value & 31;
             string cardValueSprite = "cardN_mini";
             string cardValueSpriteSuffix = cardValue == 14 ? "1" : cardValue.ToString();//A牌为14
@@ -462,21 +457,21 @@ public static class Utility {
     /// <returns></returns>
     public static string GetChipStringWithComma(string chip)
     {
-        string str = string.Empty;
+        string fraction = string.Empty;
         // Any fractional part is split off and put back unchanged after the integer digits get
         // their commas.
         if (chip.Contains<char>('.'))
         {
-            str = chip.Substring(chip.IndexOf('.'));
+            fraction = chip.Substring(chip.IndexOf('.'));
             chip = chip.Remove(chip.IndexOf('.'));
         }
 
         // Number of commas needed. Example: "1234567" has length 7, so (7-1)/3 = 2 commas, giving
         // "1,234,567".
         int count = (chip.Length - 1) / 3;
-        if(count < 1) return chip + str;
-        string dts = chip;
-        byte num = 0;
+        if(count < 1) return chip + fraction;
+        string withCommas = chip;
+        byte commasInserted = 0;
         for(int i = 0; i < count; i++)
         {
             if(chip.Length % 3 == 0)
@@ -484,16 +479,16 @@ public static class Utility {
                 // Each earlier comma shifts later positions by 4: three digits plus the comma.
                 // When the length is a multiple of 3 the first group is a full 3 digits, hence the
                 // +3. Example: "123456" becomes "123,456".
-                dts = dts.Insert((chip.Length % 3) + (num * 4) + 3, ",");
+                withCommas = withCommas.Insert((chip.Length % 3) + (commasInserted * 4) + 3, ",");
                 
             }
             else
             {
 
-                dts = dts.Insert((chip.Length % 3) + (num * 4), ",");
+                withCommas = withCommas.Insert((chip.Length % 3) + (commasInserted * 4), ",");
             }
-            num++;
+            commasInserted++;
         }
-        return dts + str;
+        return withCommas + fraction;
     }
 }
