@@ -126,14 +126,13 @@ public class GameConfig
     {
         Debug.Log("InitGameConfig");
         TextAsset content = HallResHelper.LoadTexgAsset("Chinese/gameconfig");
-        GameConfigXML configXML = XMlDesSer.XmlDeserialize<GameConfigXML>(content.text);
-        configxml = configXML;
+        configxml = XMlDesSer.XmlDeserialize<GameConfigXML>(content.text);
 
         string[] sound1 = configxml.Player_Sound1.Split(',');
         string[] sound2 = configxml.Player_Sound2.Split(',');
-        int num = sound1.Length;
-        PlayerSoundIndex = new int[2, num];
-        for (int i = 0; i < num; i++)
+        int soundCount = sound1.Length;
+        PlayerSoundIndex = new int[2, soundCount];
+        for (int i = 0; i < soundCount; i++)
         {
             PlayerSoundIndex[0, i] = Convert.ToInt32(sound1[i]);
             PlayerSoundIndex[1, i] = Convert.ToInt32(sound2[i]);

@@ -10,8 +10,7 @@ public class GameString {
         //加载gameString.txt  
         TextAsset textAsset = HallResHelper.LoadTexgAsset("Chinese/gameString");
         // Each field of CNString must match an element name in the XML, or that text is left null.
-        CNString defaultString = XMlDesSer.XmlDeserialize<CNString>(textAsset.text);
-        cnString = defaultString;
+        cnString = XMlDesSer.XmlDeserialize<CNString>(textAsset.text);
     }
 }
 
