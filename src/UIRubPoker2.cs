@@ -16,14 +16,14 @@ public class UIRubPoker2 : MonoBehaviour {
 
     Transform tfBeginPos;
 
-    Transform[] tfPoker = new Transform[3];
-    Transform[] tfWaitPos = new Transform[3];
-    Transform[] tfEndPos = new Transform[3];
+    Transform[] tfPoker = new Transform[pokerNum];
+    Transform[] tfWaitPos = new Transform[pokerNum];
+    Transform[] tfEndPos = new Transform[pokerNum];
 
-    PkBig[] pkPoker = new PkBig[3];
+    PkBig[] pkPoker = new PkBig[pokerNum];
 
-    Collider2D[] colliderCorner = new Collider2D[3];
-    Collider2D[] colliderFace = new Collider2D[3];
+    Collider2D[] colliderCorner = new Collider2D[pokerNum];
+    Collider2D[] colliderFace = new Collider2D[pokerNum];
 
     GameObject objDragingPoker;
     Vector2 vDragStartPos;
@@ -36,7 +36,7 @@ public class UIRubPoker2 : MonoBehaviour {
     int indexRub;
     bool clickable;
     bool isDragStart;
-    bool[] bRubOut = new bool[3];
+    bool[] bRubOut = new bool[pokerNum];
 
     public bool isUseRub1;//使用牌值不在服务器的来处理 比如扎金花牌值让客户端显示之类的
 
@@ -54,7 +54,7 @@ public class UIRubPoker2 : MonoBehaviour {
 
         UIEventListener.Get(btnClose).onClick = OnClose;
 
-        for(int i = 0;i < 3;i++) {
+        for(int i = 0;i < pokerNum;i++) {
             tfPoker[i] = transform.Find("Pokers/PokerBig" + i);
             pkPoker[i] = tfPoker[i].Find("PokerBig").GetComponent<PkBig>();
             colliderCorner[i] = tfPoker[i].Find("ColliderBox").GetComponent<BoxCollider2D>();
