@@ -173,15 +173,15 @@ public class UICombatItem : MonoBehaviour
 
                 // Max and min start at 0, so max never goes below 0 and min never goes above 0.
                 // Scores of 30, 10 and -40 give max 30 and min -40.
-                var num = long.Parse(_itemData.scores[i]);
-                if (num > maxNum)
+                var score = long.Parse(_itemData.scores[i]);
+                if (score > maxNum)
                 {
-                    maxNum = num;
+                    maxNum = score;
                 }
 
-                if (num < minNum)
+                if (score < minNum)
                 {
-                    minNum = num;
+                    minNum = score;
                 }
 
             }
