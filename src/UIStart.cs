@@ -95,13 +95,13 @@ public class UIStart : MonoBehaviour
         {
             // The placeholders are {0} play type, {1} base rate, {2} total rounds, {3} pay mode
             // and {4} banker type, in the order the Format arguments are passed below.
-            const string s = "{0}，底分：{1}，{2}局，{3}，{4}。快来和我一起加入游戏吧！";
-            string b = Desk.PayType == 1 ? "房主开" : "AA开";
-            string p = PlayTypeName.GetPlayTypeName(Desk.playType);
-            string t = BrankerTypeName.GetTypeName(Desk.brankerType);
-            string d = Desk.BaseRate.ToString();
-            string str = string.Format(s, p, d, GameRun.Self.totalJushu, b,t);
-            GameBridge.Instance.InviteWeChatFriends(str, Desk.TableKey);
+            const string inviteFormat = "{0}，底分：{1}，{2}局，{3}，{4}。快来和我一起加入游戏吧！";
+            string payMode = Desk.PayType == 1 ? "房主开" : "AA开";
+            string playType = PlayTypeName.GetPlayTypeName(Desk.playType);
+            string bankerType = BrankerTypeName.GetTypeName(Desk.brankerType);
+            string baseRate = Desk.BaseRate.ToString();
+            string inviteText = string.Format(inviteFormat, playType, baseRate, GameRun.Self.totalJushu, payMode,bankerType);
+            GameBridge.Instance.InviteWeChatFriends(inviteText, Desk.TableKey);
         }
         else if (go == btnEndBanker)
         {
