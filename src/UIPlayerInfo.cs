@@ -123,10 +123,10 @@ public class UIPlayerInfo : MonoBehaviour {
             // mylocation is split on '|' and the third field is used as the city, so "a|b|City"
             // shows "City". With fewer than three fields, a null value, or the literal "null", the
             // placeholder is shown; a null string throws and the catch handles it.
-            string[] ary = Desk.Me.mylocation.Split('|');          
+            string[] locationParts = Desk.Me.mylocation.Split('|');          
             Debug.Log("Desk.Me.mylocation:" + Desk.Me.mylocation);
-            if(ary.Length > 2) {
-                add = ary[2];
+            if(locationParts.Length > 2) {
+                add = locationParts[2];
             }
             if(string.IsNullOrEmpty(add) || add.Equals("null")) {
                 add = "无法获取";
@@ -168,16 +168,15 @@ public class UIPlayerInfo : MonoBehaviour {
         }
         long jushu = Desk.Players[index].GameLoseNum + Desk.Players[index].GameWinNum;
         string add = Desk.Players[index].LoginCity;
-        // Despite the name, this flag is true when chatLevel is negative. It drives the red name
-        // colour and the "Bad" marker.
-        bool isGoodJuchat = Desk.Players[index].chatLevel < 0;
+        // True when chatLevel is negative. It drives the red name colour and the "Bad" marker.
+        bool isBadJuchat = Desk.Players[index].chatLevel < 0;
         if(Utility.IsNullOrEmpty(add) || add.Equals(string.Empty) || add.Contains("null")) {
             add = "无法获取";
         }
         lbIdGame.text = uid.ToString();
         lbIpGame.text = ip;
         lbNameGame.text = nick;
-        lbNameGame.color = isGoodJuchat ? cRedName : cNormalName;
+        lbNameGame.color = isBadJuchat ? cRedName : cNormalName;
         lbAddGame.text = add;
         lbJushuGame.text = jushu.ToString();
         // Opponent game counts are capped for display, so 2500 games shows as "2000+". The self
@@ -188,8 +187,8 @@ public class UIPlayerInfo : MonoBehaviour {
         lbRegTimeGame.text = regTime;
         spSexGame.spriteName = sex < 2 ? "icon_man" : "icon_woman";
         spSexGame.MakePixelPerfect();
-        objJudgeBadGame.SetActive(isGoodJuchat);
-        objJudgeGoodGame.SetActive(!isGoodJuchat);
+        objJudgeBadGame.SetActive(isBadJuchat);
+        objJudgeGoodGame.SetActive(!isBadJuchat);
         texHeadGame.mainTexture = ImageFactory.Self.GetCacheImage(uid);
         ImageFactory.Self.DownloadImage(uid, SetOtherImageCallBack);
 
