@@ -114,12 +114,12 @@ public class Pagebar :  MonoBehaviour
         nextBtn.SetActive((currSelectPage < totalPageNum));
     }
 
-    private void initNumList(int num,int decade)
+    private void initNumList(int labelCount,int decade)
     {
-        Debug.Log("initNumList:" + num + ",decade=" + decade);
+        Debug.Log("initNumList:" + labelCount + ",decade=" + decade);
         for (int i = 0; i < pageList.Length; i++)
         {
-            if (i < num)
+            if (i < labelCount)
             {
                 pageList[i].text = (decade + i + 1).ToString();
                 pageList[i].transform.parent.gameObject.SetActive(true);
@@ -133,13 +133,13 @@ public class Pagebar :  MonoBehaviour
         numGrid.Reposition();
 
         // A single page, or none, hides both arrows; with none they are placed beside the first slot.
-        if (num <= 1)
+        if (labelCount <= 1)
         {
             previousBtn.SetActive(false);
             nextBtn.SetActive(false);
         }
 
-        int count = num > this.showPageNum ? this.showPageNum : num;
+        int count = labelCount > this.showPageNum ? this.showPageNum : labelCount;
         // Arrows are placed 115 units outside the first and last shown label, measured after
         // Reposition.
         Vector3 pos1 = new Vector3(pageList[0].transform.parent.localPosition.x - 115, 0,0);
