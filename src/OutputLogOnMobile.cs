@@ -134,9 +134,9 @@ public class OutputLogOnMobile : MonoBehaviour
         List<string> logs = getLogByLen(100);
 
         string log = string.Empty;
-        foreach (string _ in logs)
+        foreach (string entry in logs)
         {
-            log += _ + "\n";
+            log += entry + "\n";
         }
 
         WWWForm wwwForm = new WWWForm();
