@@ -86,12 +86,12 @@ public class PopupList : MonoBehaviour {
         // selected object is used when nothing is hovered.
         if (Input.GetMouseButtonDown(0))
         {
-            GameObject tempObj = UICamera.hoveredObject ;
-            if (tempObj == null)
+            GameObject clickedObj = UICamera.hoveredObject ;
+            if (clickedObj == null)
             {
-                tempObj = UICamera.selectedObject;
+                clickedObj = UICamera.selectedObject;
             }
-            if (tempObj == null || tempObj.tag != "CreatDeskPopupItem")
+            if (clickedObj == null || clickedObj.tag != "CreatDeskPopupItem")
             {
                 isOpen = false;
             }
@@ -101,18 +101,18 @@ public class PopupList : MonoBehaviour {
     /// <summary>
     /// 设置本列表的倍率选项
     /// </summary>
-    /// <param name="s"></param>
-    public void SetRate(string[] s)
+    /// <param name="rates"></param>
+    public void SetRate(string[] rates)
     {
         // Options are replaced, and CreatItem removes the earlier items.
         lsRate.Clear();
-        lsRate.AddRange(s);
+        lsRate.AddRange(rates);
         CreatItem();
     }
-    public void SetRate(List<string> s)
+    public void SetRate(List<string> rates)
     {
         lsRate.Clear();
-        lsRate.AddRange(s);
+        lsRate.AddRange(rates);
         CreatItem();
     }
     /// <summary>
