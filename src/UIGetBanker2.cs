@@ -84,14 +84,14 @@ public class UIGetBanker2 : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the first a.Length buttons are enabled, so a may hold at most 5 entries. A rate of 0 is
+    /// Only the first rates.Length buttons are enabled, so rates may hold at most 5 entries. A rate of 0 is
     /// labeled as a refusal.
     /// </summary>
-    public void SetRate(byte[] a)
+    public void SetRate(byte[] rates)
     {
-        for (int i = 0; i < a.Length; i++)
+        for (int i = 0; i < rates.Length; i++)
         {
-            rate[i] = a[i];
+            rate[i] = rates[i];
             lbRate[i].text = rate[i] + "倍";
             if(rate[i] == 0)
             {
