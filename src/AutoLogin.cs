@@ -16,23 +16,22 @@ public class AutoLogin
 		string ip = GetIP();
         long ip10 = ip2long(ip) + rand() % 10000;    // 10进制IP（带进行随机数）
         long numb = ip10;
-        BetterList<char> tmp = new BetterList<char>();
+        BetterList<char> digits = new BetterList<char>();
         while (numb > 0)
         {
             // Base-32 digits, least significant first; 10 to 31 become 'A' to 'V'.
-            long a = numb % 32; //先取最后一位
-            numb -= a;
-            long b = numb / 32;//除完，取整
-            numb = b;
-            if (a > 9)
-                a += 7; //大于9的话，进到ASCII中A-Z
-            tmp.Add((char)(48 + a));//从字符‘0’开始偏移a
+            long digit = numb % 32; //先取最后一位
+            numb -= digit;
+            numb = numb / 32;//除完，取整
+            if (digit > 9)
+                digit += 7; //大于9的话，进到ASCII中A-Z
+            digits.Add((char)(48 + digit));//从字符‘0’开始偏移digit
         }
         string val = string.Empty;
         // Popping reverses them into most-significant-first order.
-        while (tmp.size > 0)
+        while (digits.size > 0)
         {
-            val += tmp.Pop();
+            val += digits.Pop();
         }
         // Keeps the lowest 7 digits, so val is always 7 characters and nick its first 6.
         if (val.Length > 7)
@@ -46,7 +45,7 @@ public class AutoLogin
 
 		int avator = rand() % 12 + 1;
 		int payLimit = rand() % 2;
-		string nick = sVal.ToString().Substring (0, 6);
+		string nick = sVal.Substring (0, 6);
 
 		// Fields are pipe-separated in this order: account, nick, password, payLimit (0 or 1),
 		// avatar (1 to 12).
@@ -80,14 +79,14 @@ public class AutoLogin
         string retVal = string.Empty;
         if (ip != null && ip != string.Empty)
         {
-            string[] sz = ip.Split(new char[] { '.' });
-            for (int i = 0; i < sz.Length; i++)
+            string[] parts = ip.Split(new char[] { '.' });
+            for (int i = 0; i < parts.Length; i++)
             {
-                string val = sz[i];
-                int _temp = 3 - val.Length;
+                string val = parts[i];
+                int padCount = 3 - val.Length;
                 if (val.Length < 3)
                 {
-                    for (int j = 0; j < _temp; j++)
+                    for (int j = 0; j < padCount; j++)
                     {
                         val = "0" + val;
                     }
