@@ -29,9 +29,7 @@ public class XMlDesSer
     /// </summary>
     public static T XmlDeserialize<T>(string xmlString)
     {
-        T val;
-
-        val = default(T);
+        T val = default(T);
 
         XmlSerializer serializer = new XmlSerializer(typeof(T));
         Stream stream = new MemoryStream(Encoding.UTF8.GetBytes(xmlString));
@@ -41,8 +39,7 @@ public class XMlDesSer
 
             using (XmlReader xmlReader = XmlReader.Create(stream))
             {
-                Object obj = serializer.Deserialize(xmlReader);
-                val = (T)obj;
+                val = (T)serializer.Deserialize(xmlReader);
             }
         }
 
