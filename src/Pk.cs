@@ -285,13 +285,13 @@ public class Pk : MonoBehaviour {
         set
         {
             paicheck = value;
-            IsCheckPai(paicheck);
+            ApplyPaiCheck(paicheck);
         }
     }
 
-    void IsCheckPai(PaiChecktype timcheck)
+    void ApplyPaiCheck(PaiChecktype check)
     {
-        switch (timcheck)
+        switch (check)
         {
             case PaiChecktype.NONE:
                 IsSelect = false;
