@@ -485,26 +485,26 @@ public class UIShop : MonoBehaviour
         for (int i = 0; i < goods.Count; i++)
         {
             RechageGoodItem good = goods[i];
-            GameObject obj = null;
+            GameObject rowGo = null;
             UIRechageGoodItem item = null;
             if (i < items1.Count)
             {
                 item = items1[i];
-                obj = item.gameObject;
+                rowGo = item.gameObject;
             }
             else
             {
-                obj = GameObject.Instantiate(tempItem1Go) as GameObject;
-                item = obj.GetComponent<UIRechageGoodItem>();
+                rowGo = GameObject.Instantiate(tempItem1Go) as GameObject;
+                item = rowGo.GetComponent<UIRechageGoodItem>();
                 // Index is the row's position in items1 and stays fixed once the row is created.
                 item.Index = items1.Count;
                 items1.Add(item);
 
             }
-            obj.SetActive(true);
-            obj.transform.parent = grid1.transform;
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localScale = Vector3.one;
+            rowGo.SetActive(true);
+            rowGo.transform.parent = grid1.transform;
+            rowGo.transform.localPosition = Vector3.zero;
+            rowGo.transform.localScale = Vector3.one;
             item.Set(good);
             goodItemCount++;
         }
@@ -563,13 +563,13 @@ public class UIShop : MonoBehaviour
         int count = items2.Count;
         for (int i = 0; i < pageSize; i++)
         {
-            GameObject obj = GameObject.Instantiate(tempItem2Go) as GameObject;
-            obj.transform.parent = grid2Tran;
+            GameObject rowGo = GameObject.Instantiate(tempItem2Go) as GameObject;
+            rowGo.transform.parent = grid2Tran;
             // Rows are placed by hand 60 units apart instead of through a grid, so the 11th row
             // sits at y = -600.
-            obj.transform.localPosition = new Vector3(0, -60 * (count + i), 0);
-            obj.transform.localScale = Vector3.one;
-            UIRechageRecordItem item = obj.GetComponent<UIRechageRecordItem>();
+            rowGo.transform.localPosition = new Vector3(0, -60 * (count + i), 0);
+            rowGo.transform.localScale = Vector3.one;
+            UIRechageRecordItem item = rowGo.GetComponent<UIRechageRecordItem>();
             items2.Add(item);
         }
     }
