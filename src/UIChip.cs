@@ -294,8 +294,7 @@ public class UIChip : MonoBehaviour
         if (losersIndex.Count > 0)
             loseFlyNum = winnersIndex.Count * COIN_FLY_NUM / losersIndex.Count;
 
-        var aa = "飞输的金币:" + losersIndex.Count;
-        print(aa);
+        print("飞输的金币:" + losersIndex.Count);
         SoundHelper.Self.PlayOneShot("coin_income", SoundType.uiSound);
         for (int j = 0; j < losersIndex.Count; j++)
         {
@@ -330,8 +329,7 @@ public class UIChip : MonoBehaviour
 
         yield return new WaitForSeconds(1f);
         SoundHelper.Self.PlayOneShot("flyGold", SoundType.uiSound);
-        var cc = "飞赢的金币" + winnersIndex.Count;
-        print(cc);
+        print("飞赢的金币" + winnersIndex.Count);
         for (int j = 0; j < winnersIndex.Count; j++)
         {
             UILabel lb = UIUserInfo.Self.lbChips[winnersIndex[j]];
