@@ -505,9 +505,9 @@ public class UIChip : MonoBehaviour
                     //庄家分数先于玩家刷新，从而解决庄家被扣分后，玩家加分能够拿到庄家扣分后的分数的问题
                     _rollTime *= 2;
                 }
-                var _byte = winnersIndex[i];
+                var winnerIndex = winnersIndex[i];
                 // The index is copied to a local before the coroutine is started with it.
-                StartCoroutine(flyWinChips(lb,_byte,bankerIndex,isOnlyBankerLose,flyChipTime,_rollTime));
+                StartCoroutine(flyWinChips(lb,winnerIndex,bankerIndex,isOnlyBankerLose,flyChipTime,_rollTime));
             }
             
            
@@ -542,7 +542,7 @@ public class UIChip : MonoBehaviour
             action();
     }
 
-    IEnumerator flyWinChips(UILabel lb, byte tempIndex, byte bankerIndex, bool isOnlyBankerLose, float delayTime, float rollTime)
+    IEnumerator flyWinChips(UILabel lb, byte winnerIndex, byte bankerIndex, bool isOnlyBankerLose, float delayTime, float rollTime)
     {
         // Gold to winners waits totalTime so the losers' gold reaches the banker first. When the
         // banker is the only loser, payment starts at once.
@@ -552,9 +552,9 @@ public class UIChip : MonoBehaviour
             SoundHelper.Self.PlaySound("flyGold", SoundType.deskSound);
         }
         long originMoney = (long)(float.Parse(lb.text));
-        StartCoroutine(FlyGoldByLine(bankerIndex, tempIndex));
-        StartCoroutine(UIUserInfo.Self.ShowUserAni(tempIndex));
-        StartCoroutine(NumberRolling(lb, originMoney, finalChip[tempIndex], null, rollTime, delayTime));
+        StartCoroutine(FlyGoldByLine(bankerIndex, winnerIndex));
+        StartCoroutine(UIUserInfo.Self.ShowUserAni(winnerIndex));
+        StartCoroutine(NumberRolling(lb, originMoney, finalChip[winnerIndex], null, rollTime, delayTime));
     }
     /// <summary>
     /// 从某处飞筹码到某处
