@@ -192,8 +192,8 @@ public class UIChip : MonoBehaviour
 
             // The message carries the site id, not the player index, so the index must be
             // converted first.
-            byte delSiteId = Desk.GetSiteIdByPlayerIndex(playerIndex);
-            GameMsg.Self.SendMsg_4_18(delSiteId);
+            byte siteId = Desk.GetSiteIdByPlayerIndex(playerIndex);
+            GameMsg.Self.SendMsg_4_18(siteId);
         }, blackCoin, values, allBetCoin[playerIndex]);
 
 
@@ -589,10 +589,10 @@ public class UIChip : MonoBehaviour
             {
                 yield return new WaitForSeconds(delay);
             }
-            GameObject obj = getFlyChip();
-            chipsFlying.Add(obj);
-            UISprite sp = obj.GetComponent<UISprite>();
-            UILabel lb = Utility.FindChild(obj, "Label").GetComponent<UILabel>();
+            GameObject chip = getFlyChip();
+            chipsFlying.Add(chip);
+            UISprite sp = chip.GetComponent<UISprite>();
+            UILabel lb = Utility.FindChild(chip, "Label").GetComponent<UILabel>();
 
             // Both branches set the same sprite, so all coins look alike here.
             if (i < blackCoinNum)
@@ -607,21 +607,21 @@ public class UIChip : MonoBehaviour
             sp.depth = 10 + 2 * i;
             lb.depth = 11 + 2 * i;
 
-            int num = GetNumOnCoin(i, coinNumArray);
-            lb.text = Utility.ToDecimal(num);
+            int faceValue = GetNumOnCoin(i, coinNumArray);
+            lb.text = Utility.ToDecimal(faceValue);
 
-            obj.transform.parent = tfCloneParent;
-            obj.transform.localScale = Vector3.one;
-            obj.SetActive(true);
+            chip.transform.parent = tfCloneParent;
+            chip.transform.localScale = Vector3.one;
+            chip.SetActive(true);
 
             // The coin is placed and tweened one frame after it is activated.
             yield return null;
 
-            obj.transform.localPosition = from;
+            chip.transform.localPosition = from;
 
-            iTween.moveTo(obj, dur, 0, to);
+            iTween.moveTo(chip, dur, 0, to);
 
-            RecycleFlyCoins(obj, dur);
+            RecycleFlyCoins(chip, dur);
         }
         // The callback runs one flight duration after the last launch, when the final coin lands.
         yield return new WaitForSeconds(dur);
