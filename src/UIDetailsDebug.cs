@@ -92,8 +92,8 @@ public class UIDetailsDebug : MonoBehaviour
     /// </summary>
     public bool Hide()
     {
-        bool temp = gameObject.activeSelf;
-        if (temp)
+        bool wasVisible = gameObject.activeSelf;
+        if (wasVisible)
         {
             StopAllCoroutines();
             isLerping = false;
@@ -102,7 +102,7 @@ public class UIDetailsDebug : MonoBehaviour
             Clear();
             gameObject.SetActive(false);
         }
-        return temp;
+        return wasVisible;
     }
 
     public void LoadDetail(string tablekey)
@@ -241,8 +241,7 @@ public class UIDetailsDebug : MonoBehaviour
 
                             Debug.Log("IeRoundDetail" + i + " uid:" + uid + " nick:" + nick + " poker:" + poker + " pattern:" + pattern + " steiId:" + siteId + " bet:" + bet + " isBanker:" + isBanker + " endScore:" + endScore);
 
-                            string name = nick;
-                            rdd.names[i] = name;
+                            rdd.names[i] = nick;
                             rdd.pokers[i] = poker;
                             rdd.sanGongWin[i] = sanGongWin;
                             rdd.jinHuaWin[i] = jinHuaWin;
