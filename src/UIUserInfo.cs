@@ -286,16 +286,16 @@ public class UIUserInfo : MonoBehaviour {
 		
 		//庄家ui提示
 		if(playerIndex == Desk.Me.PlayerIndex){
-			UIGameTips.Self.ShowCenterTip(6);
+			UIGameTips.Self.ShowCenterTip((byte)TipOpt.S_WAITXZ2_C);
 		}else{
 			PlayState state = Desk.Me.playState;
-			// Non-banker players in a state at or above INIT get tip 7 and lose the banker
-			// caption. Others, such as spectators, get tip 17.
+			// Non-banker players in a state at or above INIT get the bet prompt and lose the banker
+			// caption. Others, such as spectators, get the wait-for-bets tip.
 			if(state.playState >= UserState.U_STATE_INIT ){
 				HideWhoBecomeBankerTip();
-				UIGameTips.Self.ShowCenterTip(7);
+				UIGameTips.Self.ShowCenterTip((byte)TipOpt.S_XIAZHU_C);
 			}else{
-				UIGameTips.Self.ShowCenterTip(17);
+				UIGameTips.Self.ShowCenterTip((byte)TipOpt.S_WAITXZ_S);
 			}
 		}
 	}
@@ -372,9 +372,9 @@ public class UIUserInfo : MonoBehaviour {
 		yield return new WaitForSeconds (moveTime * 3);
 		HideWhoBecomeBankerTip ();
 		if(bankerIndex == Desk.Me.PlayerIndex){
-			UIGameTips.Self.ShowCenterTip(6);
+			UIGameTips.Self.ShowCenterTip((byte)TipOpt.S_WAITXZ2_C);
 		}else{
-			UIGameTips.Self.ShowCenterTip(7);
+			UIGameTips.Self.ShowCenterTip((byte)TipOpt.S_XIAZHU_C);
 		}
 		ShowBankerOk (bankerIndex);
 		yield return new WaitForSeconds (0.1f);
