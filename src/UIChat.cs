@@ -60,7 +60,7 @@ public class UIChat : MonoBehaviour {
             //创建item
             for (int i = 0; i < lsChat.size; i++)
             {
-                GameObject go = GameObject.Instantiate(prefabChatItem) as GameObject;
+                GameObject go = GameObject.Instantiate(prefabChatItem);
                 Utility.FindChild(go, "Label").GetComponent<UILabel>().text = lsChat[i];
                 go.transform.parent = gdQuickChat.transform;
                 go.transform.localPosition = Vector3.zero;

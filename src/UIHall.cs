@@ -405,7 +405,7 @@ public class UIHall : MonoBehaviour
 		int indexBase = lsItems.Count;
 		for (int i = 0; i < itemNum; i++)
 		{
-			GameObject obj = Instantiate(pfRoomItem) as GameObject;
+			GameObject obj = Instantiate(pfRoomItem);
 			obj.transform.parent = tfRoom;
 			// Rows are stacked 85 units apart. For example, the third row overall (index 2) sits
 			// at y = -170.

@@ -563,7 +563,7 @@ public class UIUserInfo : MonoBehaviour {
 			break;
 		}
 		
-		GameObject item = GameObject.Instantiate(objRoomItems[itemIndex]) as GameObject;
+		GameObject item = GameObject.Instantiate(objRoomItems[itemIndex]);
 		playingRoomItems.Add(item);
 		item.transform.parent = transform;
 		item.GetComponent<UISprite>().depth = 30;
@@ -644,7 +644,7 @@ public class UIUserInfo : MonoBehaviour {
 			Debug.LogError("表情编号异常:" + itemIndex);
 			yield break;
 		}
-		GameObject e = (GameObject)Instantiate(objExpressionItems[itemIndex - 1]);
+		GameObject e = Instantiate(objExpressionItems[itemIndex - 1]);
 		e.transform.parent = txtHeadImage[playerIndex].transform;
 		e.transform.localPosition = Vector3.zero;
 		e.transform.localScale = new Vector3 (1f, 1f, 1f);
