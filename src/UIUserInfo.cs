@@ -390,15 +390,15 @@ public class UIUserInfo : MonoBehaviour {
 	/// sort array is dropped, and an empty input gives an empty list.
 	/// </summary>
 	List<byte> SortGetter(List<byte> getter, byte[] sort){
-		List<byte> re = new List<byte> ();
+		List<byte> sorted = new List<byte> ();
 		for(int i=0; i<sort.Length; i++){
 			for(int j=0; j<getter.Count; j++){
 				if(getter[j] == sort[i]){
-					re.Add(sort[i]);
+					sorted.Add(sort[i]);
 				}
 			}
 		}
-		return re;
+		return sorted;
 	}
 	
 	IEnumerator RandomBankerAnimation(byte bankerIndex, List<byte> getters, Action callback){
