@@ -311,8 +311,7 @@ public class UIHall : MonoBehaviour
         {
             JsonData jsdArray = JsonMapper.ToObject(www.text);
             string result = jsdArray["result"].ToString();
-            bool Res = result.Equals("200");
-            if (Res && GameSDK.Has(jsdArray, "record"))
+            if (result.Equals("200") && GameSDK.Has(jsdArray, "record"))
             {
                 JsonData jsdList = jsdArray["record"];
                 if (jsdList != null && jsdList.Count > 0)
@@ -383,8 +382,7 @@ public class UIHall : MonoBehaviour
 		{
 			if (i < deskDataList.Count)
 			{
-				roomItem.DeskInfo deskData = deskDataList[i];
-				lsItems[i].SetDeskInfo(deskData);
+				lsItems[i].SetDeskInfo(deskDataList[i]);
 			}
 			else
 			{
