@@ -107,7 +107,7 @@ public class Player
     /// </summary>
     private byte m_Siteid = 255; //玩家的服务端座位(sp=>siteid)
     private byte m_sex = 0;
-    public long[] m_Coin = new long[8]; //玩家的金币
+    public long[] m_Coin = new long[CoinTypeNum]; //玩家的金币
     private long m_GameWinNum = 0; //玩家那个房间这局的胜利局数
     private long m_GameLoseNum = 0; //玩家那个房间这局的失败局数
     private int m_HeadId; //玩家的头像
