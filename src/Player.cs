@@ -143,18 +143,18 @@ public class Player
     {
         get
         {
-            string tmp = "未知";
+            string ipText = "未知";
             try
             {
                 // Ip holds the address bytes in the order they came in, as GameZXMath.IP2String reads
                 // them.
-                tmp = GameZXMath.IP2String(Ip);
+                ipText = GameZXMath.IP2String(Ip);
             }
             catch (System.Exception)
             {
                 UnityEngine.Debug.LogError("玩家的IP有问题nick:  " + Nick + "    ip: " + Ip);
             }
-            return tmp;
+            return ipText;
         }
     }
 
