@@ -306,36 +306,32 @@ public class UIChat2 : MonoBehaviour
 	}
 
 	// 显示表情
-	public void ShowExpression(byte siteId, byte i)
+	public void ShowExpression(byte siteId, byte expressionId)
 	{
-		byte index = Desk.GetPlayerIndexBySiteId(siteId);
-
-		byte realIndex = index;
+		byte playerIndex = Desk.GetPlayerIndexBySiteId(siteId);
 		
-		// realIndex is a byte, so only the upper bound of 6 limits it.
-		if(realIndex >= 0 && realIndex < 6)
+		// playerIndex is a byte, so only the upper bound of 6 limits it.
+		if(playerIndex >= 0 && playerIndex < 6)
 		{
-			StartCoroutine(UIUserInfo.Self.ShowExpression(realIndex, i));
+			StartCoroutine(UIUserInfo.Self.ShowExpression(playerIndex, expressionId));
 		}
 	}
 
 	// 显示短语
-	public void ShowQuickText(byte siteId, byte i)
+	public void ShowQuickText(byte siteId, byte phraseId)
 	{
 
-		CreateShowQuickText (siteId, i);
+		CreateShowQuickText (siteId, phraseId);
 
 	}
 
 	// 显示短语
-	private void CreateShowQuickText(byte siteId, int i){
-		byte index = Desk.GetPlayerIndexBySiteId(siteId);
-		
-		byte realIndex = index;
+	private void CreateShowQuickText(byte siteId, int phraseId){
+		byte playerIndex = Desk.GetPlayerIndexBySiteId(siteId);
 		
 		// A new phrase from the same seat cancels that seat's pending hide. Only the last seat's
 		// coroutine is tracked, so an earlier seat's hide timer keeps running.
-		if(lastPlayQuickTextIndex == realIndex && hideQuickTextEnumerator != null)
+		if(lastPlayQuickTextIndex == playerIndex && hideQuickTextEnumerator != null)
 		{
 			StopCoroutine(hideQuickTextEnumerator);
 			playersQuickTextGo[lastPlayQuickTextIndex].SetActive(false);
@@ -344,18 +340,18 @@ public class UIChat2 : MonoBehaviour
 		
 		
 		// Phrase ids are 1-based: 1 to 13 are valid, and 0 or 14 and above are ignored.
-		if(realIndex < 6 && i >= 1 && i <= textsGo.Length)
+		if(playerIndex < 6 && phraseId >= 1 && phraseId <= textsGo.Length)
 		{
-			string str = textsGo[i-1].transform.Find("Text").GetComponent<UILabel>().text;
+			string str = textsGo[phraseId-1].transform.Find("Text").GetComponent<UILabel>().text;
 			
 			
-			playersQuickTextGo[realIndex].SetActive(true);
+			playersQuickTextGo[playerIndex].SetActive(true);
 			
-			playersQuickTextGo[realIndex].transform.Find("bg/Text").GetComponent<UILabel>().text = str;
+			playersQuickTextGo[playerIndex].transform.Find("bg/Text").GetComponent<UILabel>().text = str;
 
 			string soundName = string.Empty;
 			
-			if(Desk.Players[realIndex].Sex == 1)
+			if(Desk.Players[playerIndex].Sex == 1)
 			{
 				soundName = "pt_man/sg_man_pt_talk_";
 			}
@@ -366,21 +362,21 @@ public class UIChat2 : MonoBehaviour
 			
 			// Clip numbers are two digits, so id 7 plays "pt_man/sg_man_pt_talk_07" and 12 plays
 			// "..._12".
-			if(i<10)
+			if(phraseId<10)
 			{
-				soundName = soundName + "0" + i;
+				soundName = soundName + "0" + phraseId;
 			}
 			else
 			{
-				soundName = soundName + string.Empty + i;
+				soundName = soundName + string.Empty + phraseId;
 			}
 			
 			SoundHelper.Self.PlayOneShot(soundName,SoundType.chatSound);
 			
-			lastPlayQuickTextIndex = realIndex;
+			lastPlayQuickTextIndex = playerIndex;
 			
 			// The enumerator is kept so a later phrase or HideDuanyu can stop it.
-			hideQuickTextEnumerator = HideQuickText(realIndex);
+			hideQuickTextEnumerator = HideQuickText(playerIndex);
 			
 			StartCoroutine(hideQuickTextEnumerator);
 		}
