@@ -121,7 +121,7 @@ public class UICreateDesk : MonoBehaviour
                 for (int j = 0; j < list.Count; j++)
                 {
                     // Every label under a toggle is recoloured so the selected option stands out.
-                    UILabel[] child = list[j].GetComponentsInChildren<UILabel>();
+                    UILabel[] labels = list[j].GetComponentsInChildren<UILabel>();
                     Color32 color;
                     if (go == list[j].gameObject)
                     {
@@ -133,11 +133,11 @@ public class UICreateDesk : MonoBehaviour
                         list[j].value = false;
                         color = normalColor;
                     }
-                    if (child != null && child.Length > 0)
+                    if (labels != null && labels.Length > 0)
                     {
-                        for (int k = 0; k < child.Length; k++)
+                        for (int k = 0; k < labels.Length; k++)
                         {
-                            child[k].color = color;
+                            labels[k].color = color;
                         }
                     }
                 }
