@@ -141,14 +141,14 @@ public class UITopInfo : MonoBehaviour
     /// </summary>
     /// <param name="deskId"></param>
     /// <param name="juhao"></param>
-    /// <param name="playType"></param>
+    /// <param name="brankerType"></param>
     /// <param name="dijin"></param>
     /// <param name="coinType"></param>
-    public void PlaybackSetInfo(int deskId, string juhao, BrankerType playType, long dijin,CoinType coinType)
+    public void PlaybackSetInfo(int deskId, string juhao, BrankerType brankerType, long dijin,CoinType coinType)
     {
         lbDeskId.text = deskId.ToString();
         lbJuhao.text = juhao;
-        lbBrankerType.text = UIGlobal.GetWordByBrankerType(playType);
+        lbBrankerType.text = UIGlobal.GetWordByBrankerType(brankerType);
         lbDijin.text = Utility.ToDecimal(dijin);
     }
 
