@@ -231,8 +231,7 @@ public class UITopInfo : MonoBehaviour
     /// </summary>
     void SetTime()
     {
-        string str = System.DateTime.Now.ToShortTimeString();
-        lbTime.text = str;
+        lbTime.text = System.DateTime.Now.ToShortTimeString();
     }
 
     /// <summary>
