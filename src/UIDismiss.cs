@@ -151,15 +151,15 @@ public class UIDismiss : MonoBehaviour
     {
         lbSponsor.text = sponsor;
 
-        List<Player> players = Desk.GetAllActivePlayer();
-        Debug.Log("显示现有的人数" + players.Count);
-        for (int i = 0; i < players.Count; i++)
+        List<Player> activePlayers = Desk.GetAllActivePlayer();
+        Debug.Log("显示现有的人数" + activePlayers.Count);
+        for (int i = 0; i < activePlayers.Count; i++)
         {
-            this.players[players[i].PlayerIndex].obj.SetActive(true);
-            this.players[players[i].PlayerIndex].lbName.text = Utility.CutString(players[i].Nick, 8, "...");
-            this.players[players[i].PlayerIndex].SetOpt(0);
+            players[activePlayers[i].PlayerIndex].obj.SetActive(true);
+            players[activePlayers[i].PlayerIndex].lbName.text = Utility.CutString(activePlayers[i].Nick, 8, "...");
+            players[activePlayers[i].PlayerIndex].SetOpt(0);
 
-            this.players[players[i].PlayerIndex].texHead.mainTexture = ImageFactory.Self.GetCacheImage(players[i].Uid);
+            players[activePlayers[i].PlayerIndex].texHead.mainTexture = ImageFactory.Self.GetCacheImage(activePlayers[i].Uid);
            
         }
 
