@@ -261,18 +261,18 @@ public class UIDismiss : MonoBehaviour
         /// <summary>
         /// 0 means waiting, 1 means agree, and any other value means disagree.
         /// </summary>
-        public void SetOpt(int index)
+        public void SetOpt(int status)
         {
             objWaiting.SetActive(false);
             objAgree.SetActive(false);
             objDisagree.SetActive(false);
 
-            if (index == 0)
+            if (status == 0)
             {
                 objWaiting.SetActive(true);
                
             }
-            else if (index == 1)
+            else if (status == 1)
             {
                 objAgree.SetActive(true);
                 
