@@ -150,9 +150,8 @@ public class roomItem : MonoBehaviour {
 		string payTypeDesc = PayType == "1" ? "房主开" : "AA开";
 		string playTypeDesc = PlayTypeName.GetPlayTypeName((PlayType)playType);
 		string brankerTypeDesc = BrankerTypeName.GetTypeName((BrankerType)brankertype);
-        string difen = DiFen;
 
-		string textToShare = string.Format(textFormat, playTypeDesc, difen, JuShu, payTypeDesc, brankerTypeDesc);
+		string textToShare = string.Format(textFormat, playTypeDesc, DiFen, JuShu, payTypeDesc, brankerTypeDesc);
 		GameBridge.Instance.InviteWeChatFriends (textToShare, RoomID);
 	}
 
