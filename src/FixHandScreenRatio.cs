@@ -21,7 +21,7 @@ public class FixHandScreenRatio : MonoBehaviour
         _camera = GetComponent<Camera>();
 
         UIRoot root = FindObjectOfType<UIRoot>();
-        float ratio = Convert.ToSingle(hightTs / 720.0f);
+        float ratio = hightTs / 720.0f;
 
         // At ratio 1.33 the size goes from 0.131 to about 0.175 and the tilt from 8 to about 10.7
         // degrees.
