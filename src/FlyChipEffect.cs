@@ -17,7 +17,7 @@ public class FlyChipEffect : MonoBehaviour {
         // Prewarms twenty hidden chips so the first burst can pop from the pool instead of
         // instantiating.
         for (int i = 0; i < 20; i++) {
-            var obj = Object.Instantiate(coin) as GameObject;
+            var obj = Object.Instantiate(coin);
             var sp = obj.GetComponent<UISprite>();
             sp.alpha = 0;
             coins.Add(sp);

@@ -153,7 +153,7 @@ public class Pagebar :  MonoBehaviour
     {
         for (int i = 0; i < pageList.Length; i++)
         {
-            GameObject go = GameObject.Instantiate(numPrefab) as GameObject;
+            GameObject go = GameObject.Instantiate(numPrefab);
             go.name = i.ToString();
             go.transform.parent = numGrid.transform;
             go.transform.localScale = new Vector3(1,1,1);

@@ -39,7 +39,7 @@ public class PokerTool : MonoBehaviour
         // Builds one button per card, 52 in all, laid out by the grid.
         for (int i = 0; i < 52; i++)
         {
-            GameObject pok = Instantiate(poker, gd.transform) as GameObject;
+            GameObject pok = Instantiate(poker, gd.transform);
             pok.transform.localScale = Vector2.one;
             pok.transform.localPosition = Vector2.zero;
             Pk pk = pok.GetComponent<Pk>();

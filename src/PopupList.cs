@@ -126,7 +126,7 @@ public class PopupList : MonoBehaviour {
 
         for (int i = 0; i < lsRate.Count; i++)
         {
-            GameObject newObj = GameObject.Instantiate(objItem) as GameObject;
+            GameObject newObj = GameObject.Instantiate(objItem);
             newObj.transform.SetParent(spBg.transform);
             newObj.transform.localPosition = v2BasePos + new Vector2(0, fEachItemDis * i);
             newObj.transform.localScale = Vector2.one;

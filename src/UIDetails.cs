@@ -76,7 +76,7 @@ public class UIDetails : MonoBehaviour
         int start = lsDetailsItems.Count;
         for (int j = 0; j < num; j++)
         {
-            GameObject itemObj = GameObject.Instantiate(itemPrefab) as GameObject;
+            GameObject itemObj = GameObject.Instantiate(itemPrefab);
             itemObj.transform.parent = gridTran;
             itemObj.transform.localPosition = new Vector3(0, -70 * (start + j), 0);
             itemObj.transform.localScale = Vector3.one;

@@ -220,7 +220,7 @@ public class UIPoker : MonoBehaviour
 			if(objPokerForFly.size > 0)
 				p = objPokerForFly.Pop();
 			if(p == null)
-				p = (GameObject)Instantiate(objPokerForClone);
+				p = Instantiate(objPokerForClone);
 			
 			p.transform.parent = transform;										// 设置父节点
 			// 0.72 is the scale for other seats; the flying card starts at 75% of it and grows

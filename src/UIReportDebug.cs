@@ -68,7 +68,7 @@ public class UIReportDebug : MonoBehaviour
 	{
 		int index = ConbatItems.Count;
 		for (int i = 0; i < pageSize; i++) {
-			GameObject item = (GameObject)GameObject.Instantiate (tempItemGo);
+			GameObject item = GameObject.Instantiate (tempItemGo);
 			item.transform.parent = gridTran;
 			item.transform.localPosition = new Vector3 (0, -450 * (index + i), 0);
 			item.transform.localScale = Vector3.one;
@@ -283,7 +283,7 @@ public class UIReportDebug : MonoBehaviour
 		Debug.Log ("SetRecords:ConbatItems.count=" + ConbatItems.Count);
 		for (int i = 0; i < data.Count; i++) {
 
-			GameObject item = (GameObject)GameObject.Instantiate (tempItemGo);
+			GameObject item = GameObject.Instantiate (tempItemGo);
 			item.transform.parent = gridTran;
 			// Each new row is placed below every row already in the grid, so rows must be added
 			// one at a time for the offsets to count the ones just added.

@@ -494,7 +494,7 @@ public class UIShop : MonoBehaviour
             }
             else
             {
-                rowGo = GameObject.Instantiate(tempItem1Go) as GameObject;
+                rowGo = GameObject.Instantiate(tempItem1Go);
                 item = rowGo.GetComponent<UIRechageGoodItem>();
                 // Index is the row's position in items1 and stays fixed once the row is created.
                 item.Index = items1.Count;
@@ -563,7 +563,7 @@ public class UIShop : MonoBehaviour
         int count = items2.Count;
         for (int i = 0; i < pageSize; i++)
         {
-            GameObject rowGo = GameObject.Instantiate(tempItem2Go) as GameObject;
+            GameObject rowGo = GameObject.Instantiate(tempItem2Go);
             rowGo.transform.parent = grid2Tran;
             // Rows are placed by hand 60 units apart instead of through a grid, so the 11th row
             // sits at y = -600.
