@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -27,14 +26,6 @@ public partial class GameTests
         item = i;
         toUid = to;
         return found;
-    }
-
-    static int Played()
-    {
-        lock (EngineHost.Reports)
-        {
-            return EngineHost.Reports.Count(r => r.Contains("voice: playing"));
-        }
     }
 
     [Fact]
@@ -126,12 +117,12 @@ public partial class GameTests
 
         // Recording while a clip plays stops it; it is played again once the recording ends.
         EngineHost.RunFor(5);
-        int played = Played();
+        int played = ReportCount("voice: playing");
         rival.Chat(5, 0, url);
-        Assert.True(EngineHost.RunUntil(() => Played() > played, 10));
+        Assert.True(EngineHost.RunUntil(() => ReportCount("voice: playing") > played, 10));
         Run("press " + button);
         Run("release " + button);
-        Assert.True(EngineHost.RunUntil(() => Played() > played + 1, 10));
+        Assert.True(EngineHost.RunUntil(() => ReportCount("voice: playing") > played + 1, 10));
     }
 }
 

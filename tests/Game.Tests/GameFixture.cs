@@ -110,9 +110,17 @@ public partial class GameTests
 
     static bool Reported(string text)
     {
+        return ReportCount(text) > 0;
+    }
+
+    /// <summary>
+    /// How many of the stand-ins' reports hold the text.
+    /// </summary>
+    static int ReportCount(string text)
+    {
         lock (EngineHost.Reports)
         {
-            return EngineHost.Reports.Any(r => r.Contains(text));
+            return EngineHost.Reports.Count(r => r.Contains(text));
         }
     }
 
